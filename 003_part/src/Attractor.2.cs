@@ -1,0 +1,23 @@
+using System;
+using System.Collections.Generic;
+
+using UnityEngine;
+
+public interface IAttractorListener {
+    void OnChargeChange(Charge old_c, Charge new_c);
+    void OnChargeReset(Charge c);
+    void OnChargeableChange(bool chargeable);
+}
+
+[Serializable]
+public partial class Attractor : SceneBehaviour {
+    public IEnumerable<IAttractorListener> activeListeners {
+        get {
+            // Skips null entries so callers never have to null-check. The cast lets a serialized
+            // collection of a wider element type be enumerated as listeners.
+            foreach (IAttractorListener listener in (IEnumerable<IAttractorListener>)listeners)
+                if (listener != null)
+                    yield return listener;
+        }
+    }
+}

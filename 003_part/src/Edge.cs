@@ -1,0 +1,8 @@
+using System;
+using UnityEngine;
+
+[Serializable]
+[RequireComponent(typeof(BoxCollider))]
+public class Edge : Cornerbound
+{
+}

@@ -1,0 +1,103 @@
+using UnityEngine;
+
+[System.Serializable]
+public class Flier : MonoBehaviour
+{
+    public float speed = 10;
+    public float deltaBias;
+    public bool useHomeTransform;
+    public Transform homeTransform;
+    private Vector3 direction = Vector3.right;
+    private Vector3 home;
+    protected int skipCount;
+    private Attractor _playerAttractor;
+
+    public Attractor playerAttractor {
+        get {
+            if (! _playerAttractor && Player.player) {
+                _playerAttractor = Player.player.GetComponent<Attractor>();
+            }
+            return this._playerAttractor;
+        }
+    }
+
+    public bool playerInFlyArea {
+        get {
+            Player p0 = Player.player;
+            return (bool) p0 && Player.player.inFlyZone;
+        }
+    }
+
+    public bool playerCharged {
+        get {
+            Attractor pa = this.playerAttractor;
+            // Chases the player only while the player's attractor is negative and the player is in
+            // a fly zone.
+            return (bool) pa && pa.charge == Charge.Negative && this.playerInFlyArea;
+        }
+    }
+
+    public Vector3 target {
+        get {
+            return this.playerCharged
+                ? Player.player.transform.position
+                : (!this.useHomeTransform ? this.home : this.homeTransform.position);
+        }
+    }
+
+    public float reducedSpeed {
+        get {
+            return this.speed * 0.4f;
+        }
+    }
+
+    public float effectiveSpeed {
+        get {
+            Flier fl = this;
+            // While chasing, speed rises from 40% at 12 units away to full speed at 3 units or
+            // closer. Otherwise it stays at 40%.
+            return fl.playerCharged ? Mathf.Lerp(fl.reducedSpeed, fl.speed, Mathf.InverseLerp(12f, 3f, (transform.position - fl.target).magnitude)) : fl.reducedSpeed;
+        }
+    }
+
+    public void Awake ()
+    {
+        // Captured once. Used only when useHomeTransform is off.
+        this.home = transform.position;
+    }
+
+    public void FixedUpdate ()
+    {
+        Flier fl = this;
+        // Steering runs on every seventh physics step (count 0..6), but forward movement runs
+        // every step.
+        if (skipCount == 6) {
+            skipCount = 0;
+            Vector3 vector3 = fl.target - transform.position;
+            this.deltaBias = vector3.magnitude;
+            float num = Random.Range(-5f, 5f);
+            Quaternion quaternion;
+            Vector3 angles = transform.eulerAngles;
+            angles.z = transform.eulerAngles.z + num;
+            transform.eulerAngles = angles;
+            quaternion = Quaternion.FromToRotation(Vector3.right, vector3);
+            // The maximum turn is distance * 1600 * Deg2Rad degrees. For example, 2 units away
+            // allows about 55.8 degrees. The random ±5 degree wobble is applied first.
+            transform.rotation = Quaternion.RotateTowards(transform.rotation, quaternion, this.deltaBias * 1600f * Mathf.Deg2Rad);
+            float f = 0;
+            // Zeroing x and y keeps the rotation in the 2D plane, since FromToRotation can tilt
+            // out of it.
+            angles = transform.eulerAngles;
+            angles.x = f;
+            transform.eulerAngles = angles;
+            float f1 = 0;
+            angles = transform.eulerAngles;
+            angles.y = f1;
+            transform.eulerAngles = angles;
+        } else {
+            skipCount++;
+        }
+        // Advances along the local right axis by effectiveSpeed * fixedDeltaTime.
+        transform.position = transform.TransformPoint(new Vector3(Time.fixedDeltaTime * fl.effectiveSpeed, 0));
+    }
+}

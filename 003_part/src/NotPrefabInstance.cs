@@ -1,0 +1,16 @@
+using System;
+
+using UnityEngine;
+
+[ExecuteInEditMode]
+[Serializable]
+public class NotPrefabInstance : MonoBehaviour {
+
+    public void Awake()
+    {
+    }
+
+    public void Update()
+    {
+    }
+}

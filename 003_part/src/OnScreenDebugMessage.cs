@@ -1,0 +1,7 @@
+using System;
+
+[Serializable]
+public class OnScreenDebugMessage {
+    public string message;
+    public float endTime;
+}
