@@ -34,7 +34,7 @@ public sealed class Peltavel_server_settingsMacro : Boo.Lang.Compiler.LexicalInf
         // fewer lines throw.
         string[] file = System.IO.File.ReadAllLines("Assets/Plugins/PeltaVel/Config/ServerSettings.txt");
         
-        Field generated_domain = new Field(LexicalInfo.Empty);
+        Boo.Lang.Compiler.Ast.Field generated_domain = new Boo.Lang.Compiler.Ast.Field(LexicalInfo.Empty);
         generated_domain.Modifiers = TypeMemberModifiers.Private | TypeMemberModifiers.Static;
         generated_domain.Name = "domain";
         // The domain is wrapped in an interpolation between two empty string literals, so the
@@ -53,7 +53,7 @@ public sealed class Peltavel_server_settingsMacro : Boo.Lang.Compiler.LexicalInf
         generated_domain.IsVolatile = false;
         yield return generated_domain;
         
-        Field generated_server_port = new Field(LexicalInfo.Empty);
+        Boo.Lang.Compiler.Ast.Field generated_server_port = new Boo.Lang.Compiler.Ast.Field(LexicalInfo.Empty);
         generated_server_port.Modifiers = TypeMemberModifiers.Private | TypeMemberModifiers.Static;
         generated_server_port.Name = "server_port";
         // int.Parse throws on anything that is not a plain integer, so a malformed port stops the
@@ -62,7 +62,7 @@ public sealed class Peltavel_server_settingsMacro : Boo.Lang.Compiler.LexicalInf
         generated_server_port.IsVolatile = false;
         yield return generated_server_port;
         
-        Field generated_developer_port = new Field(LexicalInfo.Empty);
+        Boo.Lang.Compiler.Ast.Field generated_developer_port = new Boo.Lang.Compiler.Ast.Field(LexicalInfo.Empty);
         generated_developer_port.Modifiers = TypeMemberModifiers.Private | TypeMemberModifiers.Static;
         generated_developer_port.Name = "developer_port";
         generated_developer_port.Initializer = Expression.Lift(int.Parse(file[2]));

@@ -11,11 +11,12 @@ public static class ServerConnection {
 	private static int developer_port;
 	
 	static ServerConnection () {
-		// Placeholder values; the settings macro generates fields with these names from the config
-		// file.
-		ServerConnection.domain = new StringBuilder().Append("server.example").ToString();
-		ServerConnection.server_port = 15174;
-		ServerConnection.developer_port = 15175;
+		// What the settings macro generates from the config file: line 0 the domain, line 1 the
+		// server port, line 2 the developer port.
+		string[] file = System.IO.File.ReadAllLines(new StringBuilder(UnityEngine.Application.dataPath).Append("/Plugins/PeltaVel/Config/ServerSettings.txt").ToString());
+		ServerConnection.domain = new StringBuilder().Append(file[0]).ToString();
+		ServerConnection.server_port = int.Parse(file[1]);
+		ServerConnection.developer_port = int.Parse(file[2]);
 	}
 	
 	public static TcpClient EditorConnection () {

@@ -9,7 +9,6 @@ public interface IAttractorListener {
     void OnChargeableChange(bool chargeable);
 }
 
-[Serializable]
 public partial class Attractor : SceneBehaviour {
     public IEnumerable<IAttractorListener> activeListeners {
         get {

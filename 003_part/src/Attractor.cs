@@ -7,7 +7,7 @@ using System.Linq;
 /// triggers and drives their glow.
 /// </summary>
 [System.Serializable]
-public class Attractor:SceneBehaviour {
+public partial class Attractor:SceneBehaviour {
 
 public Charge charge;
 public bool chargeable;

@@ -50,7 +50,7 @@ public sealed class Chrg_sndMacro : LexicalInfoPreservingGeneratorMacro
 		// activateCharge.
 		string variable_name = name.Name + "Charge";	//	append the 'Charge' string
 
-		Field field = new Field (LexicalInfo.Empty);
+		Boo.Lang.Compiler.Ast.Field field = new Boo.Lang.Compiler.Ast.Field (LexicalInfo.Empty);
 		field.Modifiers = TypeMemberModifiers.Public;
 		// This placeholder name is overwritten below once the type is set.
 		field.Name = "$";

@@ -10,6 +10,7 @@ public partial class CogRotater : MonoBehaviour {
 		public float rotationSpeed;
 	}
 	
+	[SerializeField] Cog[] cogs = new Cog[0];
 	float oldXPos;
 	
 	Transform localTrans;

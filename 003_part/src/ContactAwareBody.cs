@@ -154,6 +154,20 @@ public partial class ContactAwareBody : SceneBehaviour {
 		float top = this.transform.position.y + this.transform.lossyScale.y * this.boxCollider.size.y * 0.5f + 0.05f;
 		return CanClimbIfTop (d, top, this.transform.position.y);
 	}
+	/// <summary>
+	/// True if an object touching side d has its top between bottomY and top, a ledge low enough
+	/// to climb onto.
+	/// </summary>
+	public bool CanClimbIfTop (long d, float top, float bottomY) {
+		foreach (GameObject o in this.objectsInContactAt[d]) {
+			if (o && o.collider) {
+				float objectTop = o.collider.bounds.max.y;
+				if (objectTop <= top && objectTop >= bottomY)
+					return true;
+			}
+		}
+		return false;
+	}
 	
 	public void Awake () {
 		this.boxCollider = this.collider as BoxCollider;

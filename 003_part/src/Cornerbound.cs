@@ -35,6 +35,8 @@ public class Cornerbound : MonoBehaviour
 	{
 	}
 
+	public virtual void OnDrawGizmos() {}
+
 	/// <summary>
 	/// Assumes a parent exists; chooses between the parent's own scale and its accumulated world
 	/// scale.

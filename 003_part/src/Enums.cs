@@ -48,6 +48,8 @@ public enum ContentMode {
     DemoForExpo = 2,
     DemoForHome = 4,
     FullVersion = 8,
+    Home = 32,
+    Expo = 64,
     PressBuild = 16
 }
 
@@ -136,6 +138,9 @@ public enum HardwareMode {
     Vita = 16,
     WiiU = 32,
     Xbox360 = 64,
+    Mobile = 256,
+    TegraNote = 512,
+    Tegra3 = 1024,
     XboxOne = 128
 }
 
@@ -223,7 +228,9 @@ public enum MonsterNavigationHint {
     LowLeft,
     Right,
     LowRight,
-    InRange
+    InRange,
+    LeftRun,
+    RightRun
 }
 
 /// <summary>
@@ -339,7 +346,8 @@ public enum SceneAmbienceMode {
 public enum SimpleChildBatchType {
     Invalid,
     Main,
-    SubMesh
+    SubMesh,
+    Not
 }
 
 [Serializable]
@@ -374,6 +382,7 @@ public enum SpriteBatcherFilterEdge {
     Top = 1,
     Left = 2,
     Right = 4,
+    All = Top | Left | Right | Bottom,
     Bottom = 8
 }
 

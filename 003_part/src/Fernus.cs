@@ -135,7 +135,7 @@ public class Fernus : LethalListener
 	public class FieldSpec
 	{
 		private Matrix4x4 _custom_post_transformation = Matrix4x4.identity;
-		private System.Func<Vector3, Quaternion, Vector3, Tuple<Vector3, Quaternion>> _base_transformation;
+		private System.Func<float, Matrix4x4> _base_transformation;
 
 		public Matrix4x4 custom_post_transformation
 		{
@@ -143,7 +143,7 @@ public class Fernus : LethalListener
 			set { _custom_post_transformation = value; }
 		}
 
-		public System.Func<Vector3, Quaternion, Vector3, Tuple<Vector3, Quaternion>> base_transformation
+		public System.Func<float, Matrix4x4> base_transformation
 		{
 			get { return _base_transformation; }
 			set { _base_transformation = value; }

@@ -184,8 +184,8 @@ public class Field : SceneBehaviour
                 {
                     Transform attractorTransform = attractor.transform;
                     o_vertices.Clear();
-                    foreach (Vector2 o in OtherToLocal.Transformed(attractorTransform, localTransform, neighbour.verts))
-                        o_vertices.Add(o);
+                    for (IEnumerator<Vector2> o = OtherToLocal.Transformed(attractorTransform, localTransform, neighbour.verts); o.MoveNext(); )
+                        o_vertices.Add(o.Current);
                     lf = MathOfMagnets.AttractionOfRectilinearIntersection(localAreaVertices, o_vertices);
                     // The intersection is computed in local units, so it is scaled by the field's
                     // world x and y scale to give world area.

@@ -22,6 +22,7 @@ public partial class FloatMagnetMover : MonoBehaviour, ISceneBehaviour {
         public Transform transform;
         public float rotationSpeed;
     }
+    [SerializeField] Cog[] cogs = new Cog[0];
 
     public void Awake() {
         paused = false;
@@ -54,8 +55,6 @@ public partial class FloatMagnetMover : MonoBehaviour, ISceneBehaviour {
         // platform stops and reverse when it heads back.
         float xMoved = newXPos - oldXPos;
 
-        // Iterates a cogs collection that this file does not declare; the Cog class is only the
-        // element type.
         foreach(Cog c in cogs) {
             // Degrees of turn equal x moved times rotationSpeed, e.g. 0.5 units at speed 20 turns
             // 10 degrees.

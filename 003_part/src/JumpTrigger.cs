@@ -9,7 +9,7 @@ using UnityEngine;
 [RequireComponent(typeof(BoxCollider))]
 public class JumpTrigger : MonoBehaviour
 {
-	private List<Predator> predators = new List<Predator>();
+	private System.Collections.Generic.List<Predator> predators = new System.Collections.Generic.List<Predator>();
 	
 	private bool runningPredatorsCheck;
 	

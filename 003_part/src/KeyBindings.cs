@@ -26,16 +26,16 @@ public struct KeyBindings {
 		_bindings[(int)InputType.MoveUp]           = mU;
 		_bindings[(int)InputType.MoveDown]         = mD;
 		_bindings[(int)InputType.Jump]             = ju;
-		_bindings[(int)InputType.BothOff]          = bl;
-		_bindings[(int)InputType.SuitTogg]         = su;
-		_bindings[(int)InputType.PosOn]            = po;
-		_bindings[(int)InputType.NegOn]            = ne;
-		_bindings[(int)InputType.MenuSettings]     = me;
-		_bindings[(int)InputType.MenuMap]          = ma;
-		// Items has no constructor argument and always starts as 0.
-		_bindings[(int)InputType.Items]            = 0;
-		_bindings[(int)InputType.Submit]           = sP;
-		_bindings[(int)InputType.SubmitNegative]   = sN;
+		_bindings[(int)InputType.Blink]            = bl;
+		_bindings[(int)InputType.Suit]             = su;
+		_bindings[(int)InputType.Positive]         = po;
+		_bindings[(int)InputType.Negative]         = ne;
+		_bindings[(int)InputType.Menu]             = me;
+		_bindings[(int)InputType.Map]              = ma;
+		// SwitchScreens has no constructor argument and always starts as 0.
+		_bindings[(int)InputType.SwitchScreens]    = 0;
+		_bindings[(int)InputType.SuitPositive]     = sP;
+		_bindings[(int)InputType.SuitNegative]     = sN;
 		
 		
 		// Every slot from 14 up is an alternative binding, and all of them start as 0.
@@ -68,7 +68,7 @@ public struct KeyBindings {
 	
 	public int menu {
 		get {
-			return _bindings[(int)InputType.MenuSettings];
+			return _bindings[(int)InputType.Menu];
 		}
 	}
 	

@@ -74,6 +74,28 @@ public partial class Lethal : MonoBehaviour {
 		public override IEnumerator<System.Type> GetEnumerator() {
 			return new Enumerator(lethal);
 		}
+		
+		// Yields the type named by each of triggingTypes, looked up as it is reached.
+		internal sealed class Enumerator : IEnumerator<System.Type> {
+			private IEnumerator<string> names;
+			private System.Type current;
+			
+			public Enumerator(Lethal lethal) {
+				names = lethal.triggingTypes.GetEnumerator();
+			}
+			
+			public System.Type Current { get { return current; } }
+			object IEnumerator.Current { get { return current; } }
+			
+			public bool MoveNext() {
+				if(!names.MoveNext()) return false;
+				current = System.Type.GetType(names.Current);
+				return true;
+			}
+			
+			public void Reset() { names.Reset(); }
+			public void Dispose() { names.Dispose(); }
+		}
 	}
 	#endregion
 		

@@ -38,6 +38,10 @@ public class MonsterAnimationController : UnityEngine.MonoBehaviour
 		sprite.SetSprite(frame.atlas, frame.index, false);
 	}
 	
+	public virtual void OnChargeChange(Charge old_c, Charge new_c) {}
+	public virtual void OnChargeReset(Charge c) {}
+	public virtual void OnChargeableChange(bool chargeable) {}
+	
 	public float Length(MonsterAnimation animation)
 	{
 		return animations.GetAnimation(animation.name).length;

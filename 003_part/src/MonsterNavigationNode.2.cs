@@ -3,7 +3,6 @@ using System.Collections.Generic;
 
 using UnityEngine;
 
-[Serializable]
 public partial class MonsterNavigationNode : MonoBehaviour {
     public IEnumerable<MonsterNavigationNeighbour> peers {
         get {

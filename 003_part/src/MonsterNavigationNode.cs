@@ -8,7 +8,7 @@ using Boo.Lang.Runtime;
 /// triggers hint recomputation.
 /// </summary>
 [System.Serializable]
-public class MonsterNavigationNode : UnityEngine.MonoBehaviour
+public partial class MonsterNavigationNode : UnityEngine.MonoBehaviour
 {
 	
 	[NonSerialized]

@@ -41,7 +41,6 @@ public enum MonsterDirection {
     Left
 }
 
-[Serializable]
 public partial class MonsterNavigator : MonoBehaviour {
     public IEnumerable<MonsterNavigationPathNode> reachableNodes {
         get {

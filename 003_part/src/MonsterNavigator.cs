@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using Boo.Lang.Runtime;
 
 [System.Serializable]
-public class MonsterNavigator : UnityEngine.MonoBehaviour
+public partial class MonsterNavigator : UnityEngine.MonoBehaviour
 {
 	[NonSerialized]
 	private static List<MonsterNavigator> navigators = new List<MonsterNavigator>();

@@ -15,7 +15,7 @@ public class PBTrigger : MonoBehaviour
 	/// Listeners are collected once here in component order; components added later are never
 	/// notified.
 	/// </summary>
-	public void Awake() {
+	public virtual void Awake() {
 		foreach(MonoBehaviour script in GetComponents<MonoBehaviour>()) 
 			if (script is IPBListener)
 				listeners.Add(script as IPBListener);

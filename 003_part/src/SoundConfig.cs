@@ -707,7 +707,7 @@ public class SoundConfig : ScriptableObject
 		play (source, sound.sound, volumeRandom (sound), pitchRandom (sound), sound.config.delay, priority);
 	}
 
-	static public void play (AudioSource source, SoundGroupOneFadeAble sound, int priority)
+	static public void play (AudioSource source, SoundGroupOneFadeAble sound, int priority = SoundPriority.Default)
 	{
 		if (sound == null || !sound.sound)
 			return;
@@ -780,7 +780,7 @@ public class SoundConfig : ScriptableObject
 		fader.Fade ();
 	}
 
-	static public void play (AudioSource source, SoundGroupMany sound, int priority)
+	static public void play (AudioSource source, SoundGroupMany sound, int priority = SoundPriority.Default)
 	{
 		play (source, sound, 1.0f, priority);
 	}

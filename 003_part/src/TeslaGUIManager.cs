@@ -266,7 +266,7 @@ public class TeslaGUIManager : MonoBehaviour
 			// Elements marked terminal by BuildSpecificObject are left off every page. All meshes
 			// start off and are turned on by the flip-in.
 			bool flag = !component || !component.terminal;
-			teslaGUIElement.SetMeshTo(turnOn: false);
+			teslaGUIElement.SetMeshTo(state: false);
 			if (flag)
 			{
 				// The same main page list holds the in-game set while paused and the main set
@@ -1161,7 +1161,7 @@ public class TeslaGUIManager : MonoBehaviour
 				// menuSceneParent in DestroyMenu.
 				if (array[num].belongsToSet != MenuSet.MainSet && array[num].belongsToSet != MenuSet.InGameSet)
 				{
-					array[num].OnFlipOut(destroyWhenFinished: true);
+					array[num].OnFlipOut(silent: true);
 				}
 			}
 		}
@@ -1171,7 +1171,7 @@ public class TeslaGUIManager : MonoBehaviour
 			while (enumerator.MoveNext())
 			{
 				TeslaGUIElement current = enumerator.Current;
-				current.OnFlipOut(destroyWhenFinished: false);
+				current.OnFlipOut(silent: false);
 			}
 		}
 		else if (bSet == MenuSet.SlotSet)
@@ -1180,7 +1180,7 @@ public class TeslaGUIManager : MonoBehaviour
 			while (enumerator2.MoveNext())
 			{
 				TeslaGUIElement current2 = enumerator2.Current;
-				current2.OnFlipOut(destroyWhenFinished: false);
+				current2.OnFlipOut(silent: false);
 			}
 		}
 		else if (bSet == MenuSet.OptionSet)
@@ -1189,7 +1189,7 @@ public class TeslaGUIManager : MonoBehaviour
 			while (enumerator3.MoveNext())
 			{
 				TeslaGUIElement current3 = enumerator3.Current;
-				current3.OnFlipOut(destroyWhenFinished: false);
+				current3.OnFlipOut(silent: false);
 			}
 		}
 		else if (bSet == MenuSet.ControlSet)
@@ -1198,7 +1198,7 @@ public class TeslaGUIManager : MonoBehaviour
 			while (enumerator4.MoveNext())
 			{
 				TeslaGUIElement current4 = enumerator4.Current;
-				current4.OnFlipOut(destroyWhenFinished: false);
+				current4.OnFlipOut(silent: false);
 			}
 		}
 		else if (bSet == MenuSet.AudioSet)
@@ -1207,7 +1207,7 @@ public class TeslaGUIManager : MonoBehaviour
 			while (enumerator5.MoveNext())
 			{
 				TeslaGUIElement current5 = enumerator5.Current;
-				current5.OnFlipOut(destroyWhenFinished: false);
+				current5.OnFlipOut(silent: false);
 			}
 		}
 		else if (bSet == MenuSet.GraphicSet)
@@ -1216,7 +1216,7 @@ public class TeslaGUIManager : MonoBehaviour
 			while (enumerator6.MoveNext())
 			{
 				TeslaGUIElement current6 = enumerator6.Current;
-				current6.OnFlipOut(destroyWhenFinished: false);
+				current6.OnFlipOut(silent: false);
 			}
 		}
 		else if (bSet == MenuSet.OverWrite)
@@ -1225,7 +1225,7 @@ public class TeslaGUIManager : MonoBehaviour
 			while (enumerator7.MoveNext())
 			{
 				TeslaGUIElement current7 = enumerator7.Current;
-				current7.OnFlipOut(destroyWhenFinished: false);
+				current7.OnFlipOut(silent: false);
 			}
 		}
 	}
@@ -1407,7 +1407,7 @@ public class TeslaGUIManager : MonoBehaviour
 				if (key && !mouseButtonDown)
 				{
 					allInputLocked = true;
-					float num2 = array2[num].OnMouseOverEnd(shouldAnimateOut: true);
+					float num2 = array2[num].OnMouseOverEnd(clicked: true);
 					// If the element animates out, the hover reference is dropped so that
 					// hover-off is not played again on it.
 					if (num2 > 0f)
@@ -1429,11 +1429,11 @@ public class TeslaGUIManager : MonoBehaviour
 			{
 				if ((bool)previousMouseOverButton && !flag)
 				{
-					previousMouseOverButton.OnMouseOverEnd(shouldAnimateOut: false);
+					previousMouseOverButton.OnMouseOverEnd(clicked: false);
 				}
 				else if ((bool)currentlySelectedButton && !flag)
 				{
-					currentlySelectedButton.OnMouseOverEnd(shouldAnimateOut: false);
+					currentlySelectedButton.OnMouseOverEnd(clicked: false);
 				}
 				currentlySelectedButton = null;
 				previousMouseOverButton = null;
@@ -1548,7 +1548,7 @@ public class TeslaGUIManager : MonoBehaviour
 			{
 				// This relies on GetCurrentSelected having left a selection. On a page where no
 				// element exists at 0,0 or in reach, this would be null.
-				currentlySelectedButton.OnMouseOverEnd(shouldAnimateOut: true);
+				currentlySelectedButton.OnMouseOverEnd(clicked: true);
 				SoundConfig.play(audioSources.GetIdle(), localSoundConfig.clicked, SoundPriority.Menu);
 				allInputLocked = true;
 				currentlySelectedButton.Function();
@@ -1569,7 +1569,7 @@ public class TeslaGUIManager : MonoBehaviour
 			if (flag)
 			{
 				activeSelectionBox.noMouseOver = false;
-				activeSelectionBox.OnMouseOverEnd(shouldAnimateOut: false);
+				activeSelectionBox.OnMouseOverEnd(clicked: false);
 			}
 			EndSelectionMode();
 		}
@@ -1776,7 +1776,7 @@ public class TeslaGUIManager : MonoBehaviour
 		{
 			if ((bool)oldButton)
 			{
-				oldButton.OnMouseOverEnd(shouldAnimateOut: false);
+				oldButton.OnMouseOverEnd(clicked: false);
 				SoundConfig.play(audioSources.GetIdle(), localSoundConfig.hoverOff, SoundPriority.Menu);
 			}
 			if (!nextButton.noMouseOver)

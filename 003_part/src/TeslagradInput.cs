@@ -11,8 +11,8 @@ public class TeslagradInput {
 	public static ControllerSet currentControllerSet;
 	
 	/// <summary>
-	/// The preset bindings use WASD for movement and the arrow keys for suit and polarity. Submit
-	/// and SubmitNegative stay None, which leaves the suit toggle off.
+	/// The preset bindings use WASD for movement and the arrow keys for suit and polarity. SuitPositive
+	/// and SuitNegative stay None, which leaves the suit toggle off.
 	/// </summary>
 	[NonSerialized]
 	public static readonly KeyBindings standardKeyBindings = new KeyBindings((int)KeyCode.A,
@@ -145,29 +145,29 @@ public class TeslagradInput {
 	}
 	#region SuitToggle stuff
 	public static bool IsUsingSuitToggle() {
-		return activeKeyBindings[(int)InputType.SuitTogg] != (int)KeyCode.None;
+		return activeKeyBindings[(int)InputType.Suit] != (int)KeyCode.None;
 	}
 	
 	/// <summary>
-	/// Toggle mode binds the suit to DownArrow and clears Submit. Otherwise Submit and
-	/// SubmitNegative go to PageDown and PageUp. All alternatives are cleared in both cases.
+	/// Toggle mode binds the suit to DownArrow and clears SuitPositive. Otherwise SuitPositive and
+	/// SuitNegative go to PageDown and PageUp. All alternatives are cleared in both cases.
 	/// </summary>
 	public static void UseSuitToggle(bool useToggle) {
 		if (useToggle) {
-			activeKeyBindings[(int)InputType.Submit] = (int)KeyCode.None;
-			activeKeyBindings[(int)InputType.Submit + 14] = (int)KeyCode.None;
-			activeKeyBindings[(int)InputType.SubmitNegative] = (int)KeyCode.None;
-			activeKeyBindings[(int)InputType.SubmitNegative + 14] = (int)KeyCode.None;
-			activeKeyBindings[(int)InputType.SuitTogg] = (int)KeyCode.DownArrow;
-			activeKeyBindings[(int)InputType.SuitTogg + 14] = (int)KeyCode.None;
+			activeKeyBindings[(int)InputType.SuitPositive] = (int)KeyCode.None;
+			activeKeyBindings[(int)InputType.SuitPositive + 14] = (int)KeyCode.None;
+			activeKeyBindings[(int)InputType.SuitNegative] = (int)KeyCode.None;
+			activeKeyBindings[(int)InputType.SuitNegative + 14] = (int)KeyCode.None;
+			activeKeyBindings[(int)InputType.Suit] = (int)KeyCode.DownArrow;
+			activeKeyBindings[(int)InputType.Suit + 14] = (int)KeyCode.None;
 		}
 		else {
-			activeKeyBindings[(int)InputType.Submit] = (int)KeyCode.PageDown;
-			activeKeyBindings[(int)InputType.Submit + 14] = (int)KeyCode.None;
-			activeKeyBindings[(int)InputType.SubmitNegative] = (int)KeyCode.PageUp;
-			activeKeyBindings[(int)InputType.SubmitNegative + 14] = (int)KeyCode.None;
-			activeKeyBindings[(int)InputType.SuitTogg] = (int)KeyCode.None;
-			activeKeyBindings[(int)InputType.SuitTogg + 14] = (int)KeyCode.None;
+			activeKeyBindings[(int)InputType.SuitPositive] = (int)KeyCode.PageDown;
+			activeKeyBindings[(int)InputType.SuitPositive + 14] = (int)KeyCode.None;
+			activeKeyBindings[(int)InputType.SuitNegative] = (int)KeyCode.PageUp;
+			activeKeyBindings[(int)InputType.SuitNegative + 14] = (int)KeyCode.None;
+			activeKeyBindings[(int)InputType.Suit] = (int)KeyCode.None;
+			activeKeyBindings[(int)InputType.Suit + 14] = (int)KeyCode.None;
 		}
 		TurnOffSuitToggleIfNecessary();
 	}
@@ -175,7 +175,7 @@ public class TeslagradInput {
 	public static void TurnOffSuitToggleIfNecessary() {
 		// When no suit key is bound, a toggle that is still active is cancelled so the suit does
 		// not stay stuck.
-		if (activeKeyBindings[(int)InputType.SuitTogg] == (int)KeyCode.None && PlayerInputController.controller) PlayerInputController.controller.CancelSuitTogggle();
+		if (activeKeyBindings[(int)InputType.Suit] == (int)KeyCode.None && PlayerInputController.controller) PlayerInputController.controller.CancelSuitTogggle();
 	}
 	#endregion
 	#region input Stuff

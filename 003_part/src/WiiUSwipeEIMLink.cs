@@ -35,10 +35,10 @@ public class WiiUSwipeEIMLink:MonoBehaviour
 
     public void TouchCooldown()
     {
-        TimeDelayFramework.Add(0.1f, () =>
+        TimeDelayFramework.Add(0.1f, new CompilerGenerated.abj(() =>
         {
             canTouch = true;
-        });
+        }));
     }
 
 }

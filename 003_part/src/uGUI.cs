@@ -11,7 +11,7 @@ public class TeslaGUILookup {
         return child == MenuSet.MainSet ? MenuSet.MainSet : 
                (child == MenuSet.OptionSet ? MenuSet.MainSet :
                 (new MenuSet[]{ MenuSet.ControlSet, MenuSet.GraphicSet, MenuSet.AudioSet }.Contains(child) ?MenuSet.OptionSet:
-                (child == MenuSet.OverWrite ? MenuSet.LibrarySet : MenuSet.MainSet
+                (child == MenuSet.OverWrite ? MenuSet.SlotSet : MenuSet.MainSet
                 )));
     }
 }
@@ -74,11 +74,11 @@ public class TeslaGUISelectionBox : TeslaGUIButton {
         // wait.
         if (!noAnimations) {
             SoundConfig.play(audioSources.GetIdle(), localSoundConfig.flippedIn, SoundPriority.Menu);
-            ourAnims.PlayAnimation(TeslaGUIButton.FlipInAnimation);
+            ourAnims.PlayAnimation(FlipInAnimation);
             // The center mesh is switched on and both arrow meshes off while the flip-in plays.
             SetMeshTo(true); leftButton.SetMeshTo(false); rightButton.SetMeshTo(false);
             // The returned length lets the caller wait until the flip-in animation ends.
-            ret = regularAnims[TeslaGUIButton.FlipInAnimation].length;
+            ret = regularAnims[FlipInAnimation].length;
         }
     return ret;
 	}
@@ -139,6 +139,7 @@ public static class Math {
         u.f *= (1.5f - xhalf * u.f * u.f); // iterative converge
         return u.f*z;
     }
+    public static double Pow(double x, double y) { return System.Math.Pow(x, y); } // the Math.Pow calls mean System.Math
 }
 
 

@@ -1,0 +1,21 @@
+// Part of the stand-in for the Unity engine: the rendering shortcut properties of Component and GameObject.
+namespace UnityEngine
+{
+	public partial class Component
+	{
+		public Renderer renderer { get { return GetComponent<Renderer>(); } }
+		public Camera camera { get { return GetComponent<Camera>(); } }
+		public Light light { get { return GetComponent<Light>(); } }
+		public ParticleSystem particleSystem { get { return GetComponent<ParticleSystem>(); } }
+		public GUITexture guiTexture { get { return GetComponent<GUITexture>(); } }
+	}
+
+	public partial class GameObject
+	{
+		public Renderer renderer { get { return GetComponent<Renderer>(); } }
+		public Camera camera { get { return GetComponent<Camera>(); } }
+		public Light light { get { return GetComponent<Light>(); } }
+		public ParticleSystem particleSystem { get { return GetComponent<ParticleSystem>(); } }
+		public GUITexture guiTexture { get { return GetComponent<GUITexture>(); } }
+	}
+}
