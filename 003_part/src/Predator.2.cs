@@ -229,8 +229,12 @@ public partial class Predator {
 			FollowHint();
 	}
 
+	/// <summary>
+	/// None, or InRange with no living player (the nodes keep the place he died in), ends a
+	/// chase.
+	/// </summary>
 	private void FollowHint() {
-		if (hint == MonsterNavigationHint.None) {
+		if (hint == MonsterNavigationHint.None || hint == MonsterNavigationHint.InRange && !Player.player) {
 			if (state == PredatorState.Chasing)
 				GiveUp();
 			return;
@@ -368,14 +372,14 @@ public partial class Predator {
 	}
 
 	protected AnimationSpace space {
-		get { return state == PredatorState.Airborne ? AnimationSpace.Airborne : AnimationSpace.Grounded; }
+		get { return contactAwareBody.IsGrounded() ? AnimationSpace.Grounded : AnimationSpace.Airborne; }
 	}
 	#endregion
 
 	#region ledges (IPredator)
 	/// <summary>
-	/// A part of the predator touched a ledge in the air: it grabs it, and after the climb
-	/// animation stands on top of it, a little way in from the near end, and runs on.
+	/// A part of the predator touched a ledge in the air: it hangs on, and after the climb
+	/// animation stands on the ledge's corner, just past it on the side it faces, and runs on.
 	/// </summary>
 	public void ledgeLand(Ledge l) {
 		if (state != PredatorState.Airborne)
@@ -385,16 +389,15 @@ public partial class Predator {
 		PlaySound(localSoundConfig.climbLedge);
 		rigidbody.velocity = Vector3.zero;
 		rigidbody.isKinematic = true;
-		Bounds top = l.collider.bounds;
+		Vector3 corner = l.transform.position;
 		PlayPhase(PredatorAnimations.climb, delegate {
 			if (state != PredatorState.Climbing)
 				return;
 			BoxCollider box = (BoxCollider)collider;
-			Vector3 p = localTransform.position;
-			float halfWidth = Mathf.Abs(box.size.x * localTransform.lossyScale.x) * 0.5f;
-			p.y = top.max.y - (box.center.y - box.size.y * 0.5f) * localTransform.lossyScale.y;
-			p.x = Mathf.Clamp(p.x, top.min.x + halfWidth, top.max.x - halfWidth);
-			localTransform.position = p;
+			Vector3 scale = localTransform.lossyScale;
+			float bottom = (box.center.y - box.size.y * 0.5f) * Mathf.Abs(scale.y);
+			float halfWidth = box.size.x * 0.5f * Mathf.Abs(scale.x);
+			localTransform.position = new Vector3(corner.x + (facingLeft ? -1 : 1) * (halfWidth + 0.05f), corner.y - bottom + 0.02f, localTransform.position.z);
 			rigidbody.isKinematic = false;
 			BackToIdle();
 		});
@@ -402,11 +405,17 @@ public partial class Predator {
 	#endregion
 
 	#region contacts (IContactAware)
+	/// <summary>
+	/// Lands from a jump or fall; a predator that came down without one (dropped in) takes up an
+	/// extraordinary animation that waited for the ground.
+	/// </summary>
 	public void OnGroundContact() {
-		if (state != PredatorState.Airborne)
-			return;
-		PlaySound(localSoundConfig.landGround);
-		BackToIdle();
+		if (state == PredatorState.Airborne) {
+			PlaySound(localSoundConfig.landGround);
+			BackToIdle();
+		} else if (pendingExtraordinary != null && (state == PredatorState.Idle || state == PredatorState.Chasing)) {
+			BackToIdle();
+		}
 	}
 
 	public void OnGroundContactLost() {

@@ -56,6 +56,8 @@ namespace UnityEngine
 
 		internal static void ResetAll()
 		{
+			// Assets of the old world are gone: holders of them (a static config cache) see fake null.
+			foreach (Object o in loaded.Values) o.destroyed = true;
 			loaded.Clear();
 			placeholders.Clear();
 		}
