@@ -97,6 +97,89 @@ public static class GameBuilders
 		});
 	}
 
+	// ---- The camera's screens: GameConfig's "deathScreen" and "fadeScreen" ----
+
+	/// <summary>
+	/// The death screen CameraController puts in front of the camera: CameraScreen with its mesh,
+	/// the AudioSource it plays the death sound on, and the zoom-out its Animation plays.
+	/// </summary>
+	public static GameObject BuildDeathScreenPrefab()
+	{
+		return Host.BuildPrefab("DeathScreen", go => {
+			go.AddComponent<MeshFilter>();
+			go.AddComponent<MeshRenderer>().material = new Material(Shader.Find("Transparent/Diffuse")) { color = Color.black };
+			go.AddComponent<AudioSource>().playOnAwake = false;
+			var animation = go.AddComponent<Animation>();
+			animation.playAutomatically = false;
+			animation.AddClip(new AnimationClip("zoomOut", 1f), "zoomOut");
+			animation.clip = animation["zoomOut"].clip;
+			go.AddComponent<CameraScreen>();
+		});
+	}
+
+	/// <summary>
+	/// The black cover CameraController fades in over the camera and out again once the level is
+	/// in: a Fade on the material's colour, starting clear.
+	/// </summary>
+	public static GameObject BuildFadeScreenPrefab()
+	{
+		return Host.BuildPrefab("FadeScreen", go => {
+			go.AddComponent<MeshRenderer>().material = new Material(Shader.Find("Transparent/Diffuse")) { color = Color.black };
+			go.AddComponent<Fade>().startAsZeroAlpha = true;
+		});
+	}
+
+	// ---- Charges: GameConfig's "chargeImpact", "positiveRadioWave", "negativeRadioWave" ----
+
+	/// <summary>
+	/// The flash where a punch charges an attractor: ChargeImpact plays the ex2D "impact" clip and
+	/// removes itself; the attractor tints its material with the charge's colour.
+	/// </summary>
+	public static GameObject BuildChargeImpactPrefab()
+	{
+		return Host.BuildPrefab("ChargeImpact", go => {
+			go.AddComponent<MeshRenderer>().material = new Material(Shader.Find("Particles/Additive"));
+			go.AddComponent<exSprite>();
+			var animation = go.AddComponent<exSpriteAnimation>();
+			animation.playAutomatically = false;
+			var impact = new exSpriteAnimClip();
+			impact.name = "impact";
+			impact.wrapMode = WrapMode.Once;
+			for (int i = 0; i < 6; i++)
+				impact.AddFrame(null, i, 0.05f);
+			animation.animations.Add(impact);
+			go.AddComponent<ChargeImpact>();
+		});
+	}
+
+	/// <summary>
+	/// A spark ChargeWave sends between an attractor and its followers, in the charge's colour.
+	/// </summary>
+	public static GameObject BuildRadioWavePrefab(Charge charge)
+	{
+		string name = charge == Charge.Positive ? "PositiveRadioWave" : "NegativeRadioWave";
+		Color color = charge == Charge.Positive ? new Color(1f, 0.2f, 0.2f, 1f) : new Color(0.2f, 0.4f, 1f, 1f);
+		return Host.BuildPrefab(name, go => {
+			var material = new Material(Shader.Find("Particles/Additive"));
+			material.SetColor("_TintColor", color);
+			go.AddComponent<MeshRenderer>().material = material;
+			go.transform.localScale = new Vector3(0.3f, 0.3f, 1f);
+		});
+	}
+
+	/// <summary>
+	/// GameConfig's "soldierParticles": a burst of particles.
+	/// </summary>
+	public static GameObject BuildSoldierParticlesPrefab()
+	{
+		return Host.BuildPrefab("SoldierParticles", go => {
+			var particles = go.AddComponent<ParticleSystem>();
+			particles.loop = false;
+			particles.duration = 1f;
+			particles.startLifetime = 1f;
+		});
+	}
+
 	static GameObject PlayerChild(GameObject parent, string name, Vector3 localPosition)
 	{
 		var child = new GameObject(name);

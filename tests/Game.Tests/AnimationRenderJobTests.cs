@@ -82,8 +82,11 @@ public class AnimationRenderJobTests : World
 	public void TGivesTheMenuStringsOfTheLanguageLanguageConfigNames()
 	{
 		Host.Step();
-		Assert.Equal(new[] { "English" }, LanguageConfig.config.languages.ToArray());
-		Assert.Equal(new[] { "English" }, T.activeLanguages);
+		string[] named = LanguageConfig.config.languages.ToArray();
+		Assert.Contains("English", named);
+		Assert.Equal(named, T.activeLanguages);   // every language shipped is complete
+		T.customLanguage = named[named.Length - 1];
+		Assert.Equal(named[named.Length - 1], T.currentLanguage.name);
 
 		T.customLanguage = "Klingon";   // not a complete language: falls back to English
 		Assert.Equal("English", T.customLanguage);

@@ -1,10 +1,7 @@
-// Off until TeslagradInput, Lethal, KillZone and Player leave Game.csproj's NotYet list:
-// then delete this #if and the #endif at the end.
-#if INPUT_JOBS_BUILD
 using UnityEngine;
 using Xunit;
 
-/// Issue 6: the input class's key bindings and Lethal's type names, once their files compile.
+/// Issue 6: the input class's key bindings and Lethal's type names.
 public class InputJobTests : World
 {
 	[Fact]
@@ -58,4 +55,3 @@ public class InputJobTests : World
 		Assert.True(other.transform.position.y < 0.5f);
 	}
 }
-#endif

@@ -80,4 +80,100 @@ public class PhysicsJobTests : World
 		float speed = limited.rigidbody.velocity.magnitude;
 		Assert.InRange(speed, 10f, 12f);
 	}
+
+	/// What the player is to its ContactAwareBody: told of the contacts it gains and loses.
+	class ContactCounter : IContactAware
+	{
+		public int ground, lost;
+		public void OnCeilingContact() { }
+		public void OnFrontContact() { }
+		public void OnGroundContact() { ground++; }
+		public void OnGroundContactLost() { lost++; }
+	}
+
+	static Material Plain(Color color) { return new Material(Shader.Find("Diffuse")) { color = color }; }
+
+	[Fact]
+	public void ChargedBasicAttractorBoxFallsOntoAStaticBoxAndItsContactAwareBodySeesTheGround()
+	{
+		GameObject box = null;
+		Attractor attractor = null;
+		BasicAttractor basic = null;
+		ContactAwareBody contacts = null;
+		var listener = new ContactCounter();
+		Host.Build(() =>
+		{
+			var ground = new GameObject("Ground");
+			ground.transform.localScale = new Vector3(6f, 1f, 1f);
+			ground.AddComponent<BoxCollider>();
+
+			box = new GameObject("Box");
+			box.transform.position = new Vector3(0.5f, 3f, 0f);
+			box.transform.localScale = new Vector3(1.5f, 1.5f, 1f);
+			box.AddComponent<BoxCollider>();
+			var body = box.AddComponent<Rigidbody>();
+			body.mass = 2f;
+			body.constraints = RigidbodyConstraints.FreezeRotation | RigidbodyConstraints.FreezePositionZ;
+			box.AddComponent<MeshRenderer>().material = Plain(Color.gray);
+			attractor = box.AddComponent<Attractor>();
+			attractor.charge = Charge.Neutral;
+			attractor.chargeable = true;
+			attractor.fieldShape = FieldShape.Square;
+			attractor.strength = 1f;
+			box.AddComponent<AudioSourcePool>();
+			box.AddComponent<ChargeSoundEmitter>();
+			basic = box.AddComponent<BasicAttractor>();
+			basic.neutralMaterial = box.renderer.sharedMaterial;
+			basic.positiveMaterial = Plain(Color.red);
+			basic.negativeMaterial = Plain(Color.blue);
+			contacts = box.AddComponent<ContactAwareBody>();
+			contacts.SetListener(listener);
+		});
+
+		Host.Step();
+		attractor.SetCharge(Charge.Positive);   // charged in the air: it shows the positive material
+		Assert.Same(basic.positiveMaterial, box.renderer.sharedMaterial);
+		Assert.False(contacts.IsGrounded());
+
+		Host.Run(90);   // fallen onto the ground's top (y 0.5) and resting there
+		Assert.Equal(1.25f, box.transform.position.y, 2);
+		Assert.Equal(0f, box.rigidbody.velocity.y, 2);
+		Assert.True(contacts.IsGrounded());
+		Assert.True(contacts.GetSurroundingsData(false).ground.contact);
+		Assert.Equal(1, listener.ground);
+		Assert.Equal(0, listener.lost);
+		Assert.Equal(Charge.Positive, attractor.charge);
+	}
+
+	[Fact]
+	public void BasicTriggerAreaRegistersABodyOfItsTypeThatEntersAndDropsItWhenItLeaves()
+	{
+		BasicTriggerArea area = null;
+		Attractor falling = null;
+		GameObject stone = null;
+		Host.Build(() =>
+		{
+			var g = new GameObject("Area");
+			area = g.AddComponent<BasicTriggerArea>();
+			var box = g.GetComponent<BoxCollider>();
+			box.isTrigger = true;
+			box.size = new Vector3(4f, 2f, 1f);
+			area.triggingTypes = new[] { typeof(Attractor) };
+
+			var body = Body("Magnet", new Vector3(-1f, 4f, 0f), true);
+			falling = body.AddComponent<Attractor>();
+			stone = Body("Stone", new Vector3(1f, 4f, 0f), true);
+		});
+
+		Host.Run(50);   // both inside: only the body of the area's type is registered
+		Assert.InRange(falling.transform.position.y, -1.5f, 1.5f);
+		Assert.InRange(stone.transform.position.y, -1.5f, 1.5f);
+		Assert.True(area.Contains(falling));
+		Assert.Single(area.suspects);
+
+		Host.Run(40);   // fallen out below: dropped on the next 0.1 s check
+		Assert.True(falling.transform.position.y < -2f);
+		Assert.False(area.Contains(falling));
+		Assert.True(area.IsEmpty());
+	}
 }

@@ -28,15 +28,16 @@ namespace UnityEngine
 
 		static string root;
 		/// <summary>The project's Assets folder: the project root is the nearest folder above the program
-		/// holding Game.csproj (else the current folder).</summary>
+		/// holding Game.csproj, else the nearest above the current folder (else the current folder).</summary>
 		public static string dataPath
 		{
 			get
 			{
 				if (root is null)
 				{
-					for (var d = new DirectoryInfo(AppContext.BaseDirectory); d is not null && root is null; d = d.Parent)
-						if (File.Exists(Path.Combine(d.FullName, "Game.csproj"))) root = d.FullName;
+					foreach (string start in new[] { AppContext.BaseDirectory, Directory.GetCurrentDirectory() })
+						for (var d = new DirectoryInfo(start); d is not null && root is null; d = d.Parent)
+							if (File.Exists(Path.Combine(d.FullName, "Game.csproj"))) root = d.FullName;
 					root ??= Directory.GetCurrentDirectory();
 				}
 				return Path.Combine(root, "Assets");

@@ -68,10 +68,13 @@ namespace UnityEngine
 
 		// ---- host API ----
 
-		/// <summary>Empty world (old objects become fake null, no messages), time 0, input released,
+		/// <summary>Empty world (its behaviours get OnDisable and OnDestroy, old objects become fake null), time 0, input released,
 		/// levels and prefabs forgotten, log cleared; then the subsystems' reset hooks.</summary>
 		public static void Reset()
 		{
+			// As when play mode ends, the world's behaviours hear OnDisable and OnDestroy first.
+			foreach (GameObject g in objects.ToArray())
+				if (!g.destroyed && g.transform.m_parent is null) DestroyNow(g);
 			foreach (GameObject g in objects) Forget(g);
 			foreach (GameObject g in prefabs.Values) ForgetTree(g);
 			objects.Clear(); behaviours.Clear(); toStart.Clear(); deferred.Clear();

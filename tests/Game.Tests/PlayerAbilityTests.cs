@@ -1,0 +1,252 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// Issue 11: the shared player prefab's gear through the host loop: the glove pickup, the punch
+/// that charges a box, the suit's charges and a charged box's pull and push, a flower's forced
+/// charge, the staff's beam.
+public class PlayerAbilityTests : World
+{
+	const string SceneName = "007TrialRun";
+
+	GameObject root;
+
+	/// The level: a Scene root whose SceneArea (out of the rays' way, as areas are) turns it on,
+	/// the camera popups read, the ground box and what build adds; then the player at (x, 0.7),
+	/// settled.
+	Player Start(float x, Action build)
+	{
+		GameBuilders.BuildPlayerPrefab();
+		GameBuilders.BuildPopupPrefab();
+		GameBuilders.BuildChargeImpactPrefab();
+		TeslagradInput.ChangeControllerSetTo(ControllerSet.Standard);
+		TeslagradInput.UseSuitToggle(true);
+		Host.RegisterLevel(SceneName, () =>
+		{
+			root = new GameObject(SceneName);
+			root.AddComponent<Scene>();
+			GameObject area = Box("SceneArea", new Vector3(0f, 5f, 0f), new Vector3(40f, 12f, 2f), true);
+			area.layer = 2;
+			area.AddComponent<SceneArea>();
+			var camera = new GameObject("Main Camera");
+			camera.tag = "MainCamera";
+			camera.transform.position = new Vector3(0f, 2f, -25f);
+			camera.AddComponent<Camera>();
+			Box("Ground", new Vector3(0f, -0.5f, 0f), new Vector3(40f, 1f, 1f), false);
+			if (build != null) build();
+		});
+		Host.LoadLevel(SceneName);
+		var player = (Player)UnityEngine.Object.Instantiate(GameConfig.config.player, new Vector3(x, 0.7f, 0f), Quaternion.identity);
+		Host.Run(30);
+		return player;
+	}
+
+	GameObject Box(string name, Vector3 position, Vector3 size, bool trigger)
+	{
+		var box = new GameObject(name);
+		box.transform.parent = root.transform;
+		box.transform.position = position;
+		var collider = box.AddComponent<BoxCollider>();
+		collider.size = size;
+		collider.isTrigger = trigger;
+		return box;
+	}
+
+	/// A 1x1 box the charges take (kinematic, as fixed in the level): Attractor, its sound emitter,
+	/// and the BasicAttractor that shows the charge with TextureConfig's 1x1 materials.
+	Attractor ChargeableBox(string name, Vector3 position)
+	{
+		GameObject box = Box(name, position, Vector3.one, false);
+		box.AddComponent<Rigidbody>().isKinematic = true;
+		BasicAttractorTextureSet textures = TextureConfig.config.database["1x1"];
+		box.AddComponent<MeshRenderer>().material = textures.neutral;
+		var attractor = box.AddComponent<Attractor>();
+		attractor.charge = Charge.Neutral;
+		attractor.chargeable = true;
+		attractor.fieldShape = FieldShape.Square;
+		attractor.strength = 1f;
+		attractor.visualAffectiveness = 1f;
+		box.AddComponent<AudioSourcePool>();
+		box.AddComponent<ChargeSoundEmitter>();
+		var basic = box.AddComponent<BasicAttractor>();
+		basic.neutralMaterial = textures.neutral;
+		basic.positiveMaterial = textures.positive;
+		basic.negativeMaterial = textures.negative;
+		return attractor;
+	}
+
+	static void Hold(KeyCode key, int frames)
+	{
+		Host.Press(key);
+		Host.Run(frames);
+		Host.Release(key);
+	}
+
+	static bool Hears(Player player, string clip)
+	{
+		return player.GetComponentsInChildren<AudioSource>().Any(s => s.isPlaying && s.clip != null && s.clip.name == clip);
+	}
+
+	[Fact]
+	public void WalkingIntoTheGlovePickupGivesTheGloveSavesItAndFlashesTheGlovePopup()
+	{
+		GameObject glove = null;
+		Player player = Start(0f, () =>
+		{
+			glove = Box("Glove", new Vector3(3f, 0.5f, 0f), new Vector3(0.5f, 1f, 2f), true);
+			glove.AddComponent<Glove>();
+			var pickup = glove.AddComponent<Pickup>();
+			pickup.pickup = PickupThings.Glove;
+			pickup.objectToDestroy = glove;
+		});
+		Assert.False(player.haveGlove);
+
+		Hold(KeyCode.D, 60);
+		Assert.True(player.haveGlove);
+		bool saved = false;
+		SavedGame.Load(s => saved = s.glove);
+		Assert.True(saved);
+		Popup popup = (Popup)UnityEngine.Object.FindObjectOfType(typeof(Popup));
+		Assert.NotNull(popup);
+		Assert.True(popup.GlovePopup.GetComponent<GUITexture>().color.a > 0.1f);   // fading in
+		Assert.Equal(0f, popup.BlinkPopup.GetComponent<GUITexture>().color.a);
+
+		Host.Run(90);   // the pickup animation removes the glove
+		Assert.False(glove.activeSelf);
+	}
+
+	[Fact]
+	public void ThePunchKeyChargesTheBoxThePlayerFacesWithThePunchsCharge()
+	{
+		Attractor front = null, behind = null;
+		Player player = Start(0f, () =>
+		{
+			front = ChargeableBox("Front", new Vector3(0.9f, 0.5f, 0f));
+			behind = ChargeableBox("Behind", new Vector3(-0.9f, 0.5f, 0f));
+		});
+		player.haveGlove = true;
+
+		Hold(KeyCode.RightArrow, 10);
+		Assert.Equal(Charge.Positive, front.charge);
+		Assert.Same(TextureConfig.config.database["1x1"].positive, front.renderer.material);
+		Assert.True(Hears(player, "player_punchHitCharge_positive"));
+		Assert.NotNull(UnityEngine.Object.FindObjectOfType(typeof(ChargeImpact)));
+		Host.Run(30);
+
+		Hold(KeyCode.LeftArrow, 10);
+		Assert.Equal(Charge.Negative, front.charge);
+		Assert.True(Hears(player, "player_punchHitCharge_negative"));
+		Assert.Equal(Charge.Neutral, behind.charge);
+	}
+
+	[Fact]
+	public void WithTheSuitTheChargeKeysChargeThePlayerAndAChargedBoxPullsOrPushesIt()
+	{
+		Attractor magnet = null;
+		Player player = Start(0f, () =>
+		{
+			magnet = ChargeableBox("Magnet", new Vector3(2.5f, 0.5f, 0f));
+			magnet.charge = Charge.Positive;
+			GameObject field = Box("Field", new Vector3(2.5f, 0.5f, 0f), new Vector3(12f, 6f, 2f), true);
+			field.transform.parent = magnet.transform;
+			field.AddComponent<Rigidbody>().isKinematic = true;
+			field.AddComponent<AttractorProximity>().type = ProximityType.All;
+		});
+		Attractor charge = player.GetComponent<Attractor>();
+		player.haveSuit = true;
+		charge.fieldShape = FieldShape.Circular; // PROBE
+
+		Hold(KeyCode.DownArrow, 2);   // the suit on
+		Host.Press(KeyCode.LeftArrow);
+		Host.Run(2);
+		Assert.Equal(Charge.Negative, charge.charge);
+		for (int i = 0; i < 6; i++) { Host.Run(10); Console.WriteLine("PROBE " + player.transform.position + " v " + player.rigidbody.velocity); }
+		float pulled = player.transform.position.x;
+		Assert.True(pulled > 0.3f, "pulled to " + pulled);
+		Host.Release(KeyCode.LeftArrow);
+		Host.Run(2);
+		Assert.Equal(Charge.Neutral, charge.charge);
+		Host.Run(30);
+
+		Host.Press(KeyCode.RightArrow);
+		Host.Run(2);
+		Assert.Equal(Charge.Positive, charge.charge);
+		float before = player.transform.position.x;
+		Host.Run(30);
+		Host.Release(KeyCode.RightArrow);
+		Assert.True(player.transform.position.x < before - 0.3f, "pushed from " + before + " to " + player.transform.position.x);
+	}
+
+	[Fact]
+	public void AFlowerForceChargesThePlayerForItsDuration()
+	{
+		Player player = Start(0f, () =>
+		{
+			GameObject flowerObject = Box("Flower", new Vector3(2f, 0.5f, 0f), new Vector3(0.6f, 1f, 2f), true);
+			flowerObject.AddComponent<AudioSourcePool>();
+			flowerObject.AddComponent<exSprite>();
+			var animations = flowerObject.AddComponent<exSpriteAnimation>();
+			animations.animations.Add(SpriteClip("idle", 1f, WrapMode.Loop, null));
+			animations.animations.Add(SpriteClip("deliver", 0.5f, WrapMode.Once, "EndDeliver"));
+			var flower = flowerObject.AddComponent<Flower>();
+			flower.deliverCharge = Charge.Negative;
+			flower.playerChargeDuration = 2f;
+			var overlay = new GameObject("DeliverOverlay");
+			overlay.transform.parent = flowerObject.transform;
+			flower.deliverOverlaySprite = overlay.AddComponent<exSprite>();
+			flower.deliverOverlay = overlay.AddComponent<exSpriteAnimation>();
+			flower.deliverOverlay.animations.Add(SpriteClip("deliver_overlay", 0.5f, WrapMode.Once, null));
+			var idle = new GameObject("IdleOverlay");
+			idle.transform.parent = flowerObject.transform;
+			idle.AddComponent<exSprite>();
+			flower.idleOverlay = idle.AddComponent<exSpriteAnimation>();
+			flower.idleOverlay.animations.Add(SpriteClip("idle_overlay", 1f, WrapMode.Loop, null));
+		});
+		Attractor charge = player.GetComponent<Attractor>();
+
+		Hold(KeyCode.D, 60);   // through the flower and past it (out at about 0.75 s)
+		Assert.True(player.transform.position.x > 3f);
+		Assert.Equal(Charge.Negative, charge.charge);
+		Host.Run(60);
+		Assert.Equal(Charge.Negative, charge.charge);
+		Host.Run(60);   // two seconds after the last delivery
+		Assert.Equal(Charge.Neutral, charge.charge);
+	}
+
+	static exSpriteAnimClip SpriteClip(string name, float length, WrapMode wrapMode, string endEvent)
+	{
+		var clip = new exSpriteAnimClip();
+		clip.name = name;
+		clip.wrapMode = wrapMode;
+		clip.AddFrame(null, 0, length);
+		if (endEvent != null) clip.eventInfos.Add(new exSpriteAnimClip.EventInfo { time = length, methodName = endEvent });
+		return clip;
+	}
+
+	[Fact]
+	public void TheStaffKeyCastsTheBeamToTheFirstThingItHits()
+	{
+		Attractor near = null, far = null;
+		Player player = Start(0f, () =>
+		{
+			near = ChargeableBox("Near", new Vector3(3.5f, 0.5f, 0f));
+			far = ChargeableBox("Far", new Vector3(6.5f, 0.5f, 0f));
+		});
+		player.haveStaff = true;
+
+		Host.Press(KeyCode.RightArrow);
+		Host.Run(10);
+		Assert.Null(UnityEngine.Object.FindObjectOfType(typeof(StaffBeam)));   // a held key starts it
+		Host.Run(30);
+		Assert.NotNull(UnityEngine.Object.FindObjectOfType(typeof(StaffBeam)));
+		var hand = (StaffChargeHand)UnityEngine.Object.FindObjectOfType(typeof(StaffChargeHand));
+		Assert.Equal(3f, hand.transform.position.x, 2);   // on the near box's face
+		Assert.Equal(Charge.Positive, near.charge);
+		Assert.Equal(Charge.Neutral, far.charge);
+
+		Host.Release(KeyCode.RightArrow);
+		Host.Run(2);
+		Assert.Null(UnityEngine.Object.FindObjectOfType(typeof(StaffBeam)));
+	}
+}
