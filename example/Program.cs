@@ -7,8 +7,8 @@ using UnityEngine;
 /// The engine's part of starting the game: registers the prefabs and levels, loads the first
 /// level, then runs frames for the commands typed on standard input and prints what happened.
 /// Commands: "KeyName [frames]" holds the key for that many frames (default 1) and lets go; an
-/// empty line runs one frame; "run N" runs N frames; "click Label" clicks a GUI button;
-/// "quit" ends, as does the end of the input.
+/// empty line runs one frame; "run N" runs N frames; "click Label" clicks the menu button or the
+/// GUI button of that name or text; "quit" ends, as does the end of the input.
 /// </summary>
 public static class Program
 {
@@ -23,6 +23,7 @@ public static class Program
 		while ((line = Console.ReadLine()) != null && !Host.quitRequested)
 		{
 			line = line.Trim();
+			if (Console.IsInputRedirected) Console.WriteLine("> " + line);
 			if (line == "quit") break;
 			try { Command(line); }
 			catch (ArgumentException e) { Console.WriteLine("? " + e.Message); continue; }
@@ -50,15 +51,17 @@ public static class Program
 		Host.LoadLevel(LevelBuilders.Intro);
 	}
 
-	static void Command(string line)
+	/// <summary>
+	/// Runs one typed command.
+	/// </summary>
+	public static void Command(string line)
 	{
 		string[] words = line.Split(new[] { ' ' }, 2, StringSplitOptions.RemoveEmptyEntries);
 		if (words.Length == 0) { Host.Step(); return; }
 		if (words[0] == "click")
 		{
 			if (words.Length < 2) throw new ArgumentException("click what?");
-			Host.ClickGUI(words[1]);
-			Host.Step();
+			Click(words[1]);
 			return;
 		}
 		int frames = 1;
@@ -73,6 +76,29 @@ public static class Program
 	}
 
 	/// <summary>
+	/// Clicks with the mouse the shown menu button of that name or text, else queues a click on
+	/// the GUI button of that label; then runs the frames of the click.
+	/// </summary>
+	static void Click(string label)
+	{
+		foreach (TeslaGUIButton b in UnityEngine.Object.FindObjectsOfType(typeof(TeslaGUIButton)))
+		{
+			if (b.name != label && !(b.textContainer && b.textContainer.text == label)) continue;
+			if (!b.objectWithMainMesh || !b.objectWithMainMesh.renderer.enabled) continue;
+			Vector3 at = TeslaGUIManager.manager.menuCamera.WorldToScreenPoint(b.objectWithMainMesh.transform.position);
+			Host.SetMouse(at);
+			Host.Step();
+			Host.SetMouse(at, true);
+			Host.Step();
+			Host.SetMouse(at, false);
+			Host.Step();
+			return;
+		}
+		Host.ClickGUI(label);
+		Host.Step();
+	}
+
+	/// <summary>
 	/// The new log lines, the menu's texts when they changed, and the state of the player and of
 	/// the charged things.
 	/// </summary>
@@ -81,7 +107,7 @@ public static class Program
 		for (; printedLog < Host.log.Count; printedLog++) Console.WriteLine("  " + Host.log[printedLog]);
 
 		string screen = Screen();
-		if (screen != lastScreen) Console.WriteLine("  screen: " + (screen.Length > 0 ? screen : "(game)"));
+		if (screen != lastScreen) Console.WriteLine("  screen: " + (screen.Length > 0 ? screen : "no menu"));
 		lastScreen = screen;
 
 		var scenes = new List<string>();

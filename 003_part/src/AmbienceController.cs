@@ -305,13 +305,9 @@ public class AmbienceController : MonoBehaviour
 						newAudioSource.clip = set.clip;
 						if (command.restart) newAudioSource.time = 0; else
 						{
-							string name;
-							if (ambienceNames.TryGetValue(newAudioSource, out name))
-							{
-								float stopTime = 0;
-								if (stopTimes.TryGetValue(name, out stopTime))
-									newAudioSource.time = stopTime;
-							}
+							float stopTime = 0;
+							stopTimes.TryGetValue(command.name, out stopTime);
+							newAudioSource.time = stopTime;
 						}
 						// Cancels pending fades and the primary end timer before fading everything
 						// else out.

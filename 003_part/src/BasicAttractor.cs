@@ -381,8 +381,7 @@ public class BasicAttractor : SceneBehaviour, IAttractorListener, IVulnerable
 		// Scale is rounded to whole units and made positive, so a scale of -2.4 looks up size 2.
 		int scale_x = (int) Mathf.Abs( Mathf.Round(transform.localScale.x) );
 		int scale_y = (int) Mathf.Abs( Mathf.Round(transform.localScale.y) );
-		// The result of TryTexture is ignored, so Refresh always returns false.
-		if( TryTexture( scale_x, scale_y ) ) { }
+		if( TryTexture( scale_x, scale_y ) ) { return true; }
 		return false;
 	}
 	

@@ -24,6 +24,8 @@ public class BeamCannon : MonoBehaviour
 		if (beam)
 			return;
 		GameObject handObject = new GameObject("BeamCannonHand");
+		// Ignore Raycast: the beam's rays must not find the hand at their own end.
+		handObject.layer = 2;
 		handObject.transform.parent = transform;
 		handObject.AddComponent<BoxCollider>();
 		hand = handObject.AddComponent<StaffChargeHand>();

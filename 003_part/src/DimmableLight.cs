@@ -56,9 +56,8 @@ public class DimmableLight : MonoBehaviour
 			light.enabled = true;
 		}
 		float currentDeltaTime = 0.05f;
-		// This is the step per 0.05 s tick, for example a range of 1 over a dimTime of 1 gives
-		// 0.05, which is 20 ticks.
-		float deltaIntensity = (maxIntensity - minIntensity) * currentDeltaTime / dimTime;
+		// The blend's step per 0.05 s tick: a dimTime of 1 gives 0.05, which is 20 ticks.
+		float deltaIntensity = currentDeltaTime / dimTime;
 		int count = 1;
 		float startIntensity = currentIntensity;
 		float startTime = Time.time;

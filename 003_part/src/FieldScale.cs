@@ -164,15 +164,14 @@ public class FieldScale : MonoBehaviour
         {
             for (int i = 0; i < swirlsMats.Length; ++i)
             {
-                // Swirl X tiling writes the texture's y component, unlike rings, which write x.
-                swirlsMats[i].mainTextureScale = new Vector2(swirlsMats[i].mainTextureScale.x, transform.localScale.x * swirlsMultiFactor.x);
+                swirlsMats[i].mainTextureScale = new Vector2(transform.localScale.x * swirlsMultiFactor.x, swirlsMats[i].mainTextureScale.y);
             }
         }
         else if (swirlsXTiling == FieldTiling.InverseProportional)
         {
             for (int i = 0; i < swirlsMats.Length; ++i)
             {
-                swirlsMats[i].mainTextureScale = new Vector2(swirlsMats[i].mainTextureScale.x, 1 / transform.localScale.x * swirlsMultiFactor.x);
+                swirlsMats[i].mainTextureScale = new Vector2(1 / transform.localScale.x * swirlsMultiFactor.x, swirlsMats[i].mainTextureScale.y);
             }
         }
         if (ringsYTiling == FieldTiling.Proportional)
@@ -193,9 +192,7 @@ public class FieldScale : MonoBehaviour
         {
             for (int i = 0; i < swirlsMats.Length; ++i)
             {
-                // Unlike the other branches this multiplies the current scale, so each call
-                // compounds the value instead of resetting it.
-                swirlsMats[i].mainTextureScale = new Vector2(swirlsMats[i].mainTextureScale.x, swirlsMats[i].mainTextureScale.y * transform.localScale.y * swirlsMultiFactor.y);
+                swirlsMats[i].mainTextureScale = new Vector2(swirlsMats[i].mainTextureScale.x, transform.localScale.y * swirlsMultiFactor.y);
             }
         }
         else if (swirlsYTiling == FieldTiling.InverseProportional)

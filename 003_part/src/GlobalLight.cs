@@ -16,6 +16,7 @@ public class GlobalLight : MonoBehaviour
 	private float targetIntensity;
 	private bool blackAmbientLight;
 	private Color ambientLightAnchor;
+	private float startTime;
 	private float targetTime;
 	private Light localLight;
 
@@ -71,6 +72,7 @@ public class GlobalLight : MonoBehaviour
 		if (instance)
 		{
 			// With no fade time given, crossfadeTime is used as the length.
+			instance.startTime = Time.time;
 			instance.targetTime = Time.time + ((!useFadeTime) ? instance.crossfadeTime : fadeTime);
 			// The fade starts from the light's present values, so a call made during a fade
 			// continues smoothly.
@@ -101,9 +103,7 @@ public class GlobalLight : MonoBehaviour
 	{
 		if (targetTime >= Time.time)
 		{
-			// The start of the fade is assumed to be targetTime minus crossfadeTime, so a custom
-			// fadeTime gets t values that are off from its actual start.
-			float t = Mathf.InverseLerp(targetTime - crossfadeTime, targetTime, Time.time);
+			float t = Mathf.InverseLerp(startTime, targetTime, Time.time);
 			localLight.color = Color.Lerp(previousColor, targetColor, t);
 			localLight.intensity = Mathf.Lerp(previousIntensity, targetIntensity, t);
 			Color color = RenderSettings.ambientLight;

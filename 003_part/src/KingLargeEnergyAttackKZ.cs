@@ -23,11 +23,9 @@ public class KingLargeEnergyAttackKZ : KingBossElement
 	
 	public void TurnOnKillZone ()
 	{
-		// The stored source is the one faded out on reset, while the burst sound is played on a
-		// further idle source.
 		currentSoundSource = audioSources.GetIdle();
 		SoundConfig.play(
-				audioSources.GetIdle(),
+				currentSoundSource,
 				localSoundConfig.kingFireMainBurst,
 				SoundPriority.NearbyObject(transform.position));
 		

@@ -23,8 +23,8 @@ public partial class MonsterNavigator : UnityEngine.MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Local box corners of the BoxCollider, cached on first use; without a collider all four
-	/// corners are the same point.
+	/// Local box corners of the BoxCollider, cached on first use; without a collider the unit
+	/// square.
 	/// </summary>
 	public UnityEngine.Vector2[] verts
 	{
@@ -43,7 +43,7 @@ public partial class MonsterNavigator : UnityEngine.MonoBehaviour
 				}
 				else
 				{
-					_verts = new UnityEngine.Vector2[]{new UnityEngine.Vector2(-0.5f, -0.5f), new UnityEngine.Vector2(-0.5f, -0.5f), new UnityEngine.Vector2(-0.5f, -0.5f), new UnityEngine.Vector2(-0.5f, -0.5f)};
+					_verts = new UnityEngine.Vector2[]{new UnityEngine.Vector2(-0.5f, -0.5f), new UnityEngine.Vector2(-0.5f, 0.5f), new UnityEngine.Vector2(0.5f, 0.5f), new UnityEngine.Vector2(0.5f, -0.5f)};
 				}
 			}
 			return _verts;

@@ -418,15 +418,14 @@ public class Nikolas : SceneBehaviour, IStaffProtected, IPBListener {
 		}
 		shots.Add(newShot);
 	    if (transform.localScale.x > 0) {
-			// Base speed is 5 toward the facing side, plus up to 1 to the right, so leftward shots
-			// fly 4 to 5 and rightward 5 to 6.
+			// Speed is 5 toward the facing side, plus up to 1 more the same way.
 			newShot.rigidbody.velocity = Vector3.right * 5f + (Vector3.right * UnityEngine.Random.value);
 			var posX = newShot.transform.position.x + 1.5f;
 			var localPos = newShot.transform.position;
 	    	localPos.x = posX;
 			newShot.transform.position = localPos;
 	    } else {
-			newShot.rigidbody.velocity = Vector3.left * 5f  + (Vector3.right * UnityEngine.Random.value);
+			newShot.rigidbody.velocity = Vector3.left * 5f  + (Vector3.left * UnityEngine.Random.value);
 			var posX = newShot.transform.position.x - 1.5f;
 			var localPos = newShot.transform.position;
 	    	localPos.x = posX;

@@ -26,7 +26,7 @@ public class GUIAnimate : MonoBehaviour {
 	}
 		 
 	public void OnEnable (){
-		
+		_timeAtLastFrame = Time.realtimeSinceStartup;
 	}
 	
 	// Update is called once per frame

@@ -67,6 +67,7 @@ public class PBMagnetFader : SceneBehaviour, IPBListener
 		// Each step chains a new coroutine instead of looping, and StopAllCoroutines still ends
 		// the whole chain.
 		if (keepGoing) StartCoroutine(Fade());
+		else SetValues(currentStrMult = Mathf.Clamp01(currentStrMult));
 		
 		yield break;
 	}

@@ -17,6 +17,7 @@ public class PBTriggerArea : BasicTriggerArea, ISceneBehaviour
 	}
 	
 	public override void Awake() {
+		base.Awake();
 		foreach(MonoBehaviour script in GetComponents<MonoBehaviour>()) 
 			if (script is IPBListener)
 				listeners.Add(script as IPBListener);

@@ -195,6 +195,7 @@ public class PlayerInputController  : MonoBehaviour {
 		bool blinkDown = false;
 		bool blinked = false;
 		bool suitDown = false;
+		bool wasNotPositiveBefore = wasNotPositive, wasNotNegativeBefore = wasNotNegative, couldSuit = canSuit;
 		if (!blocked) {
 			bool tempMoveRight = TeslagradInput.GetKey(InputType.MoveRight);
 			bool tempMoveLeft = TeslagradInput.GetKey(InputType.MoveLeft);
@@ -312,7 +313,7 @@ public class PlayerInputController  : MonoBehaviour {
 		
 		// Held charge and suit buttons count as activity only on the frame they are pressed, so
 		// holding them still lets the player be idle.
-		bool idle = !(moveLeft || moveRight || moveUp || moveDown || jump || (wasNotPositive && positive) || (wasNotNegative && negative) || (canSuit && suitDown) || blinked);
+		bool idle = !(moveLeft || moveRight || moveUp || moveDown || jump || (wasNotPositiveBefore && positive) || (wasNotNegativeBefore && negative) || (couldSuit && suitDown) || blinked);
 		// Watching begins 0.4 s after input goes idle, and only while AllowWatch has armed it.
 		if (idle && canWatch) {
 			watchStart = Mathf.Min(Time.time + 0.4f, watchStart);

@@ -11,11 +11,11 @@ public class PlayerWalkTrigger  : MonoBehaviour {
 	public bool trigger;
 
 	/// <summary>
-	/// Blocks the current player at start when one exists, whatever grabPlayerOnAwake is set to.
+	/// Blocks the current player at start when one exists and grabPlayerOnAwake is set.
 	/// </summary>
 	public void Start() {
 		var player = Player.player;
-		if (player) BlockPlayer(player);
+		if (player && grabPlayerOnAwake) BlockPlayer(player);
 	}
 	
 	public void OnTriggerEnter(Collider other) {

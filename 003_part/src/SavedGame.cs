@@ -39,10 +39,12 @@ public static class SavedGame
 	}
 
 	/// <summary>
-	/// Reads a slot without making it the one in play, as the slot page does.
+	/// Reads a saved slot without making it the one in play, as the slot page does; an empty slot
+	/// has nothing to read and calls nobody back.
 	/// </summary>
 	public static void LoadPassively(int slot, Action<SavedGameState> callback) {
-		callback(Read(slot));
+		if (!IsEmptySavedGame(slot))
+			callback(Read(slot));
 	}
 
 	public static bool IsEmptySavedGame(int slot) {

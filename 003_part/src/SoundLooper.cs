@@ -61,7 +61,7 @@ public class SoundLooper : MonoBehaviour, IPBListener
 		}
 
 		// Cache game settings
-		BindingFlags flags = BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly;
+		BindingFlags flags = BindingFlags.Public | BindingFlags.Instance;
 		if( !string.IsNullOrEmpty(register) )
 		{
 			// The register and sound are fields looked up by name on SoundConfig. An unknown

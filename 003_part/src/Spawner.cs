@@ -156,7 +156,7 @@ public class Spawner : SceneBehaviour
 			yield return null;
 		}
 		
-		while( unitsLeft != 0 )
+		while( unitsLeft > 0 )
 		{
 			NewTarget();
 			// Waits at least 0.1 s between spawns, even when waitSeconds is 0.

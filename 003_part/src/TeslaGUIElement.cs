@@ -284,12 +284,10 @@ public class TeslaGUIElement : MonoBehaviour
 
     public virtual float GetFlipInAnimLength()
     {
-        var result = 0;
+        var result = 0f;
         if (!noAnimations)
         {
-            // The clip length is cast to int, so a 0.8 second clip gives 0 and a 1.5 second clip
-            // gives 1. OnFlipIn returns the unrounded length.
-            result = (int)regularAnims[FlipInAnimation].length;
+            result = regularAnims[FlipInAnimation].length;
         }
 
         return result;

@@ -2136,7 +2136,7 @@ public class TeslaGUIManager : MonoBehaviour
 	public TeslaGUIElement GetElementWithIndex(int xIndex, int yIndex)
 	{
 		List<TeslaGUIElement> matches = new List<TeslaGUIElement>();
-		TeslaGUIElement[] array = allMenuElements;
+		TeslaGUIElement[] array = activeSelectionElements.ToArray();
 		foreach (TeslaGUIElement teslaGUIElement in array)
 		{
 			if (teslaGUIElement.xIndex == xIndex && teslaGUIElement.yIndex == yIndex)
@@ -2145,8 +2145,8 @@ public class TeslaGUIManager : MonoBehaviour
 			}
 		}
 		TeslaGUIElement[] array2 = matches.ToArray();
-		// The search scans all menu elements, not just the active page, so grid indexes must be
-		// unique across every page. Duplicates log errors and return the first match.
+		// Only the shown page's selectable elements are searched. Duplicates there log errors and
+		// return the first match.
 		if (array2.Length < 1)
 		{
 			return null;

@@ -25,7 +25,7 @@ public class VoltWalker : Monster, IBoxShaped, IVulnerable {
 					// (1,-0.5).
 					_verts = new Vector2[] { new Vector2(X - hw, Y - hh), new Vector2(X - hw, Y + hh), new Vector2(X + hw, Y + hh), new Vector2(X + hw, Y - hh) }; 
 				} else
-					_verts = new Vector2[] { new Vector2(-0.5f, -0.5f), new Vector2(-0.5f, -0.5f), new Vector2(-0.5f, -0.5f), new Vector2(-0.5f, -0.5f) };
+					_verts = new Vector2[] { new Vector2(-0.5f, -0.5f), new Vector2(-0.5f, 0.5f), new Vector2(0.5f, 0.5f), new Vector2(0.5f, -0.5f) };
 			}
 			return _verts;
 		}

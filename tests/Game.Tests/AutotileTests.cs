@@ -49,6 +49,8 @@ public class AutotileTests : World
 	public void StaffBeamOfEachChargeShowsThatChargesSetsAndStretchesToTheColliderAbove()
 	{
 		string[] colour = { "Red", "Blue", "Black" };
+		string[] pieces = { "Start", "Beam", "End", "EndSplash" };
+		string[] keys = { "StaffBeamStart", "StaffBeam", "StaffBeamEnd", "StaffBeamSplash" };
 		var wall = Box("Ceiling", new Vector3(0f, 5f, 0f));   // its underside at y = 4.5
 		for (int c = 0; c < 3; c++)
 		{
@@ -58,8 +60,6 @@ public class AutotileTests : World
 			Host.Step();
 
 			Transform parent = beam.transform.parent;
-			string[] pieces = { "Start", "Beam", "End", "EndSplash" };
-			string[] keys = { "StaffBeamStart", "StaffBeam", "StaffBeamEnd", "StaffBeamSplash" };
 			for (int p = 0; p < 4; p++)
 			{
 				var piece = parent.Find(pieces[p]).GetComponent<AutotileAnimation>();

@@ -15,7 +15,6 @@ public class MenuTests : World
 	public MenuTests()
 	{
 		Intro.used = true;             // the film was seen: the intro opens the menu at once
-		Scene.allScenes.Clear();       // a reset world's scenes never got OnDestroy
 		TeslaTowerMap.everShown = false;
 		playerPrefab = GameBuilders.BuildPlayerPrefab();
 		GameBuilders.BuildPopupPrefab();
@@ -61,6 +60,9 @@ public class MenuTests : World
 
 	static string[] Labels() { return Shown().Select(b => b.textContainer.text).ToArray(); }
 
+	/// <summary>
+	/// The key is held (2 frames unless told), let go, and the menu runs on (0.8 s).
+	/// </summary>
 	static void Key(KeyCode key, int held = 2)
 	{
 		Host.Press(key);
@@ -75,7 +77,10 @@ public class MenuTests : World
 		return M.menuCamera.WorldToScreenPoint(button.objectWithMainMesh.transform.position);
 	}
 
-	static void Click(string name)
+	/// <summary>
+	/// The mouse moves onto the button, presses and lets go; then the menu runs on (0.8 s).
+	/// </summary>
+	static void Click(string name, int after = 48)
 	{
 		var p = ScreenPoint(name);
 		Host.SetMouse(p);
@@ -83,7 +88,7 @@ public class MenuTests : World
 		Host.SetMouse(p, true);
 		Host.Step();
 		Host.SetMouse(p, false);
-		Host.Run(48);
+		Host.Run(after);
 	}
 
 	static void OpenMainMenu()
@@ -216,6 +221,7 @@ public class MenuTests : World
 		Host.Run(300);
 		Assert.False(M);
 		Assert.True(MenuPrefabLoader.loader.inGame);
+		Assert.True(GameObject.Find(LevelBuilders.FirstScene).GetComponent<Scene>());
 		Assert.True(Player.player);
 		Assert.True(Player.player.haveGlove);
 		Assert.Equal(LevelBuilders.HomeStop + 0.5f, Player.player.transform.position.x, 1);
@@ -249,21 +255,23 @@ public class MenuTests : World
 	[Fact]
 	public void AnOrbPickedUpShowsTheOrbPopup()
 	{
+		var at = new Vector3(LevelBuilders.HomeStop + 0.5f, 1f, 0f);
 		Host.RegisterLevel(LevelBuilders.FirstScene, () => {
 			LevelBuilders.BuildFirstScene(playerPrefab);
+			var camera = new GameObject("Main Camera");
+			camera.tag = "MainCamera";
+			camera.AddComponent<Camera>();
 			var orb = new GameObject("Orb");
-			orb.transform.position = new Vector3(LevelBuilders.HomeStop + 0.5f, 1f, 0f);
-			var box = orb.AddComponent<BoxCollider>();
-			box.isTrigger = true;
+			orb.transform.position = at;
+			orb.AddComponent<BoxCollider>().isTrigger = true;
 			orb.AddComponent<AudioSourcePool>();
 			orb.AddComponent<OrbController>().orb = Orb.StoryWar;
-			Object.Instantiate(playerPrefab, new Vector3(LevelBuilders.HomeStop + 0.5f, 0.7f, 0f), Quaternion.identity);
+			Object.Instantiate(playerPrefab, at, Quaternion.identity);
 		});
 		Host.LoadLevel(LevelBuilders.FirstScene);
 		Host.Run(60);
 		var popup = (OrbPopup)Object.FindObjectOfType(typeof(OrbPopup));
-		Assert.True(popup);
-		Assert.True(popup.element.GetComponent<GUITexture>().color.a > 0.2f);
+		Assert.InRange(popup.element.GetComponent<GUITexture>().color.a, 0.2f, 0.9f);   // fading in
 	}
 
 	// ---- the slips ----
@@ -272,13 +280,7 @@ public class MenuTests : World
 	public void InputStaysLockedWhileAPageFlipsIn()
 	{
 		OpenMainMenu();
-		var p = ScreenPoint("Options");
-		Host.SetMouse(p);
-		Host.Step();
-		Host.SetMouse(p, true);
-		Host.Step();
-		Host.SetMouse(p, false);
-		Host.Run(18);                 // 0.3 s into the options page's 0.5 s flip-in
+		Click("Options", 18);         // 0.3 s into the options page's 0.5 s flip-in
 		string before = Selected;
 		Key(KeyCode.DownArrow);
 		Assert.Equal(before, Selected);

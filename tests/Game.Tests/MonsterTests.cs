@@ -246,7 +246,7 @@ public class MonsterTests : World
 
 	/// Ground, nodes A - B - C linked both ways, a jump mark in B before a low wall, the grue in A
 	/// and the player in C; node D beyond C is linked to nothing.
-	internal static void Chase(out GameObject grue, out Player player)
+	static void Chase(out GameObject grue, out Player player)
 	{
 		MonsterNavigationNode.playerCurrentlyIn.Clear();
 		MonsterNavigationNode.playerFoundAt = string.Empty;

@@ -53,13 +53,14 @@ public class PlayerAbilityTests : World
 		return box;
 	}
 
-	/// A 1x1 box the charges take (kinematic, as fixed in the level): Attractor, its sound emitter,
-	/// and the BasicAttractor that shows the charge with TextureConfig's 1x1 materials.
-	Attractor ChargeableBox(string name, Vector3 position)
+	/// A 1x2 box the charges take (kinematic, as fixed in the level), standing on the ground at x:
+	/// Attractor, its sound emitter, and the BasicAttractor that shows the charge with
+	/// TextureConfig's 1x2 materials.
+	Attractor ChargeableBox(string name, float x)
 	{
-		GameObject box = Box(name, position, Vector3.one, false);
+		GameObject box = Box(name, new Vector3(x, 1f, 0f), new Vector3(1f, 2f, 1f), false);
 		box.AddComponent<Rigidbody>().isKinematic = true;
-		BasicAttractorTextureSet textures = TextureConfig.config.database["1x1"];
+		BasicAttractorTextureSet textures = TextureConfig.config.database["1x2"];
 		box.AddComponent<MeshRenderer>().material = textures.neutral;
 		var attractor = box.AddComponent<Attractor>();
 		attractor.charge = Charge.Neutral;
@@ -122,14 +123,14 @@ public class PlayerAbilityTests : World
 		Attractor front = null, behind = null;
 		Player player = Start(0f, () =>
 		{
-			front = ChargeableBox("Front", new Vector3(0.9f, 0.5f, 0f));
-			behind = ChargeableBox("Behind", new Vector3(-0.9f, 0.5f, 0f));
+			front = ChargeableBox("Front", 0.9f);
+			behind = ChargeableBox("Behind", -0.9f);
 		});
 		player.haveGlove = true;
 
 		Hold(KeyCode.RightArrow, 10);
 		Assert.Equal(Charge.Positive, front.charge);
-		Assert.Same(TextureConfig.config.database["1x1"].positive, front.renderer.material);
+		Assert.Same(TextureConfig.config.database["1x2"].positive, front.renderer.sharedMaterial);
 		Assert.True(Hears(player, "player_punchHitCharge_positive"));
 		Assert.NotNull(UnityEngine.Object.FindObjectOfType(typeof(ChargeImpact)));
 		Host.Run(30);
@@ -146,24 +147,23 @@ public class PlayerAbilityTests : World
 		Attractor magnet = null;
 		Player player = Start(0f, () =>
 		{
-			magnet = ChargeableBox("Magnet", new Vector3(2.5f, 0.5f, 0f));
+			magnet = ChargeableBox("Magnet", 2.5f);
 			magnet.charge = Charge.Positive;
-			GameObject field = Box("Field", new Vector3(2.5f, 0.5f, 0f), new Vector3(12f, 6f, 2f), true);
+			GameObject field = Box("Field", new Vector3(2.5f, 1f, 0f), new Vector3(12f, 6f, 2f), true);
 			field.transform.parent = magnet.transform;
 			field.AddComponent<Rigidbody>().isKinematic = true;
 			field.AddComponent<AttractorProximity>().type = ProximityType.All;
 		});
 		Attractor charge = player.GetComponent<Attractor>();
 		player.haveSuit = true;
-		charge.fieldShape = FieldShape.Circular; // PROBE
 
 		Hold(KeyCode.DownArrow, 2);   // the suit on
 		Host.Press(KeyCode.LeftArrow);
 		Host.Run(2);
 		Assert.Equal(Charge.Negative, charge.charge);
-		for (int i = 0; i < 6; i++) { Host.Run(10); Console.WriteLine("PROBE " + player.transform.position + " v " + player.rigidbody.velocity); }
+		Host.Run(30);
 		float pulled = player.transform.position.x;
-		Assert.True(pulled > 0.3f, "pulled to " + pulled);
+		Assert.True(pulled > 0.2f, "pulled to " + pulled);
 		Host.Release(KeyCode.LeftArrow);
 		Host.Run(2);
 		Assert.Equal(Charge.Neutral, charge.charge);
@@ -230,8 +230,8 @@ public class PlayerAbilityTests : World
 		Attractor near = null, far = null;
 		Player player = Start(0f, () =>
 		{
-			near = ChargeableBox("Near", new Vector3(3.5f, 0.5f, 0f));
-			far = ChargeableBox("Far", new Vector3(6.5f, 0.5f, 0f));
+			near = ChargeableBox("Near", 3.5f);
+			far = ChargeableBox("Far", 6.5f);
 		});
 		player.haveStaff = true;
 

@@ -128,7 +128,7 @@ public class SceneTests : World
 	/// Seen failing: the area's Awake skips base.Awake(), so it never finds its compound
 	/// (areaCompound stays null; calling FindCompound after the build makes this pass).
 	/// </summary>
-	[Fact(Skip = "SLIPS check PBTriggerArea.cs:19: Awake doesn't call base.Awake(), FindCompound never runs")]
+	[Fact]
 	public void APBTriggerAreaUnderACompoundAlsoFiresTheCompoundsListeners()
 	{
 		GameObject gate = null;

@@ -62,7 +62,7 @@ public class ToolJobTests : World
 		Assert.Equal(new Vector2(2f, 1.5f), Tiling(wide.rings[0]));
 	}
 
-	[Fact(Skip = "SLIPS FieldScale.cs:198: swirl Y proportional tiling compounds on every refresh")]
+	[Fact]
 	public void FieldScaleSwirlYTilingFollowsTheScaleOnEveryRefresh()
 	{
 		var material = new Material(Shader.Find("Particles/Additive"));
