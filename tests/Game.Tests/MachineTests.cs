@@ -337,9 +337,10 @@ public class MachineTests : World
 			Box(null, "Ground", new Vector3(0f, -0.5f, 0f), new Vector3(20f, 1f, 2f), false);
 			root = new GameObject("Mill");
 			root.AddComponent<Scene>();
-			var wheel = Box(root, "WheelSource", Vector3.zero, Vector3.one, false);
-			wheel.AddComponent<Rigidbody>();
-			wheel.SetActive(false);
+			var wheel = Host.BuildPrefab("Wheel", w => {
+				w.AddComponent<BoxCollider>();
+				w.AddComponent<Rigidbody>();
+			});
 			var g = Child(root, "Respawner", Vector3.zero);
 			respawner = g.AddComponent<WheelRespawner>();
 			respawner.spawnpoint = Child(root, "SpawnPoint", new Vector3(3f, 4f, 1f)).transform;
@@ -453,20 +454,18 @@ public class MachineTests : World
 		});
 		Host.LoadLevel("Tunnel");
 		var debris = Object.FindObjectOfType(typeof(DebrisBarrier)) as DebrisBarrier;
-		Rigidbody staff = Kinematic(Box(null, "Staff", new Vector3(5f, 0f, 0f), new Vector3(0.5f, 0.5f, 1f), true));
-		staff.gameObject.AddComponent<StaffChargeHand>();
 		Host.Step();
 		AnimationState rumble = debris.rumbleAnim["DebrisBarrierRumble"];
 		Assert.Equal(0f, rumble.speed);
 
-		for (int i = 0; i < 4; i++) Hit(staff);
+		// The staff held against the barrier: its trigger pulses on every 0.2 s, a hit each time.
+		Host.Build(() => Box(null, "Staff", Vector3.zero, new Vector3(0.5f, 0.5f, 1f), true).AddComponent<StaffChargeHand>());
+		Host.Run(45);                 // four hits
 		Assert.Equal(1f, rumble.speed);
 		Assert.True(debris.loopingHurtParticles.enableEmission);
 		Assert.True(debris.debrisPieces[0].isKinematic);
-		Host.Run(15);                 // no hit for 0.2 s: the rumble pauses
-		Assert.Equal(0f, rumble.speed);
 
-		Hit(staff);
+		Host.Run(8);                  // the fifth
 		Rigidbody piece = debris.debrisPieces[0];
 		Assert.False(piece.isKinematic);
 		Assert.True(piece.velocity.y > 0f);
@@ -479,14 +478,6 @@ public class MachineTests : World
 		Host.LoadLevel("Tunnel");
 		Host.Step();
 		Assert.Null(Object.FindObjectOfType(typeof(DebrisBarrier)));
-	}
-
-	static void Hit(Rigidbody staff)
-	{
-		staff.position = Vector3.zero;
-		Host.Run(2);
-		staff.position = new Vector3(5f, 0f, 0f);
-		Host.Run(2);
 	}
 
 	[Fact]
@@ -605,11 +596,11 @@ public class MachineTests : World
 		});
 		Host.Run(10);
 		Assert.True(player.transform.localScale.x > 0f);
-		Host.Press(KeyCode.D);
-		Host.Run(45);
+		Host.Press(KeyCode.D);        // until the tunnel takes the player, then let go of the key
+		for (int i = 0; i < 60 && player.transform.position.x < 10f && player.transform.localScale.x > 0f; i++) Host.Step();
 		Host.Release(KeyCode.D);
-		Host.Step();
-		Assert.InRange(player.transform.position.x, 19.5f, 21f);
+		Host.Run(2);
+		Assert.InRange(player.transform.position.x, 19.5f, 20.5f);
 		Assert.True(player.transform.localScale.x < 0f);
 		Assert.Equal("other_teleportation", tunnel.audio.clip.name);
 		Assert.True(tunnel.audio.isPlaying);

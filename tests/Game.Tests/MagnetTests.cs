@@ -201,11 +201,14 @@ public class MagnetTests : World
 		Assert.True(loop.isPlaying);
 		Assert.Equal(1f, loop.pitch, 3);
 
+		float held = loop.volume;
+
 		box.SetCharge(Charge.Neutral);
-		Host.Run(3);
+		Host.Run(12);
 		Assert.NotNull(Playing(box, "box_looseSmallCharge_positive"));
 		Assert.True(loop.isPlaying);   // fading
-		Host.Run(150);
+		Assert.True(loop.volume < held);
+		Host.Run(140);
 		Assert.Null(Playing(box, "box_maintainSmallCharge_positive"));
 	}
 

@@ -29,9 +29,8 @@ public class PlayerAbilityTests : World
 			GameObject area = Box("SceneArea", new Vector3(0f, 5f, 0f), new Vector3(40f, 12f, 2f), true);
 			area.layer = 2;
 			area.AddComponent<SceneArea>();
-			var camera = new GameObject("Main Camera");
+			GameObject camera = Child("Main Camera", new Vector3(0f, 2f, -25f), null);
 			camera.tag = "MainCamera";
-			camera.transform.position = new Vector3(0f, 2f, -25f);
 			camera.AddComponent<Camera>();
 			Box("Ground", new Vector3(0f, -0.5f, 0f), new Vector3(40f, 1f, 1f), false);
 			if (build != null) build();
@@ -42,11 +41,17 @@ public class PlayerAbilityTests : World
 		return player;
 	}
 
-	GameObject Box(string name, Vector3 position, Vector3 size, bool trigger)
+	GameObject Child(string name, Vector3 position, Transform parent)
 	{
-		var box = new GameObject(name);
-		box.transform.parent = root.transform;
-		box.transform.position = position;
+		var child = new GameObject(name);
+		child.transform.parent = parent;
+		child.transform.position = position;
+		return child;
+	}
+
+	GameObject Box(string name, Vector3 position, Vector3 size, bool trigger, Transform parent = null)
+	{
+		GameObject box = Child(name, position, parent ?? root.transform);
 		var collider = box.AddComponent<BoxCollider>();
 		collider.size = size;
 		collider.isTrigger = trigger;
@@ -149,8 +154,7 @@ public class PlayerAbilityTests : World
 		{
 			magnet = ChargeableBox("Magnet", 2.5f);
 			magnet.charge = Charge.Positive;
-			GameObject field = Box("Field", new Vector3(2.5f, 1f, 0f), new Vector3(12f, 6f, 2f), true);
-			field.transform.parent = magnet.transform;
+			GameObject field = Box("Field", new Vector3(2.5f, 1f, 0f), new Vector3(12f, 6f, 2f), true, magnet.transform);
 			field.AddComponent<Rigidbody>().isKinematic = true;
 			field.AddComponent<AttractorProximity>().type = ProximityType.All;
 		});
@@ -192,13 +196,11 @@ public class PlayerAbilityTests : World
 			var flower = flowerObject.AddComponent<Flower>();
 			flower.deliverCharge = Charge.Negative;
 			flower.playerChargeDuration = 2f;
-			var overlay = new GameObject("DeliverOverlay");
-			overlay.transform.parent = flowerObject.transform;
+			GameObject overlay = Child("DeliverOverlay", flowerObject.transform.position, flowerObject.transform);
 			flower.deliverOverlaySprite = overlay.AddComponent<exSprite>();
 			flower.deliverOverlay = overlay.AddComponent<exSpriteAnimation>();
 			flower.deliverOverlay.animations.Add(SpriteClip("deliver_overlay", 0.5f, WrapMode.Once, null));
-			var idle = new GameObject("IdleOverlay");
-			idle.transform.parent = flowerObject.transform;
+			GameObject idle = Child("IdleOverlay", flowerObject.transform.position, flowerObject.transform);
 			idle.AddComponent<exSprite>();
 			flower.idleOverlay = idle.AddComponent<exSpriteAnimation>();
 			flower.idleOverlay.animations.Add(SpriteClip("idle_overlay", 1f, WrapMode.Loop, null));

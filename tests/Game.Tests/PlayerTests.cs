@@ -32,11 +32,17 @@ public class PlayerTests : World
 		return player;
 	}
 
-	GameObject Box(string name, Vector3 position, Vector3 size, bool trigger)
+	GameObject Child(string name, Vector3 position, Transform parent)
 	{
-		var box = new GameObject(name);
-		box.transform.parent = root.transform;
-		box.transform.position = position;
+		var child = new GameObject(name);
+		child.transform.parent = parent;
+		child.transform.position = position;
+		return child;
+	}
+
+	GameObject Box(string name, Vector3 position, Vector3 size, bool trigger, Transform parent = null)
+	{
+		GameObject box = Child(name, position, parent ?? root.transform);
 		var collider = box.AddComponent<BoxCollider>();
 		collider.size = size;
 		collider.isTrigger = trigger;
@@ -102,11 +108,8 @@ public class PlayerTests : World
 		Player player = Start(0f, () =>
 		{
 			GameObject block = Box("Block", new Vector3(4f, 1.25f, 0f), new Vector3(2f, 2.5f, 1f), false);
-			var ledge = new GameObject("Ledge");
-			ledge.transform.parent = block.transform;
-			ledge.transform.position = new Vector3(3f, 2.5f, 0f);
+			GameObject ledge = Box("Ledge", new Vector3(3f, 2.5f, 0f), Vector3.one, true, block.transform);
 			ledge.transform.localScale = new Vector3(0.15f, 0.12f, 1f);
-			ledge.AddComponent<BoxCollider>().isTrigger = true;
 			ledge.AddComponent<Ledge>();
 		});
 
@@ -136,24 +139,18 @@ public class PlayerTests : World
 		Transform camera = null;
 		Player player = Start(0f, () =>
 		{
-			var cameraObject = new GameObject("Main Camera");
+			GameObject cameraObject = Child("Main Camera", new Vector3(-30f, 10f, -25f), null);
 			cameraObject.tag = "MainCamera";
-			cameraObject.transform.position = new Vector3(-30f, 10f, -25f);
 			cameraObject.AddComponent<Camera>();
 			cameraObject.AddComponent<Animation>();
 			cameraObject.AddComponent<CameraController>().fixedPosTransition = AnimationCurve.EaseInOut(0f, 0f, 1f, 1f);
 			camera = cameraObject.transform;
 
-			GameObject railObject = Box("CameraRail", Vector3.zero, Vector3.zero, true);
-			UnityEngine.Object.Destroy(railObject.GetComponent<BoxCollider>());
-			railObject.AddComponent<CameraRail>().targetCameraDepth = 25f;
-			GameObject playerArea = Box("CameraPlayerArea", Vector3.zero, new Vector3(40f, 10f, 2f), true);
-			playerArea.transform.parent = railObject.transform;
-			playerArea.AddComponent<CameraPlayerArea>();
+			Transform rail = Child("CameraRail", Vector3.zero, root.transform).transform;
+			rail.gameObject.AddComponent<CameraRail>().targetCameraDepth = 25f;
+			Box("CameraPlayerArea", Vector3.zero, new Vector3(40f, 10f, 2f), true, rail).AddComponent<CameraPlayerArea>();
 			// The camera's centre may go from x -10 to 2 and y 0 to 4.
-			GameObject cameraArea = Box("CameraArea", new Vector3(-4f, 2f, 0f), new Vector3(12f, 4f, 1f), true);
-			cameraArea.transform.parent = railObject.transform;
-			cameraArea.AddComponent<CameraArea>();
+			Box("CameraArea", new Vector3(-4f, 2f, 0f), new Vector3(12f, 4f, 1f), true, rail).AddComponent<CameraArea>();
 		});
 		Assert.Equal(new Vector3(0f, 1.7f, -25f), camera.position);   // on the player, a little above
 

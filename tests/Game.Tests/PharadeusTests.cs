@@ -1,0 +1,305 @@
+using UnityEngine;
+using Xunit;
+
+/// Issue 17: the caged bird's fight as its scene holds it: the start trigger, the lid, the bird
+/// with its animated body, wings and heart, its egg, a wall only an egg breaks, the gates.
+public class PharadeusTests : World
+{
+	const string SceneName = "007TrialRun";
+
+	GameObject root;
+	Pharadeus bird;
+	Animation body;
+	Animation entryGate;
+	GameObject lid;
+	PharadeusDestructibleFromEgg wall;
+	GameObject heart;
+
+	public PharadeusTests()
+	{
+		SoundConfig.config.bosses = new Bosses { faradeus = new FaradeusSounds() };
+		SoundConfig.config.egg = new FaradeusEggSounds();
+	}
+
+	/// The scene: ground; the bird at x 0 with its heart low at (0, 1.5) and its egg spawn at
+	/// (-1, 1); the egg wall at x 2.5; the start trigger at x 8 and the lid's trigger at x 10;
+	/// the gates out at x -12 and 12. Then the player at x 13, settled.
+	Player Start()
+	{
+		GameBuilders.BuildPlayerPrefab();
+		GameBuilders.BuildPopupPrefab();
+		GameObject egg = EggPrefab();
+		TeslagradInput.ChangeControllerSetTo(ControllerSet.Standard);
+		Host.RegisterLevel(SceneName, () =>
+		{
+			root = new GameObject(SceneName);
+			root.AddComponent<Scene>();
+			Box("Ground", root.transform, new Vector3(0f, -0.5f, 0f), new Vector3(40f, 1f, 1f), false);
+			entryGate = Gate("EntryGate", -12f, "PharadeusEntryOpen", "PharadeusEntryClose");
+			Animation exitGate = Gate("ExitGate", 12f, "PharadeusExitGateOpen", "PharadeusExitGateClose");
+			BuildBird(egg.GetComponent<PharadeusEgg>());
+			bird.entryGate = entryGate;
+			bird.exitGate = exitGate;
+
+			lid = Box("CloseLid", root.transform, new Vector3(10f, 1f, 0f), new Vector3(1f, 4f, 2f), true);
+			var close = lid.AddComponent<PharadeusCloseLid>();
+			close.entryGate = entryGate.gameObject;
+			close.exitGate = exitGate.gameObject;
+			Box("StartPharadeus", root.transform, new Vector3(8f, 1f, 0f), new Vector3(1f, 4f, 2f), true)
+				.AddComponent<StartPharadeus>().boss = bird;
+
+			GameObject w = Box("EggWall", root.transform, new Vector3(2.5f, 2f, 0f), new Vector3(1f, 4f, 1f), false);
+			wall = w.AddComponent<PharadeusDestructibleFromEgg>();
+			wall.debrisPieces = new[] { Debris(w, 1f), Debris(w, 3f) };
+		});
+		Host.LoadLevel(SceneName);
+		// Start and lid triggers are armed again by a scene exit (their flags outlive a world).
+		root.GetComponent<Scene>().TurnOn();
+		root.GetComponent<Scene>().TurnOff(false);
+		var player = (Player)Object.Instantiate(GameConfig.config.player, new Vector3(13f, 0.7f, 0f), Quaternion.identity);
+		Host.Run(30);
+		return player;
+	}
+
+	void BuildBird(PharadeusEgg eggPrefab)
+	{
+		GameObject g = new GameObject("Pharadeus");
+		g.transform.parent = root.transform;
+		g.transform.position = new Vector3(0f, 4f, 0f);
+		g.AddComponent<AudioSourcePool>();
+		bird = g.AddComponent<Pharadeus>();
+
+		GameObject main = Child(g, "MainBody", Vector3.zero);
+		body = main.AddComponent<Animation>();
+		Clip(body, "PreAwake", 1f, WrapMode.Loop);
+		Clip(body, "Awake", 1f, WrapMode.Once);
+		Clip(body, "Idle", 1f, WrapMode.Loop);
+		Clip(body, "Layegg", 1f, WrapMode.Once, "SpawnEgg", 0.5f);
+		Clip(body, "Lightningstrike", 1f, WrapMode.Once);
+		Clip(body, "Attack_Crashland", 1f, WrapMode.Once);
+		Clip(body, "Beam", 1f, WrapMode.Once);
+		Clip(body, "Pain", 0.5f, WrapMode.Once);
+		Clip(body, "Death", 1f, WrapMode.Once);
+		Clip(body, "PostDeath", 1f, WrapMode.Loop);
+		main.AddComponent<PharadeusMainBodyScriptLink>().bird = bird;
+		bird.mainBody = body;
+
+		GameObject wingObject = Child(g, "Wings", Vector3.zero);
+		var wings = wingObject.AddComponent<PharadeusWingController>();
+		wings.wingFrontFRight = Wing(wingObject, "Front");
+		wings.wingBackFRight = Wing(wingObject, "Back");
+		wings.wingFrontFLeft = Wing(wingObject, "Front");
+		wings.wingBackFLeft = Wing(wingObject, "Back");
+		wings.clawKillLeft = Child(wingObject, "ClawLeft", Vector3.zero);
+		wings.clawKillRight = Child(wingObject, "ClawRight", Vector3.zero);
+		bird.wings = wings;
+
+		heart = Box("Heart", g.transform, new Vector3(0f, 1.5f, 0f), Vector3.one, true);
+		heart.AddComponent<MeshRenderer>().material = new Material(Shader.Find("Transparent/Diffuse"));
+		bird.heartGlow = new[] { heart.AddComponent<PharadeusPingPongFade>() };
+		heart.AddComponent<PharadeusHeart>().boss = bird;
+
+		bird.lightning = Child(g, "Lightning", Vector3.zero);
+		bird.eggPrefab = eggPrefab;
+		bird.eggSpawn = Child(g, "EggSpawn", new Vector3(-1f, -3f, 0f)).transform;
+	}
+
+	/// The egg: body and rigidbody, its animated shell, the blast zone (off until it explodes;
+	/// it breaks egg walls), the blast's sprite and particles.
+	static GameObject EggPrefab()
+	{
+		return Host.BuildPrefab("PharadeusEgg", g =>
+		{
+			g.AddComponent<SphereCollider>().radius = 0.4f;
+			g.AddComponent<Rigidbody>().constraints = RigidbodyConstraints.FreezeRotation | RigidbodyConstraints.FreezePositionZ;
+			g.AddComponent<AudioSourcePool>();
+			var egg = g.AddComponent<PharadeusEgg>();
+			egg.mainEggBody = Child(g, "Shell", Vector3.zero);
+			egg.mainEggAnimation = egg.mainEggBody.AddComponent<Animation>();
+			Clip(egg.mainEggAnimation, "Open", 0.5f, WrapMode.Once);
+			Clip(egg.mainEggAnimation, "RunCycle", 0.5f, WrapMode.Loop);
+			Clip(egg.mainEggAnimation, "Explode", 1.3f, WrapMode.Once);
+
+			egg.explodeZone = Child(g, "ExplodeZone", Vector3.zero);
+			var zone = egg.explodeZone.AddComponent<SphereCollider>();
+			zone.isTrigger = true;
+			zone.enabled = false;
+			var kill = egg.explodeZone.AddComponent<KillZone>();
+			kill.usesAudioSources = false;
+			kill.triggingTypes.Add("PharadeusDestructibleFromEgg");
+
+			GameObject blast = Child(g, "Blast", Vector3.zero);
+			egg.explodeAnimParent = blast.transform;
+			var particles = blast.AddComponent<ParticleSystem>();
+			particles.playOnAwake = false;
+			particles.loop = false;
+			particles.duration = 1f;
+			egg.explodeParticles = particles;
+			GameObject sprite = Child(blast, "BlastSprite", Vector3.zero);
+			sprite.AddComponent<MeshRenderer>().enabled = false;
+			sprite.AddComponent<exSprite>().enabled = false;
+			var anim = sprite.AddComponent<exSpriteAnimation>();
+			anim.playAutomatically = false;
+			anim.defaultAnimation = SpriteClip("Blast", WrapMode.Once);
+			anim.animations.Add(anim.defaultAnimation);
+			egg.explodeAnimForward = anim;
+		});
+	}
+
+	static exSpriteAnimation Wing(GameObject parent, string side)
+	{
+		GameObject g = Child(parent, side + "Wing", Vector3.zero);
+		g.AddComponent<exSprite>();
+		var anim = g.AddComponent<exSpriteAnimation>();
+		anim.playAutomatically = false;
+		foreach (string move in new[] { "PreAwake", "Awake", "Idle", "Lightningstrike", "Attack_Crashland", "Layegg", "Death", "PostDeath" })
+			anim.animations.Add(SpriteClip(side + "_Wing_" + move, move == "Idle" || move.StartsWith("P") ? WrapMode.Loop : WrapMode.Once));
+		return anim;
+	}
+
+	static exSpriteAnimClip SpriteClip(string name, WrapMode mode)
+	{
+		var clip = new exSpriteAnimClip();
+		clip.name = name;
+		clip.wrapMode = mode;
+		clip.AddFrame(null, 0, 0.5f);
+		return clip;
+	}
+
+	Animation Gate(string name, float x, params string[] clips)
+	{
+		var gate = Child(root, name, new Vector3(x, 2f, 0f)).AddComponent<Animation>();
+		foreach (string clip in clips)
+			Clip(gate, clip, 1f, WrapMode.Once);
+		return gate;
+	}
+
+	static Rigidbody Debris(GameObject wall, float y)
+	{
+		GameObject piece = Child(wall, "Debris", Vector3.zero);
+		piece.transform.position = new Vector3(2.5f, y, 0f);
+		return piece.AddComponent<Rigidbody>();
+	}
+
+	static void Clip(Animation animation, string name, float length, WrapMode mode, string evt = null, float at = 0f)
+	{
+		var clip = new AnimationClip(name, length);
+		clip.wrapMode = mode;
+		if (evt != null)
+			clip.AddEvent(new AnimationEvent { functionName = evt, time = at });
+		animation.AddClip(clip, name);
+	}
+
+	static GameObject Child(GameObject parent, string name, Vector3 localPosition)
+	{
+		var child = new GameObject(name);
+		child.transform.parent = parent.transform;
+		child.transform.localPosition = localPosition;
+		return child;
+	}
+
+	static GameObject Box(string name, Transform parent, Vector3 position, Vector3 size, bool trigger)
+	{
+		var box = new GameObject(name);
+		box.transform.parent = parent;
+		box.transform.position = position;
+		var collider = box.AddComponent<BoxCollider>();
+		collider.size = size;
+		collider.isTrigger = trigger;
+		return box;
+	}
+
+	/// A charged hand of the given kind at the heart for a few frames, taken away again.
+	void HitTheHeart<T>(Charge charge) where T : MonoBehaviour
+	{
+		var hand = new GameObject("Hand");
+		hand.transform.position = heart.transform.position;
+		hand.AddComponent<BoxCollider>().size = new Vector3(0.3f, 0.3f, 1f);
+		T component = hand.AddComponent<T>();
+		if (component is ChargeHand)
+			(component as ChargeHand).charge = charge;
+		else
+			(component as StaffChargeHand).charge = charge;
+		Host.Run(3);
+		Object.Destroy(hand);
+		Host.Step();
+	}
+
+	static void Hold(KeyCode key, int frames)
+	{
+		Host.Press(key);
+		Host.Run(frames);
+		Host.Release(key);
+	}
+
+	[Fact]
+	public void TouchingTheStartWakesTheBirdBehindAClosedLidItsEggChasesThePlayerAndBreaksTheWall()
+	{
+		Player player = Start();
+		Assert.True(body.IsPlaying("PreAwake"));
+
+		Hold(KeyCode.A, 80);   // past the lid's trigger, onto the start
+		Assert.InRange(player.transform.position.x, 7f, 8.4f);
+		Assert.True(entryGate.IsPlaying("PharadeusEntryClose"));
+		Assert.True(body.IsPlaying("Awake"));
+
+		// Awake, a pause, then the egg: laid under the bird, it opens and runs at the player.
+		Host.Run(60 + 90 + 35);
+		PharadeusEgg egg = Object.FindObjectOfType(typeof(PharadeusEgg)) as PharadeusEgg;
+		Assert.NotNull(egg);
+		Assert.Same(root.transform, egg.transform.parent);
+		float laidAt = egg.transform.position.x;
+		Host.Run(80);
+		Assert.True(egg.transform.position.x > laidAt + 0.5f, "ran right, at the player");
+		Assert.True(egg.transform.position.x < 2f, "the wall holds it");
+		Assert.True(wall.collider.enabled);
+
+		Host.Run(130);  // its time is up: it explodes against the wall, which falls
+		Assert.False(wall.collider.enabled);
+		Assert.False(wall.debrisPieces[0].isKinematic);
+		Assert.True(Player.player);
+		Host.Run(150);
+		Assert.False(egg);
+		Assert.False(wall.debrisPieces[0].gameObject.activeSelf);
+	}
+
+	[Fact]
+	public void ChargedHitsOnTheGlowingHeartHurtTheBirdTillItDiesAndTheDefeatLeavesTheLidOpenNextTime()
+	{
+		Player player = Start();
+		Hold(KeyCode.A, 80);
+		HitTheHeart<StaffChargeHand>(Charge.Positive);   // still waking: the heart is dark
+		Assert.Equal(3, bird.livesLeft);
+		Host.Run(60);
+
+		HitTheHeart<StaffChargeHand>(Charge.Neutral);    // no charge, no harm
+		Assert.Equal(3, bird.livesLeft);
+		HitTheHeart<StaffChargeHand>(Charge.Positive);
+		Assert.Equal(2, bird.livesLeft);
+		Assert.True(body.IsPlaying("Pain"));
+		Host.Run(30);
+		HitTheHeart<ForwardHand>(Charge.Negative);
+		Assert.Equal(1, bird.livesLeft);
+		Host.Run(30);
+		HitTheHeart<ForwardHand>(Charge.Positive);
+		Assert.Equal(0, bird.livesLeft);
+		Assert.True(body.IsPlaying("Death"));
+		Boss defeated = 0;
+		SavedGame.Load(s => defeated = s.defeatedBosses);
+		Assert.Equal(Boss.Faradeus, defeated & Boss.Faradeus);
+		Host.Run(65);   // dead: the gates open
+		Assert.True(body.IsPlaying("PostDeath"));
+		Assert.True(entryGate.IsPlaying("PharadeusEntryOpen"));
+
+		// The next load shows it dead; the lid is gone and closes nothing, the start starts nothing.
+		Host.LoadLevel(SceneName);
+		Host.Run(2);
+		Assert.True(body.IsPlaying("PostDeath"));
+		Assert.False(lid.activeInHierarchy);
+		player = (Player)Object.Instantiate(GameConfig.config.player, new Vector3(13f, 0.7f, 0f), Quaternion.identity);
+		Host.Run(30);
+		Hold(KeyCode.A, 80);
+		Assert.False(entryGate.IsPlaying("PharadeusEntryClose"));
+		Assert.True(body.IsPlaying("PostDeath"));
+	}
+}
