@@ -202,7 +202,7 @@ public class OrbFernusNikolasTests : World
 			SpriteClip("idle_JuryRigging", 1f, WrapMode.Loop), SpriteClip("idle_JuryRigging_Tween", 0.5f, WrapMode.Once));
 
 		nikolas.breakTile = Child(root, "BreakTile", new Vector3(0f, -5f, 0f));
-		nikolas.entryDoor = Animated(root, "EntryDoor", 0.5f, "DoorCloseRight", "DoorReset", "DoorOpenRight");
+		nikolas.entryDoor = Animated(root, "EntryDoor", 3f, "DoorCloseRight", "DoorReset", "DoorOpenRight");
 		nikolas.exitDoor = Animated(root, "ExitDoor", 0.5f, "DoorCloseLeft");
 		nikolas.gunLocker = Animated(root, "GunLocker", 0.5f, "open");
 		nikolas.gateButtonLeft = Button("GateButtonLeft", -15f);
@@ -278,7 +278,7 @@ public class OrbFernusNikolasTests : World
 		Assert.NotNull(GameObject.Find("NikolasChaseMode(Clone)"));
 		Assert.True(nikolas.entryDoor.IsPlaying("DoorCloseRight"));
 
-		Hold(KeyCode.A, 30);   // into the arena: the chase ends, he picks up his gun and shoots red
+		Hold(KeyCode.A, 45);   // into the arena: the chase ends, he picks up his gun and shoots red
 		Assert.InRange(player.transform.position.x, 3f, 6f);
 		ReturnTheNextShot();
 		Assert.Equal(Nikolas.Stage.one, nikolas.stageState);
