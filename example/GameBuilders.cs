@@ -18,6 +18,7 @@ public static class GameBuilders
 	public static GameObject BuildPlayerPrefab()
 	{
 		return Host.BuildPrefab("Player", go => {
+			go.layer = 8;   // outside the staff's ray mask (layers 0, 9 and 12), children too
 			var box = go.AddComponent<BoxCollider>();
 			box.size = new Vector3(0.7f, 1.4f, 1f);
 			var body = go.AddComponent<Rigidbody>();
@@ -25,7 +26,7 @@ public static class GameBuilders
 			var attractor = go.AddComponent<Attractor>();
 			attractor.charge = Charge.Neutral;
 			attractor.chargeable = false;
-			attractor.fieldShape = FieldShape.Square;
+			attractor.fieldShape = FieldShape.Circular;
 			attractor.strength = 1f;
 			attractor.visualAffectiveness = 1f;
 			attractor.ignoreSceneState = true;
@@ -183,6 +184,7 @@ public static class GameBuilders
 	static GameObject PlayerChild(GameObject parent, string name, Vector3 localPosition)
 	{
 		var child = new GameObject(name);
+		child.layer = parent.layer;
 		child.transform.parent = parent.transform;
 		child.transform.localPosition = localPosition;
 		return child;

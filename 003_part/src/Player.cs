@@ -879,10 +879,12 @@ public class Player : MonoBehaviour, IPlayerInputResponder, IContactAware, IVuln
 		return localTransform.position + new Vector3(0f, 0.3f, 0f);
 	}
 
+	/// <summary>
+	/// The staff casts its beam straight up, or down while down is held: StaffBeam spreads its side
+	/// rays along x, across a vertical beam.
+	/// </summary>
 	Vector3 StaffDirection () {
-		if (input.moveUp) return Vector3.up;
-		if (input.moveDown) return Vector3.down;
-		return new Vector3(Facing(), 0f, 0f);
+		return input.moveDown ? Vector3.down : Vector3.up;
 	}
 
 	/// <summary>
@@ -891,6 +893,7 @@ public class Player : MonoBehaviour, IPlayerInputResponder, IContactAware, IVuln
 	/// </summary>
 	void StartStaff () {
 		var handObject = new GameObject("StaffChargeHand", typeof(BoxCollider));
+		handObject.layer = 2;
 		staffHand = handObject.AddComponent<StaffChargeHand>();
 		staffHand.charge = staffCharge;
 		Vector3 direction = StaffDirection();

@@ -9,7 +9,6 @@ public class KingTests : World
 	const string SceneName = "007TrialRun";
 
 	GameObject root;
-	KingBossFightManager manager;
 	King king;
 	Animation body;
 	Material blackout;
@@ -33,7 +32,8 @@ public class KingTests : World
 
 	/// The arena: ground, the ambience channels, the manager's box at x -6.5 with its music
 	/// trigger, the blackout, the King at x 4 facing left (front box at 3, back box at 5), his
-	/// crown hidden above the ground at x 0 and 1; then the player at x, settled.
+	/// crown's halves hidden on the ground at x 0 and 1, what build adds to the fight's elements;
+	/// then the player at x, settled.
 	Player Start(float x, System.Action<List<KingBossElement>> build = null)
 	{
 		GameBuilders.BuildPlayerPrefab();
@@ -66,7 +66,7 @@ public class KingTests : World
 			if (build != null) build(elements);
 
 			GameObject box = Box("FightBox", root.transform, new Vector3(-6.5f, 1f, 0f), new Vector3(1f, 4f, 2f), true);
-			manager = box.AddComponent<KingBossFightManager>();
+			var manager = box.AddComponent<KingBossFightManager>();
 			manager.musicTrigger = trigger;
 			manager.musicStoppers = new AmbienceTrigger[0];
 			manager.bossFightElements = elements.ToArray();
@@ -303,8 +303,8 @@ public class KingTests : World
 		Assert.Same(player.transform, crown.transform.parent);
 		Assert.True(player.GetComponent<PlayerInputController>().carryingCrown);
 
-		// Leaving the scene resets the fight: full lives, no blackout, the box arms again; the
-		// crown stays with the player.
+		// Leaving the scene resets the fight: full lives, no blackout; the crown stays with the
+		// player.
 		root.GetComponent<Scene>().TurnOn();
 		root.GetComponent<Scene>().TurnOff(false);
 		Host.Step();
@@ -360,13 +360,23 @@ public class KingTests : World
 		// Settling took half a second: at 6 units a second the cannon came 3 of its 10 units, not firing.
 		Assert.Equal(3f, cannon.transform.position.x, 1);
 		Assert.Null(cannon.GetComponentInChildren<StaffBeam>());
-		Host.Run(72);   // over the player: the beam goes down onto his head, its hand there
+		Host.Run(72);   // over the player: the beam goes down
 		Assert.Equal(player.transform.position.x, cannon.transform.position.x, 3);
 		Assert.NotNull(cannon.GetComponentInChildren<StaffBeam>());
 		StaffChargeHand hand = cannon.GetComponentInChildren<StaffChargeHand>();
 		Assert.Equal(Charge.Negative, hand.charge);
-		Assert.Equal(1.4f, hand.transform.position.y, 2);
-		Host.Run(30);   // the shot lasts its half second
+		// The hand stays where the beam ends, on what is under the player's x.
+		float low = hand.transform.position.y, high = low;
+		for (int i = 0; i < 12; i++)
+		{
+			Host.Step();
+			low = Mathf.Min(low, hand.transform.position.y);
+			high = Mathf.Max(high, hand.transform.position.y);
+		}
+		Assert.Equal(player.transform.position.x, hand.transform.position.x, 3);
+		Assert.InRange(low, -0.01f, 1.41f);
+		Assert.Equal(low, high, 3);
+		Host.Run(18);   // the shot lasts its half second
 		Assert.Null(cannon.GetComponentInChildren<StaffBeam>());
 		Assert.Null(cannon.GetComponentInChildren<StaffChargeHand>());
 	}

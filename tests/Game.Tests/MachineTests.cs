@@ -195,7 +195,7 @@ public class MachineTests : World
 	}
 
 	[Fact]
-	public void HoldingTheKeyMovesACurvePlatformToTheNextTargetWhereItStops()
+	public void HoldingTheKeyMovesACurvePlatformAlongTheCurveToTheNextTargetAndNoFurtherThanTheLast()
 	{
 		Transform platform = null;
 		Host.Build(() => {
@@ -205,23 +205,20 @@ public class MachineTests : World
 			move.increaseIndexMovementKey = InputType.MoveRight;
 			move.decreaseIndexMovementKey = InputType.MoveLeft;
 			move.movementCurve = AnimationCurve.Linear(0f, 0f, 1f, 1f);
-			move.targets = new CurveMovement.MovementTarget[3];
-			for (int i = 0; i < 3; i++)
+			move.targets = new CurveMovement.MovementTarget[2];
+			for (int i = 0; i < 2; i++)
 				move.targets[i] = new CurveMovement.MovementTarget { index = i, target = Child(null, "T" + i, new Vector3(4f * i, 0f, 0f)).transform };
 		});
 		Host.Press(KeyCode.D);
-		Host.Run(3);
-		Host.Release(KeyCode.D);
-		Host.Run(30);
+		Host.Run(33);
 		Assert.InRange(platform.position.x, 1.7f, 2.4f);   // half way after half the curve
-		Host.Run(40);
-		Assert.Equal(4f, platform.position.x);
-		Host.Run(30);
+		Host.Run(60);                 // held on at the last target: it stays there
+		Host.Release(KeyCode.D);
 		Assert.Equal(4f, platform.position.x);
 
 		Host.Press(KeyCode.A);
 		Host.Run(3);
-		Host.Release(KeyCode.A);
+		Host.Release(KeyCode.A);      // once set off it goes all the way
 		Host.Run(70);
 		Assert.Equal(0f, platform.position.x);
 	}

@@ -266,7 +266,7 @@ public class PharadeusTests : World
 	[Fact]
 	public void ChargedHitsOnTheGlowingHeartHurtTheBirdTillItDiesAndTheDefeatLeavesTheLidOpenNextTime()
 	{
-		Player player = Start();
+		Start();
 		Hold(KeyCode.A, 80);
 		HitTheHeart<StaffChargeHand>(Charge.Positive);   // still waking: the heart is dark
 		Assert.Equal(3, bird.livesLeft);
@@ -291,12 +291,14 @@ public class PharadeusTests : World
 		Assert.True(body.IsPlaying("PostDeath"));
 		Assert.True(entryGate.IsPlaying("PharadeusEntryOpen"));
 
-		// The next load shows it dead; the lid is gone and closes nothing, the start starts nothing.
+		// The player leaves; the next load shows it dead, the lid gone, so the gates stay open.
+		root.GetComponent<Scene>().TurnOn();
+		root.GetComponent<Scene>().TurnOff(false);
 		Host.LoadLevel(SceneName);
 		Host.Run(2);
 		Assert.True(body.IsPlaying("PostDeath"));
 		Assert.False(lid.activeInHierarchy);
-		player = (Player)Object.Instantiate(GameConfig.config.player, new Vector3(13f, 0.7f, 0f), Quaternion.identity);
+		Object.Instantiate(GameConfig.config.player, new Vector3(13f, 0.7f, 0f), Quaternion.identity);
 		Host.Run(30);
 		Hold(KeyCode.A, 80);
 		Assert.False(entryGate.IsPlaying("PharadeusEntryClose"));

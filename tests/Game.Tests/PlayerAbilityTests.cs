@@ -61,9 +61,9 @@ public class PlayerAbilityTests : World
 	/// A 1x2 box the charges take (kinematic, as fixed in the level), standing on the ground at x:
 	/// Attractor, its sound emitter, and the BasicAttractor that shows the charge with
 	/// TextureConfig's 1x2 materials.
-	Attractor ChargeableBox(string name, float x)
+	Attractor ChargeableBox(string name, float x, float y = 1f)
 	{
-		GameObject box = Box(name, new Vector3(x, 1f, 0f), new Vector3(1f, 2f, 1f), false);
+		GameObject box = Box(name, new Vector3(x, y, 0f), new Vector3(1f, 2f, 1f), false);
 		box.AddComponent<Rigidbody>().isKinematic = true;
 		BasicAttractorTextureSet textures = TextureConfig.config.database["1x2"];
 		box.AddComponent<MeshRenderer>().material = textures.neutral;
@@ -232,8 +232,8 @@ public class PlayerAbilityTests : World
 		Attractor near = null, far = null;
 		Player player = Start(0f, () =>
 		{
-			near = ChargeableBox("Near", 3.5f);
-			far = ChargeableBox("Far", 6.5f);
+			near = ChargeableBox("Near", 0f, 4f);   // the staff casts up
+			far = ChargeableBox("Far", 0f, 7f);
 		});
 		player.haveStaff = true;
 
@@ -243,7 +243,11 @@ public class PlayerAbilityTests : World
 		Host.Run(30);
 		Assert.NotNull(UnityEngine.Object.FindObjectOfType(typeof(StaffBeam)));
 		var hand = (StaffChargeHand)UnityEngine.Object.FindObjectOfType(typeof(StaffChargeHand));
-		Assert.Equal(3f, hand.transform.position.x, 2);   // on the near box's face
+		for (int i = 0; i < 15; i++)   // through a pulse of the hand
+		{
+			Host.Step();
+			Assert.Equal(3f, hand.transform.position.y, 2);   // on the near box's underside
+		}
 		Assert.Equal(Charge.Positive, near.charge);
 		Assert.Equal(Charge.Neutral, far.charge);
 

@@ -353,10 +353,10 @@ public class PushButtonTests : World
 		Host.Run(3);
 		Assert.Single(taken.GetComponentsInChildren<SpawnerChild>());
 		Assert.Empty(notTaken.GetComponentsInChildren<SpawnerChild>());
-		Assert.InRange(fresh.strength, 0f, 0.5f);   // fading in from nothing
 		Assert.Equal(2f, complete.strength);
-
-		Host.Run(90);
+		Host.Run(27);                 // half a second: half way up from nothing
+		Assert.InRange(fresh.strength, 0.5f, 1.2f);
+		Host.Run(60);
 		Assert.Equal(2f, fresh.strength, 3);
 		Assert.Equal(1f, fresh.GetComponent<MagneticBuffer>().maxStrength, 3);
 	}
