@@ -25,11 +25,6 @@ namespace Boo.Lang.Compiler
 			_context = context;
 		}
 
-		public CompilerContext Context
-		{
-			get { return _context; }
-		}
-
 		/// <summary>
 		/// Runs the generator to its end and returns its nodes in order (nulls dropped), each node
 		/// and its descendants without a valid LexicalInfo given the macro's. Errors the macro

@@ -8,7 +8,6 @@ public class exAtlas : ScriptableObject
 	[Serializable]
 	public class Element
 	{
-		public string name;
 		/// <summary>The opaque part of the image, in pixels of the untrimmed image (y down).</summary>
 		public Rect trimRect;
 		public int originalWidth;

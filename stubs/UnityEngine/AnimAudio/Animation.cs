@@ -68,14 +68,6 @@ namespace UnityEngine
 			states.Add(s);
 		}
 
-		public void RemoveClip(string clipName)
-		{
-			AnimationState s = Find(clipName);
-			if (s != null) states.Remove(s);
-		}
-
-		public int GetClipCount() { return states.Count; }
-
 		public bool Play() { return Play(PlayMode.StopSameLayer); }
 
 		public bool Play(PlayMode mode)
@@ -126,12 +118,6 @@ namespace UnityEngine
 		{
 			EnsureAwake();
 			foreach (AnimationState s in states) s.time = 0f;
-		}
-
-		public void Rewind(string name)
-		{
-			AnimationState s = Find(name);
-			if (s != null) s.time = 0f;
 		}
 
 		/// <summary>Nothing to apply: clips have no curves in the stand-in.</summary>
@@ -235,12 +221,6 @@ namespace UnityEngine
 		{
 			get { return length > 0f ? _time / length : 0f; }
 			set { time = value * length; }
-		}
-
-		public float normalizedSpeed
-		{
-			get { return length > 0f ? speed / length : 0f; }
-			set { speed = value * length; }
 		}
 
 		public static implicit operator bool(AnimationState s) { return s != null && s.owner; }

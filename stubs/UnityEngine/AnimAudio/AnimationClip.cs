@@ -19,8 +19,6 @@ namespace UnityEngine
 	{
 		float _length;
 		readonly List<AnimationEvent> _events = new List<AnimationEvent>();
-
-		public float frameRate = 60f;
 		public WrapMode wrapMode = WrapMode.Default;
 
 		public AnimationClip() { }
@@ -33,16 +31,6 @@ namespace UnityEngine
 
 		/// <summary>Settable in the stand-in, as there are no curves to measure it from.</summary>
 		public float length { get { return _length; } set { _length = value < 0 ? 0 : value; } }
-
-		public AnimationEvent[] events
-		{
-			get { return _events.ToArray(); }
-			set
-			{
-				_events.Clear();
-				if (value != null) foreach (AnimationEvent e in value) AddEvent(e);
-			}
-		}
 
 		public void AddEvent(AnimationEvent evt)
 		{

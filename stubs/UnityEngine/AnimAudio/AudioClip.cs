@@ -23,11 +23,6 @@ namespace UnityEngine
 			_frequency = System.Math.Max(1, frequency);
 		}
 
-		public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool _3D, bool stream)
-		{
-			return new AudioClip(name, lengthSamples, channels, frequency);
-		}
-
 		public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
 		{
 			return new AudioClip(name, lengthSamples, channels, frequency);
@@ -35,18 +30,8 @@ namespace UnityEngine
 
 		public float length { get { return _samples / (float)_frequency; } }
 		public int samples { get { return _samples; } }
-		public int channels { get { return _channels; } }
 		public int frequency { get { return _frequency; } }
 		public bool isReadyToPlay { get { return true; } }
-
-		/// <summary>Fills data (interleaved) from that sample frame on, wrapping round the clip's end.</summary>
-		public bool GetData(float[] data, int offsetSamples)
-		{
-			if (data == null || _samples == 0) return false;
-			int total = _samples * _channels, start = Wrap(offsetSamples) * _channels;
-			for (int i = 0; i < data.Length; i++) data[i] = this.data == null ? 0f : this.data[(start + i) % total];
-			return true;
-		}
 
 		/// <summary>Writes data (interleaved) from that sample frame on, wrapping round the clip's end.</summary>
 		public bool SetData(float[] data, int offsetSamples)

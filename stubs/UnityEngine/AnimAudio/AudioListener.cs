@@ -44,7 +44,6 @@ namespace UnityEngine
 		public float room = -1000f;
 		public float roomHF = -100f;
 		public float roomLF;
-		public float roomRolloff;
 		public float decayTime = 1.49f;
 		public float decayHFRatio = 0.83f;
 		public float reflectionsLevel = -2602f;

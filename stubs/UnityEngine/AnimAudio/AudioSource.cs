@@ -26,9 +26,6 @@ namespace UnityEngine
 		public bool playOnAwake = true;
 		public bool ignoreListenerVolume;
 		public bool ignoreListenerPause;
-		public bool bypassEffects;
-		public bool bypassListenerEffects;
-		public bool bypassReverbZones;
 		public AudioRolloffMode rolloffMode = AudioRolloffMode.Logarithmic;
 		public float minDistance = 1f;
 		public float maxDistance = 500f;
@@ -55,12 +52,6 @@ namespace UnityEngine
 			set { _time = _clip == null ? 0f : Mathf.Clamp(value, 0f, _clip.length); }
 		}
 
-		public int timeSamples
-		{
-			get { return _clip == null ? 0 : (int)(_time * _clip.frequency); }
-			set { time = _clip == null ? 0f : value / (float)_clip.frequency; }
-		}
-
 		/// <summary>True from Play (also while a delayed or scheduled start waits) until the clip
 		/// ends or Stop; false while paused. One-shots count while they last.</summary>
 		public bool isPlaying
@@ -73,18 +64,8 @@ namespace UnityEngine
 		}
 
 		public void Play() { Start(0f, -1); }
-		public void Play(ulong delay) { Start(delay / (float)AudioClip.DefaultFrequency, -1); }
 		public void PlayDelayed(float delay) { Start(delay, -1); }
 		public void PlayScheduled(double time) { Start(0f, time); }
-		public void SetScheduledEndTime(double time) { scheduledEnd = time; }
-
-		public void PlayOneShot(AudioClip clip) { PlayOneShot(clip, 1f); }
-
-		public void PlayOneShot(AudioClip clip, float volumeScale)
-		{
-			EnsureAwake();
-			if (clip != null) oneShots.Add(new Voice { clip = clip, scale = volumeScale });
-		}
 
 		/// <summary>Keeps the position; Play resumes from it.</summary>
 		public void Pause()

@@ -8,7 +8,6 @@ namespace UnityEngine
 	{
 		public static bool isEditor { get { return false; } }
 		public static bool isPlaying { get { return true; } }
-		public static RuntimePlatform platform { get { return RuntimePlatform.WindowsPlayer; } }
 		public static SystemLanguage systemLanguage { get { return Host.systemLanguage; } }
 
 		/// <summary>-1 until a level is loaded (not changed by additive loads).</summary>
@@ -18,10 +17,6 @@ namespace UnityEngine
 		/// <summary>Loads at the end of the frame: destroys what isn't DontDestroyOnLoad, runs the host's builder.</summary>
 		public static void LoadLevel(int index) { Host.QueueLoad(index, index.ToString(), false); }
 		public static void LoadLevel(string name) { Host.QueueLoad(Host.LevelIndex(name), name, false); }
-		public static void LoadLevelAdditive(int index) { Host.QueueLoad(index, index.ToString(), true); }
-		public static void LoadLevelAdditive(string name) { Host.QueueLoad(Host.LevelIndex(name), name, true); }
-		/// <summary>Done at the end of this frame; a coroutine yielding it goes on the next frame.</summary>
-		public static AsyncOperation LoadLevelAdditiveAsync(int index) { return Host.QueueLoad(index, index.ToString(), true); }
 		public static AsyncOperation LoadLevelAdditiveAsync(string name) { return Host.QueueLoad(Host.LevelIndex(name), name, true); }
 
 		public static void Quit() { Host.quitRequested = true; }

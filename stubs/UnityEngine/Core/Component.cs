@@ -12,8 +12,6 @@ namespace UnityEngine
 
 		public GameObject gameObject { get { return m_go; } }
 		public Transform transform { get { return m_go.transform; } }
-		public string tag { get { return m_go.tag; } set { m_go.tag = value; } }
-		public bool CompareTag(string tag) { return m_go.tag == tag; }
 
 		/// <summary>Called on an engine component's copy after Instantiate copied its fields shallowly
 		/// (references into the copied hierarchy remapped); deep-copy own collections here.</summary>
@@ -24,16 +22,12 @@ namespace UnityEngine
 		public Component GetComponent(string type) { return m_go.GetComponent(type); }
 		public Component[] GetComponents(Type type) { return m_go.GetComponents(type); }
 		public T[] GetComponents<T>() { return m_go.GetComponents<T>(); }
-		public Component GetComponentInChildren(Type type) { return m_go.GetComponentInChildren(type); }
 		public T GetComponentInChildren<T>() { return m_go.GetComponentInChildren<T>(); }
 		public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) { return m_go.GetComponentsInChildren(type, includeInactive); }
 		public T[] GetComponentsInChildren<T>() { return m_go.GetComponentsInChildren<T>(false); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) { return m_go.GetComponentsInChildren<T>(includeInactive); }
 
 		public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { m_go.SendMessage(methodName, value, options); }
-		public void SendMessage(string methodName, SendMessageOptions options) { m_go.SendMessage(methodName, null, options); }
-		public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { m_go.BroadcastMessage(methodName, value, options); }
-		public void BroadcastMessage(string methodName, SendMessageOptions options) { m_go.BroadcastMessage(methodName, null, options); }
 	}
 
 	/// <summary>A component that can be switched off. For a MonoBehaviour, disabling sends OnDisable and

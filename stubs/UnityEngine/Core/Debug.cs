@@ -11,12 +11,9 @@ namespace UnityEngine
 		public static void LogWarning(object message, Object context) { Host.Write("Warning", message); }
 		public static void LogError(object message) { Host.Write("Error", message); }
 		public static void LogError(object message, Object context) { Host.Write("Error", message); }
-		public static void LogException(Exception exception) { Host.Write("Exception", exception); }
 		public static void LogException(Exception exception, Object context) { Host.Write("Exception", exception); }
 
 		public static void DrawLine(Vector3 start, Vector3 end, Color color = default, float duration = 0f, bool depthTest = true) { }
-		public static void DrawRay(Vector3 start, Vector3 dir, Color color = default, float duration = 0f, bool depthTest = true) { }
-		public static void Break() { }
 
 		/// <summary>A release build.</summary>
 		public static bool isDebugBuild { get { return false; } }

@@ -39,7 +39,6 @@ namespace UnityEngine
 				return true;
 			}
 		}
-		public bool active { get { return activeInHierarchy; } set { SetActive(value); } }
 
 		/// <summary>Deactivating sends OnDisable down the hierarchy and stops its coroutines; activating
 		/// awakes and enables what is now active.</summary>
@@ -49,8 +48,6 @@ namespace UnityEngine
 			m_active = value;
 			if (!asset) Host.RefreshTree(this);
 		}
-
-		public bool CompareTag(string tag) { return this.tag == tag; }
 
 		// ---- components ----
 
@@ -141,14 +138,6 @@ namespace UnityEngine
 			if (!received && options == SendMessageOptions.RequireReceiver)
 				Debug.LogError("SendMessage " + methodName + " has no receiver!");
 		}
-		public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
-
-		public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			foreach (Component b in GetComponentsInChildren(typeof(MonoBehaviour)))
-				if (!b.destroyed) Messages.Send(b, methodName, value, Messages.Any);
-		}
-		public void BroadcastMessage(string methodName, SendMessageOptions options) { BroadcastMessage(methodName, null, options); }
 
 		// ---- finding ----
 
@@ -165,19 +154,6 @@ namespace UnityEngine
 				if (t is not null && t.m_go.activeInHierarchy) return t.m_go;
 			}
 			return null;
-		}
-
-		public static GameObject FindWithTag(string tag)
-		{
-			GameObject[] all = FindGameObjectsWithTag(tag);
-			return all.Length > 0 ? all[0] : null;
-		}
-		public static GameObject FindGameObjectWithTag(string tag) { return FindWithTag(tag); }
-		public static GameObject[] FindGameObjectsWithTag(string tag)
-		{
-			var found = new List<GameObject>();
-			foreach (GameObject g in Host.objects) if (!g.destroyed && g.tag == tag && g.activeInHierarchy) found.Add(g);
-			return found.ToArray();
 		}
 	}
 }

@@ -137,8 +137,6 @@ namespace UnityEngine
 		/// <summary>Holds the key down from the next frame (GetKeyDown true in that frame) until Release.</summary>
 		public static void Press(KeyCode key) { Input.Press(key); }
 		public static void Release(KeyCode key) { Input.Release(key); }
-		/// <summary>The value GetAxis/GetAxisRaw give for that axis name (e.g. "Joy0").</summary>
-		public static void SetAxis(string name, float value) { Input.axes[name] = value; }
 		/// <summary>Input.mousePosition (pixels) and, if given, buttons 0, 1, 2 held (KeyCode.Mouse0…).</summary>
 		public static void SetMouse(Vector3 position, params bool[] buttons)
 		{

@@ -12,10 +12,6 @@ namespace UnityEngine
 		internal bool awake, live, started, pendingBuild;
 		internal readonly List<Coroutine> routines = new List<Coroutine>();
 
-		public bool useGUILayout { get; set; } = true;
-
-		public static void print(object message) { Debug.Log(message); }
-
 		/// <summary>Runs the routine to its first yield now; it goes on from the player loop. Fails
 		/// (error logged, null returned) when the object is inactive.</summary>
 		public Coroutine StartCoroutine(IEnumerator routine) { return Start(routine, null); }
@@ -55,23 +51,9 @@ namespace UnityEngine
 			foreach (Coroutine c in routines.ToArray()) Host.StopRoutine(c);
 		}
 
-		/// <summary>Calls the method after <paramref name="time"/> seconds of scaled time (while the object is active).</summary>
-		public void Invoke(string methodName, float time) { Host.invokes.Add(new Host.Invocation { owner = this, method = methodName, due = Time.t + time, rate = -1f }); }
 		public void InvokeRepeating(string methodName, float time, float repeatRate)
 		{
 			Host.invokes.Add(new Host.Invocation { owner = this, method = methodName, due = Time.t + time, rate = repeatRate });
-		}
-		public void CancelInvoke() { CancelInvoke(null); }
-		public void CancelInvoke(string methodName)
-		{
-			foreach (Host.Invocation i in Host.invokes)
-				if (ReferenceEquals(i.owner, this) && (methodName is null || i.method == methodName)) i.cancelled = true;
-		}
-		public bool IsInvoking(string methodName)
-		{
-			foreach (Host.Invocation i in Host.invokes)
-				if (!i.cancelled && ReferenceEquals(i.owner, this) && i.method == methodName) return true;
-			return false;
 		}
 	}
 
@@ -110,6 +92,5 @@ namespace UnityEngine
 	public class AsyncOperation : YieldInstruction
 	{
 		public bool isDone { get; internal set; }
-		public float progress { get { return isDone ? 1f : 0f; } }
 	}
 }

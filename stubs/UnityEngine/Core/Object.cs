@@ -20,8 +20,6 @@ namespace UnityEngine
 			get { var c = this as Component; return c is not null && c.m_go is not null ? c.m_go.m_name : m_name; }
 			set { var c = this as Component; if (c is not null && c.m_go is not null) c.m_go.m_name = value; else m_name = value; }
 		}
-
-		public int GetInstanceID() { return m_id; }
 		internal static int NextId() { return ++lastId; }
 
 		public override string ToString() { return name + " (" + GetType().FullName + ")"; }
@@ -50,7 +48,6 @@ namespace UnityEngine
 			else Host.pendingDestroys.Add(obj);
 		}
 		public static void DestroyImmediate(Object obj) { Host.DestroyNow(obj); }
-		public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) { Host.DestroyNow(obj); }
 
 		/// <summary>The object's root survives non-additive level loads.</summary>
 		public static void DontDestroyOnLoad(Object target)
@@ -94,6 +91,5 @@ namespace UnityEngine
 			return o;
 		}
 		public static T CreateInstance<T>() where T : ScriptableObject { return (T)CreateInstance(typeof(T)); }
-		public static ScriptableObject CreateInstance(string className) { return CreateInstance(Cloner.FindType(className)); }
 	}
 }

@@ -13,11 +13,9 @@ namespace UnityEngine
 		public static float time { get { return (float)(inFixed ? fixedT : t); } }
 		public static float deltaTime { get { return inFixed ? fixedDeltaTime : dt; } }
 		public static float smoothDeltaTime { get { return dt; } }
-		public static float fixedTime { get { return (float)fixedT; } }
 		public static float fixedDeltaTime { get; set; } = 0.02f;
 		public static float timeScale { get; set; } = 1f;
 		public static float realtimeSinceStartup { get { return (float)realT; } }
-		public static float timeSinceLevelLoad { get { return (float)levelT; } }
 		public static int frameCount { get { return frames; } }
 
 		internal static void BeginFrame(float frameTime)

@@ -16,7 +16,6 @@ namespace UnityEngine
 		public Vector3 localPosition { get { return lp; } set { lp = value; } }
 		public Quaternion localRotation { get { return lr; } set { lr = value; } }
 		public Vector3 localScale { get { return ls; } set { ls = value; } }
-		public Vector3 localEulerAngles { get { return lr.eulerAngles; } set { lr = Quaternion.Euler(value); } }
 
 		public Vector3 position
 		{
@@ -32,8 +31,6 @@ namespace UnityEngine
 		/// <summary>Product of the scales up the hierarchy (rotation skew ignored).</summary>
 		public Vector3 lossyScale { get { return m_parent is null ? ls : Vector3.Scale(m_parent.lossyScale, ls); } }
 
-		public Vector3 right { get { return rotation * Vector3.right; } }
-		public Vector3 up { get { return rotation * Vector3.up; } }
 		public Vector3 forward { get { return rotation * Vector3.forward; } }
 
 		public Matrix4x4 localToWorldMatrix
@@ -57,7 +54,6 @@ namespace UnityEngine
 			return Divide(Quaternion.Inverse(lr) * (v - lp), ls);
 		}
 		public Vector3 TransformDirection(Vector3 direction) { return rotation * direction; }
-		public Vector3 InverseTransformDirection(Vector3 direction) { return Quaternion.Inverse(rotation) * direction; }
 
 		static Vector3 Divide(Vector3 v, Vector3 s)
 		{
@@ -86,7 +82,6 @@ namespace UnityEngine
 		}
 
 		public void LookAt(Transform target) { LookAt(target.position, Vector3.up); }
-		public void LookAt(Vector3 worldPosition) { LookAt(worldPosition, Vector3.up); }
 		public void LookAt(Vector3 worldPosition, Vector3 worldUp)
 		{
 			Vector3 d = worldPosition - position;
@@ -98,7 +93,6 @@ namespace UnityEngine
 		/// <summary>Setting the parent keeps the world position, rotation and scale.</summary>
 		public Transform parent { get { return m_parent; } set { SetParent(value, true); } }
 
-		public void SetParent(Transform parent) { SetParent(parent, true); }
 		public void SetParent(Transform parent, bool worldPositionStays)
 		{
 			if (parent is not null && parent.destroyed) parent = null;
@@ -122,7 +116,6 @@ namespace UnityEngine
 		public Transform root { get { Transform t = this; while (t.m_parent is not null) t = t.m_parent; return t; } }
 		public int childCount { get { return children.Count; } }
 		public Transform GetChild(int index) { return children[index]; }
-		public void DetachChildren() { foreach (Transform c in children.ToArray()) c.SetParent(null, true); }
 
 		public bool IsChildOf(Transform parent)
 		{

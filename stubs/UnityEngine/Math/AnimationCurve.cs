@@ -22,23 +22,9 @@ namespace UnityEngine
 			}
 		}
 
-		public int length { get { return m_Keys.Length; } }
 		public Keyframe this[int index] { get { return m_Keys[index]; } }
 
 		// Index of the new key, or -1 when a key already sits at that time.
-		public int AddKey(Keyframe key)
-		{
-			int i = 0;
-			while (i < m_Keys.Length && m_Keys[i].time < key.time) i++;
-			if (i < m_Keys.Length && m_Keys[i].time == key.time) return -1;
-			Keyframe[] k = new Keyframe[m_Keys.Length + 1];
-			Array.Copy(m_Keys, 0, k, 0, i);
-			k[i] = key;
-			Array.Copy(m_Keys, i, k, i + 1, m_Keys.Length - i);
-			m_Keys = k;
-			return i;
-		}
-		public int AddKey(float time, float value) { return AddKey(new Keyframe(time, value)); }
 
 		// Before the first key and after the last the curve holds the end value.
 		public float Evaluate(float time)

@@ -11,7 +11,6 @@ namespace UnityEngine
 
 		public Bounds(Vector3 center, Vector3 size) { this.center = center; extents = size * 0.5f; }
 
-		public Vector3 size { get { return extents * 2f; } set { extents = value * 0.5f; } }
 		public Vector3 min { get { return center - extents; } set { SetMinMax(value, max); } }
 		public Vector3 max { get { return center + extents; } set { SetMinMax(min, value); } }
 
@@ -22,15 +21,8 @@ namespace UnityEngine
 		}
 
 		public void Encapsulate(Vector3 point) { SetMinMax(Vector3.Min(min, point), Vector3.Max(max, point)); }
-		public void Encapsulate(Bounds bounds)
-		{
-			Encapsulate(bounds.center - bounds.extents);
-			Encapsulate(bounds.center + bounds.extents);
-		}
 
 		// Grows the size (not the extents) by amount on every axis.
-		public void Expand(float amount) { amount *= 0.5f; extents += new Vector3(amount, amount, amount); }
-		public void Expand(Vector3 amount) { extents += amount * 0.5f; }
 
 		// Inclusive of the faces.
 		public bool Contains(Vector3 point)

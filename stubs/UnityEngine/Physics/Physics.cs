@@ -16,11 +16,6 @@ namespace UnityEngine {
 		public static Vector3 gravity { get; set; } = defaultGravity;
 		public static bool raycastsHitTriggers { get; set; } = true;
 
-		public static bool Raycast(Vector3 origin, Vector3 direction, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers) {
-			RaycastHit hit;
-			return Raycast(origin, direction, out hit, distance, layerMask);
-		}
-
 		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers) {
 			hitInfo = new RaycastHit();
 			bool found = false;
@@ -29,23 +24,6 @@ namespace UnityEngine {
 				found = true;
 			}
 			return found;
-		}
-
-		public static bool Raycast(Ray ray, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers) {
-			return Raycast(ray.origin, ray.direction, distance, layerMask);
-		}
-
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers) {
-			return Raycast(ray.origin, ray.direction, out hitInfo, distance, layerMask);
-		}
-
-		/// <summary>Every collider along the ray, in no particular order.</summary>
-		public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers) {
-			return PhysicsWorld.RayHits(origin, direction, distance, layerMask).ToArray();
-		}
-
-		public static RaycastHit[] RaycastAll(Ray ray, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers) {
-			return RaycastAll(ray.origin, ray.direction, distance, layerMask);
 		}
 
 		/// <summary>The colliders whose world box reaches into the sphere.</summary>
@@ -59,21 +37,6 @@ namespace UnityEngine {
 				if ((nearest - position).sqrMagnitude <= radius * radius) found.Add(c);
 			}
 			return found.ToArray();
-		}
-
-		/// <summary>The pair no longer collides nor triggers (until called again with false).</summary>
-		public static void IgnoreCollision(Collider collider1, Collider collider2, bool ignore = true) {
-			if (ignore) PhysicsWorld.ignoredPairs.Add(PhysicsWorld.PairKey(collider1, collider2));
-			else PhysicsWorld.ignoredPairs.Remove(PhysicsWorld.PairKey(collider1, collider2));
-		}
-
-		public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true) {
-			PhysicsWorld.ignoredLayers[layer1, layer2] = ignore;
-			PhysicsWorld.ignoredLayers[layer2, layer1] = ignore;
-		}
-
-		public static bool GetIgnoreLayerCollision(int layer1, int layer2) {
-			return PhysicsWorld.ignoredLayers[layer1, layer2];
 		}
 	}
 }

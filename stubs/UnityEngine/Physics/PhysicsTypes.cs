@@ -26,7 +26,6 @@ namespace UnityEngine {
 	/// <summary>A set of layers as a bit mask, convertible to and from int.</summary>
 	public struct LayerMask {
 		int mask;
-		public int value { get { return mask; } set { mask = value; } }
 		public static implicit operator int(LayerMask m) { return m.mask; }
 		public static implicit operator LayerMask(int v) { LayerMask m = new LayerMask(); m.mask = v; return m; }
 	}
@@ -37,8 +36,6 @@ namespace UnityEngine {
 		internal Collider m_This, m_Other;
 		public Vector3 point { get { return m_Point; } }
 		public Vector3 normal { get { return m_Normal; } }
-		public Collider thisCollider { get { return m_This; } }
-		public Collider otherCollider { get { return m_Other; } }
 	}
 
 	/// <summary>What a ray hit: point, surface normal, distance along the ray and the collider.</summary>
@@ -48,13 +45,6 @@ namespace UnityEngine {
 		public float distance { get; set; }
 		public Collider collider { get; internal set; }
 		public Rigidbody rigidbody { get { return collider != null ? collider.attachedRigidbody : null; } }
-		public Transform transform {
-			get {
-				Rigidbody body = rigidbody;
-				if (body != null) return body.transform;
-				return collider != null ? collider.transform : null;
-			}
-		}
 	}
 
 	/// <summary>
@@ -73,7 +63,6 @@ namespace UnityEngine {
 		public Rigidbody rigidbody { get { return m_Rigidbody; } }
 		/// <summary>The rigidbody's object when the other collider has one, else the collider's.</summary>
 		public GameObject gameObject { get { return m_GameObject; } }
-		public Transform transform { get { return m_Transform; } }
 		public ContactPoint[] contacts { get { return m_Contacts; } }
 		public Vector3 relativeVelocity { get { return m_RelativeVelocity; } }
 	}

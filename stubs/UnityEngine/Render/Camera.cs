@@ -10,12 +10,10 @@ namespace UnityEngine
 	{
 		public float fieldOfView = 60f;
 		public float nearClipPlane = 0.3f;
-		public float farClipPlane = 1000f;
 		public bool orthographic;
 		public float orthographicSize = 5f;
 		public float depth;
 		public int cullingMask = -1;
-		public Color backgroundColor = new Color(0.19f, 0.3f, 0.47f, 0f);
 		public Rect rect = new Rect(0f, 0f, 1f, 1f);
 		public RenderingPath renderingPath = RenderingPath.UsePlayerSettings;
 		public TransparencySortMode transparencySortMode = TransparencySortMode.Default;
@@ -46,8 +44,6 @@ namespace UnityEngine
 			}
 			set { _aspect = value; }
 		}
-
-		public void ResetAspect() { _aspect = -1f; }
 
 		/// <summary>The player setting here is Forward.</summary>
 		public RenderingPath actualRenderingPath

@@ -10,33 +10,26 @@ namespace UnityEngine
 		public LightType type = LightType.Point;
 		public Color color = Color.white;
 		public float intensity = 1f;
-		public float range = 10f;
-		public float spotAngle = 30f;
 		public int cullingMask = -1;
 	}
 
 	public class LensFlare : Behaviour
 	{
-		public float brightness = 1f;
-		public Color color = Color.white;
 	}
 
 	public class GUITexture : Behaviour
 	{
 		public Texture texture;
 		public Color color = new Color(0.5f, 0.5f, 0.5f, 0.5f);
-		public Rect pixelInset;
 	}
 
 	public class TextMesh : Component
 	{
 		public string text = "";
-		public Color color = Color.white;
 	}
 
 	public class ParticleAnimator : Component
 	{
-		public bool autodestruct;
 	}
 
 	/// <summary>No particles move: a system only counts them. While playing it emits <c>emissionRate</c>
@@ -59,9 +52,6 @@ namespace UnityEngine
 		public float time;
 
 		public bool isPlaying { get { EnsureStarted(); return _playing; } }
-		public bool isPaused { get { return _paused; } }
-		public bool isStopped { get { EnsureStarted(); return !_playing && !_paused && _life.Count == 0; } }
-		public int particleCount { get { return _life.Count; } }
 
 		void EnsureStarted()
 		{
@@ -92,18 +82,6 @@ namespace UnityEngine
 		public void Stop(bool withChildren)
 		{
 			foreach (var s in Systems(withChildren)) { s._started = true; s._playing = false; s._paused = false; s.time = 0f; }
-		}
-
-		public void Pause() { Pause(true); }
-		public void Pause(bool withChildren)
-		{
-			foreach (var s in Systems(withChildren)) { s._started = true; if (s._playing) { s._playing = false; s._paused = true; } }
-		}
-
-		public void Clear() { Clear(true); }
-		public void Clear(bool withChildren)
-		{
-			foreach (var s in Systems(withChildren)) s._life.Clear();
 		}
 
 		public void Emit(int count)

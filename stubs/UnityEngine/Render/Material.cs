@@ -62,13 +62,6 @@ namespace UnityEngine
 			return _floats.TryGetValue(propertyName, out f) ? f : 0f;
 		}
 
-		public void SetVector(string propertyName, Vector4 vector) { _vectors[propertyName] = vector; }
-		public Vector4 GetVector(string propertyName)
-		{
-			Vector4 v;
-			return _vectors.TryGetValue(propertyName, out v) ? v : Vector4.zero;
-		}
-
 		public void SetTexture(string propertyName, Texture texture) { _textures[propertyName] = texture; }
 		public Texture GetTexture(string propertyName)
 		{
@@ -88,14 +81,6 @@ namespace UnityEngine
 		{
 			Vector2 v;
 			return _offsets.TryGetValue(propertyName, out v) ? v : Vector2.zero;
-		}
-
-		/// <summary>No shader source here: "_Color" and "_MainTex" always exist, other names once set.</summary>
-		public bool HasProperty(string propertyName)
-		{
-			return propertyName == "_Color" || propertyName == "_MainTex"
-				|| _colors.ContainsKey(propertyName) || _floats.ContainsKey(propertyName)
-				|| _vectors.ContainsKey(propertyName) || _textures.ContainsKey(propertyName);
 		}
 	}
 

@@ -13,9 +13,6 @@ namespace UnityEngine
 
 		public bool enabled { get { return _enabled; } set { _enabled = value; } }
 
-		/// <summary>No culling here: visible while enabled and active.</summary>
-		public bool isVisible { get { return _enabled && gameObject.activeInHierarchy; } }
-
 		public Material sharedMaterial
 		{
 			get { return _materials.Length > 0 ? _materials[0] : null; }
@@ -28,12 +25,6 @@ namespace UnityEngine
 			set { SetFirst(value); }
 		}
 
-		public Material[] sharedMaterials
-		{
-			get { return (Material[])_materials.Clone(); }
-			set { SetAll(value); }
-		}
-
 		public Material[] materials
 		{
 			get
@@ -43,21 +34,6 @@ namespace UnityEngine
 				return result;
 			}
 			set { SetAll(value); }
-		}
-
-		/// <summary>World-space box around the mesh of this object's MeshFilter (a point at the position without one).</summary>
-		public Bounds bounds
-		{
-			get
-			{
-				var filter = GetComponent<MeshFilter>();
-				var mesh = filter != null ? filter.sharedMesh : null;
-				var verts = mesh != null ? mesh.vertices : null;
-				if (verts == null || verts.Length == 0) return new Bounds(transform.position, Vector3.zero);
-				var b = new Bounds(transform.TransformPoint(verts[0]), Vector3.zero);
-				for (int i = 1; i < verts.Length; i++) b.Encapsulate(transform.TransformPoint(verts[i]));
-				return b;
-			}
 		}
 
 		Material Own(int i)
@@ -97,7 +73,6 @@ namespace UnityEngine
 
 	public class SkinnedMeshRenderer : Renderer
 	{
-		public Mesh sharedMesh;
 	}
 
 	/// <summary>Like Renderer.material, <c>mesh</c> gives the filter its own copy on first access.</summary>

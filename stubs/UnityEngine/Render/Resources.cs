@@ -24,8 +24,6 @@ namespace UnityEngine
 		static readonly Dictionary<string, Object> loaded = new Dictionary<string, Object>();
 		static readonly Dictionary<string, Object> placeholders = new Dictionary<string, Object>();
 
-		public static Object Load(string path) { return Load(path, typeof(Object)); }
-
 		public static Object Load(string path, Type systemTypeInstance)
 		{
 			var type = systemTypeInstance ?? typeof(Object);

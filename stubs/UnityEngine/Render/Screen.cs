@@ -62,14 +62,9 @@ namespace UnityEngine
 		static int level = 3;
 		static readonly string[] levelNames = { "Fastest", "Fast", "Simple", "Good", "Beautiful", "Fantastic" };
 
-		public static string[] names { get { return (string[])levelNames.Clone(); } }
 		public static int vSyncCount = 1;
 		public static int antiAliasing;
 		public static int pixelLightCount = 2;
-
-		public static int GetQualityLevel() { return level; }
-		public static void SetQualityLevel(int index) { SetQualityLevel(index, true); }
-		public static void SetQualityLevel(int index, bool applyExpensiveChanges) { level = Mathf.Clamp(index, 0, levelNames.Length - 1); }
 
 		internal static void ResetAll()
 		{

@@ -19,8 +19,6 @@ namespace UnityEngine
 		public int width { get { return _width; } }
 		public int height { get { return _height; } }
 		public TextureWrapMode wrapMode = TextureWrapMode.Repeat;
-		public FilterMode filterMode = FilterMode.Bilinear;
-		public int anisoLevel = 1;
 	}
 
 	/// <summary>Pixels are kept as Colors, row by row from the bottom-left; out-of-range coordinates
@@ -58,31 +56,9 @@ namespace UnityEngine
 
 		public Color GetPixel(int x, int y) { return _pixels[Index(x, y)]; }
 		public void SetPixel(int x, int y, Color color) { _pixels[Index(x, y)] = color; }
-		public Color[] GetPixels() { return (Color[])_pixels.Clone(); }
-
-		public void SetPixels(Color[] colors)
-		{
-			if (colors == null || colors.Length != _pixels.Length)
-				throw new ArgumentException("SetPixels needs width*height colours");
-			Array.Copy(colors, _pixels, colors.Length);
-		}
 
 		/// <summary>Nothing to upload here.</summary>
 		public void Apply(bool updateMipmaps = true, bool makeNoLongerReadable = false) { }
-
-		public byte[] EncodeToPNG()
-		{
-			var rgba = new byte[_width * _height * 4];
-			for (int y = 0; y < _height; y++)
-				for (int x = 0; x < _width; x++)
-				{
-					// PNG rows go top-down.
-					var c = _pixels[(_height - 1 - y) * _width + x];
-					int o = (y * _width + x) * 4;
-					rgba[o] = Png.Byte(c.r); rgba[o + 1] = Png.Byte(c.g); rgba[o + 2] = Png.Byte(c.b); rgba[o + 3] = Png.Byte(c.a);
-				}
-			return Png.Encode(_width, _height, rgba);
-		}
 	}
 
 	/// <summary>A movie has no frames: once played it counts as playing for <c>duration</c> seconds of

@@ -29,8 +29,6 @@ namespace UnityEngine
 		public string url { get; private set; }
 		public string error { get; private set; }
 		public bool isDone { get { return true; } }
-		public float progress { get { return 1f; } }
-		public byte[] bytes { get { return (byte[])_bytes.Clone(); } }
 		public string text { get { return Encoding.UTF8.GetString(_bytes); } }
 
 		public void Dispose() { }

@@ -59,7 +59,6 @@ namespace Boo.Lang.Compiler.Ast
 	[Serializable]
 	public class MemberReferenceExpression : ReferenceExpression
 	{
-		public MemberReferenceExpression() { }
 		public MemberReferenceExpression(LexicalInfo lexicalInfo) : base(lexicalInfo) { }
 
 		public MemberReferenceExpression(Expression target, string name)
@@ -76,7 +75,6 @@ namespace Boo.Lang.Compiler.Ast
 	[Serializable]
 	public class SelfLiteralExpression : Expression
 	{
-		public SelfLiteralExpression() { }
 		public SelfLiteralExpression(LexicalInfo lexicalInfo) : base(lexicalInfo) { }
 
 		public override string ToString() { return "self"; }
@@ -85,7 +83,6 @@ namespace Boo.Lang.Compiler.Ast
 	[Serializable]
 	public class StringLiteralExpression : Expression
 	{
-		public StringLiteralExpression() { }
 		public StringLiteralExpression(LexicalInfo lexicalInfo) : base(lexicalInfo) { }
 		public StringLiteralExpression(string value) { Value = value; }
 
@@ -102,7 +99,6 @@ namespace Boo.Lang.Compiler.Ast
 	[Serializable]
 	public class IntegerLiteralExpression : Expression
 	{
-		public IntegerLiteralExpression() { }
 		public IntegerLiteralExpression(LexicalInfo lexicalInfo) : base(lexicalInfo) { }
 		public IntegerLiteralExpression(long value) { Value = value; }
 
@@ -116,7 +112,6 @@ namespace Boo.Lang.Compiler.Ast
 	[Serializable]
 	public class DoubleLiteralExpression : Expression
 	{
-		public DoubleLiteralExpression() { }
 		public DoubleLiteralExpression(LexicalInfo lexicalInfo) : base(lexicalInfo) { }
 
 		public double Value { get; set; }
@@ -137,7 +132,6 @@ namespace Boo.Lang.Compiler.Ast
 	[Serializable]
 	public class ExpressionInterpolationExpression : Expression
 	{
-		public ExpressionInterpolationExpression() { }
 		public ExpressionInterpolationExpression(LexicalInfo lexicalInfo) : base(lexicalInfo) { }
 
 		public ExpressionCollection Expressions { get; set; } = new ExpressionCollection();
@@ -181,7 +175,6 @@ namespace Boo.Lang.Compiler.Ast
 	[Serializable]
 	public class ExpressionPair : Node
 	{
-		public ExpressionPair() { }
 		public ExpressionPair(LexicalInfo lexicalInfo) : base(lexicalInfo) { }
 
 		public Expression First { get; set; }
@@ -194,7 +187,6 @@ namespace Boo.Lang.Compiler.Ast
 	[Serializable]
 	public class BinaryExpression : Expression
 	{
-		public BinaryExpression() { }
 		public BinaryExpression(LexicalInfo lexicalInfo) : base(lexicalInfo) { }
 
 		public BinaryOperatorType Operator { get; set; }
@@ -218,7 +210,6 @@ namespace Boo.Lang.Compiler.Ast
 	[Serializable]
 	public class UnaryExpression : Expression
 	{
-		public UnaryExpression() { }
 		public UnaryExpression(LexicalInfo lexicalInfo) : base(lexicalInfo) { }
 
 		public UnaryOperatorType Operator { get; set; }
@@ -235,7 +226,6 @@ namespace Boo.Lang.Compiler.Ast
 	[Serializable]
 	public class SlicingExpression : Expression
 	{
-		public SlicingExpression() { }
 		public SlicingExpression(LexicalInfo lexicalInfo) : base(lexicalInfo) { }
 
 		public Expression Target { get; set; }
@@ -248,7 +238,6 @@ namespace Boo.Lang.Compiler.Ast
 	[Serializable]
 	public class Slice : Node
 	{
-		public Slice() { }
 		public Slice(LexicalInfo lexicalInfo) : base(lexicalInfo) { }
 
 		public Expression Begin { get; set; }

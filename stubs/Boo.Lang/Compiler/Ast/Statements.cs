@@ -40,7 +40,6 @@ namespace Boo.Lang.Compiler.Ast
 	[Serializable]
 	public class MacroStatement : Statement
 	{
-		public MacroStatement() { }
 		public MacroStatement(LexicalInfo lexicalInfo) : base(lexicalInfo) { }
 
 		public string Name { get; set; }
@@ -58,7 +57,6 @@ namespace Boo.Lang.Compiler.Ast
 	[Serializable]
 	public class IfStatement : Statement
 	{
-		public IfStatement() { }
 		public IfStatement(LexicalInfo lexicalInfo) : base(lexicalInfo) { }
 
 		public Expression Condition { get; set; }
@@ -72,7 +70,6 @@ namespace Boo.Lang.Compiler.Ast
 	[Serializable]
 	public class UnlessStatement : Statement
 	{
-		public UnlessStatement() { }
 		public UnlessStatement(LexicalInfo lexicalInfo) : base(lexicalInfo) { }
 
 		public Expression Condition { get; set; }
@@ -84,7 +81,6 @@ namespace Boo.Lang.Compiler.Ast
 	[Serializable]
 	public class ForStatement : Statement
 	{
-		public ForStatement() { }
 		public ForStatement(LexicalInfo lexicalInfo) : base(lexicalInfo) { }
 
 		public DeclarationCollection Declarations { get; set; } = new DeclarationCollection();
@@ -98,7 +94,6 @@ namespace Boo.Lang.Compiler.Ast
 	[Serializable]
 	public class Declaration : Node
 	{
-		public Declaration() { }
 		public Declaration(LexicalInfo lexicalInfo) : base(lexicalInfo) { }
 
 		public string Name { get; set; }
@@ -109,14 +104,12 @@ namespace Boo.Lang.Compiler.Ast
 	[Serializable]
 	public class ReturnStatement : Statement
 	{
-		public ReturnStatement() { }
 		public ReturnStatement(LexicalInfo lexicalInfo) : base(lexicalInfo) { }
 	}
 
 	[Serializable]
 	public class YieldStatement : Statement
 	{
-		public YieldStatement() { }
 		public YieldStatement(LexicalInfo lexicalInfo) : base(lexicalInfo) { }
 
 		public Expression Expression { get; set; }

@@ -27,7 +27,6 @@ namespace Boo.Lang.Compiler.Ast
 	[Serializable]
 	public class Field : TypeMember
 	{
-		public Field() { }
 		public Field(LexicalInfo lexicalInfo) : base(lexicalInfo) { }
 
 		/// <summary>Null when the type is left to be inferred from the initializer.</summary>
@@ -41,7 +40,6 @@ namespace Boo.Lang.Compiler.Ast
 	[Serializable]
 	public class Method : TypeMember
 	{
-		public Method() { }
 		public Method(LexicalInfo lexicalInfo) : base(lexicalInfo) { }
 
 		public ParameterDeclarationCollection Parameters { get; set; } = new ParameterDeclarationCollection();
@@ -55,7 +53,6 @@ namespace Boo.Lang.Compiler.Ast
 	[Serializable]
 	public class ParameterDeclaration : Node
 	{
-		public ParameterDeclaration() { }
 		public ParameterDeclaration(LexicalInfo lexicalInfo) : base(lexicalInfo) { }
 
 		public string Name { get; set; }
@@ -69,7 +66,6 @@ namespace Boo.Lang.Compiler.Ast
 	public class EnumDefinition : TypeMember
 	{
 		public EnumDefinition() { }
-		public EnumDefinition(LexicalInfo lexicalInfo) : base(lexicalInfo) { }
 
 		public TypeMemberCollection Members { get; set; } = new TypeMemberCollection();
 	}
@@ -78,7 +74,6 @@ namespace Boo.Lang.Compiler.Ast
 	public class EnumMember : TypeMember
 	{
 		public EnumMember() { }
-		public EnumMember(LexicalInfo lexicalInfo) : base(lexicalInfo) { }
 
 		/// <summary>The member's value; null numbers it one past the member before it.</summary>
 		public Expression Initializer { get; set; }
@@ -102,7 +97,6 @@ namespace Boo.Lang.Compiler.Ast
 	[Serializable]
 	public class SimpleTypeReference : TypeReference
 	{
-		public SimpleTypeReference() { }
 		public SimpleTypeReference(LexicalInfo lexicalInfo) : base(lexicalInfo) { }
 
 		public string Name { get; set; }
@@ -114,7 +108,6 @@ namespace Boo.Lang.Compiler.Ast
 	[Serializable]
 	public class GenericTypeReference : SimpleTypeReference
 	{
-		public GenericTypeReference() { }
 		public GenericTypeReference(LexicalInfo lexicalInfo) : base(lexicalInfo) { }
 
 		public TypeReferenceCollection GenericArguments { get; set; } = new TypeReferenceCollection();
@@ -126,7 +119,6 @@ namespace Boo.Lang.Compiler.Ast
 	[Serializable]
 	public class ArrayTypeReference : TypeReference
 	{
-		public ArrayTypeReference() { }
 		public ArrayTypeReference(LexicalInfo lexicalInfo) : base(lexicalInfo) { }
 
 		public TypeReference ElementType { get; set; }
