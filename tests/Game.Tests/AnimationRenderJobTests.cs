@@ -113,18 +113,12 @@ public class AnimationRenderJobTests : World
 			camera.AddComponent<Camera>();
 
 			var street = new GameObject("TitleStreet");
-			var start = new GameObject("Start");
-			start.transform.parent = street.transform;
-			start.transform.position = new Vector3(30f, 0f, 0f);
-			var end = new GameObject("End");
-			end.transform.parent = street.transform;
-			end.transform.position = new Vector3(-30f, 0f, 0f);
+			var start = ChildAt(street, "Start", new Vector3(30f, 0f, 0f));
+			var end = ChildAt(street, "End", new Vector3(-30f, 0f, 0f));
 
 			houses = new GameObject("Houses");
 			houses.transform.parent = street.transform;
-			endHouse = new GameObject("EndHouse");
-			endHouse.transform.parent = houses.transform;
-			endHouse.transform.position = new Vector3(40f, 0f, 0f);
+			endHouse = ChildAt(houses, "EndHouse", new Vector3(40f, 0f, 0f));
 			lights = new GameObject("Lights");
 			lights.transform.parent = endHouse.transform;
 			var endInfo = endHouse.AddComponent<HouseInfo>();

@@ -197,9 +197,7 @@ public class DebugToolTests : World
 		{
 			var compound = new GameObject("VoltWalkerAreas");
 			compound.AddComponent<VoltWalkerAreaCompoundTest>();
-			var area = new GameObject("Area");
-			area.transform.parent = compound.transform;
-			area.transform.position = new Vector3(10f, 0f, 0f);
+			var area = ChildAt(compound, "Area", new Vector3(10f, 0f, 0f));
 			area.transform.localScale = new Vector3(4f, 4f, 1f);
 			area.AddComponent<VoltWalkerAreaBasicTest>().GetComponent<BoxCollider>().isTrigger = true;
 

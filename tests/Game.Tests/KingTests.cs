@@ -41,19 +41,17 @@ public class KingTests : World
 		TeslagradInput.ChangeControllerSetTo(ControllerSet.Standard);
 		Host.RegisterLevel(SceneName, () =>
 		{
-			root = new GameObject(SceneName);
-			root.AddComponent<Scene>();
-			Box("Ground", root.transform, new Vector3(0f, -0.5f, 0f), new Vector3(40f, 1f, 1f), false);
+			root = LevelRoot(SceneName, 40f);
 			new GameObject("Ambience").AddComponent<AmbienceControllerParent>();
 
-			GameObject music = Box("Music", root.transform, new Vector3(0f, -20f, 0f), Vector3.one, true);
+			GameObject music = BoxAt(root, "Music", new Vector3(0f, -20f, 0f), Vector3.one, true);
 			var trigger = music.AddComponent<AmbienceTrigger>();
 			trigger.ambienceName = "Title";
 			trigger.controller = AmbienceControllerIndex.A1;
 			trigger.volume = 96f;
 			trigger.isMusic = true;
 
-			GameObject black = Box("Blackout", root.transform, new Vector3(0f, 5f, 1f), Vector3.one, true);
+			GameObject black = BoxAt(root, "Blackout", new Vector3(0f, 5f, 1f), Vector3.one, true);
 			black.AddComponent<MeshRenderer>().material = new Material(Shader.Find("Transparent/Diffuse")) { color = Color.black };
 			var fade = black.AddComponent<KingBossBlackout>();
 			fade.fadeInSeconds = 1f;
@@ -65,24 +63,19 @@ public class KingTests : World
 			elements.Add(probe);
 			if (build != null) build(elements);
 
-			GameObject box = Box("FightBox", root.transform, new Vector3(-6.5f, 1f, 0f), new Vector3(1f, 4f, 2f), true);
+			GameObject box = BoxAt(root, "FightBox", new Vector3(-6.5f, 1f, 0f), new Vector3(1f, 4f, 2f), true);
 			var manager = box.AddComponent<KingBossFightManager>();
 			manager.musicTrigger = trigger;
 			manager.musicStoppers = new AmbienceTrigger[0];
 			manager.bossFightElements = elements.ToArray();
 			blackout = black.renderer.material;
 		});
-		Host.LoadLevel(SceneName);
-		var player = (Player)Object.Instantiate(GameConfig.config.player, new Vector3(x, 0.7f, 0f), Quaternion.identity);
-		Host.Run(30);
-		return player;
+		return LoadWithPlayer(SceneName, x);
 	}
 
 	void BuildKing(List<KingBossElement> elements)
 	{
-		GameObject g = new GameObject("King");
-		g.transform.parent = root.transform;
-		g.transform.position = new Vector3(4f, 1.5f, 0f);
+		GameObject g = ChildAt(root, "King", new Vector3(4f, 1.5f, 0f));
 		g.AddComponent<AudioSourcePool>();
 		king = g.AddComponent<King>();
 
@@ -105,16 +98,14 @@ public class KingTests : World
 		GameObject effect = Child(g, "DeflectEffect", Vector3.zero);
 		effect.AddComponent<MeshRenderer>().material = new Material(Shader.Find("Particles/Additive"));
 		king.deflectEffect = effect.renderer;
-		GameObject sword = Box("Sword", g.transform, g.transform.position + new Vector3(-1.5f, 0f, 0f), Vector3.one, true);
+		GameObject sword = BoxAt(g, "Sword", g.transform.position + new Vector3(-1.5f, 0f, 0f), Vector3.one, true);
 		king.swordKillZone = sword.collider;
 
 		elements.Add(king);
 		elements.Add(Detector(g, "FrontBox", -1f, false));
 		elements.Add(Detector(g, "BackBox", 1f, true));
 
-		crown = new GameObject("Crown");
-		crown.transform.parent = root.transform;
-		crown.transform.position = new Vector3(0.5f, 0.5f, 0f);
+		crown = ChildAt(root, "Crown", new Vector3(0.5f, 0.5f, 0f));
 		Transform left = CrownHalf("Left", -0.5f), right = CrownHalf("Right", 0.5f);
 		left.GetComponent<CrownObject>().otherCrownObject = right;
 		right.GetComponent<CrownObject>().otherCrownObject = left;
@@ -125,14 +116,14 @@ public class KingTests : World
 	Transform CrownHalf(string name, float x)
 	{
 		GameObject half = Child(crown, name, new Vector3(x, 0f, 0f));
-		GameObject pickup = Box(name + "Pickup", half.transform, half.transform.position, new Vector3(0.5f, 0.5f, 1f), true);
+		GameObject pickup = BoxAt(half, name + "Pickup", half.transform.position, new Vector3(0.5f, 0.5f, 1f), true);
 		pickup.AddComponent<CrownObject>();
 		return pickup.transform;
 	}
 
 	KingBoxDetector Detector(GameObject kingObject, string name, float localX, bool isBackBox)
 	{
-		GameObject box = Box(name, kingObject.transform, kingObject.transform.position + new Vector3(localX, 0f, 0f), new Vector3(1f, 2f, 2f), true);
+		GameObject box = BoxAt(kingObject, name, kingObject.transform.position + new Vector3(localX, 0f, 0f), new Vector3(1f, 2f, 2f), true);
 		var detector = box.AddComponent<KingBoxDetector>();
 		detector.king = king;
 		detector.isBackBox = isBackBox;
@@ -163,7 +154,7 @@ public class KingTests : World
 		controller.midEmitter = Emitter(g, "Mid");
 		controller.animationsFirstWave = new exSpriteAnimation[0];
 		controller.animationsSecondWave = new exSpriteAnimation[0];
-		GameObject zone = Box("KillZone", g.transform, new Vector3(0f, 0.5f, 0f), new Vector3(20f, 1f, 1f), true);
+		GameObject zone = BoxAt(g, "KillZone", new Vector3(0f, 0.5f, 0f), new Vector3(20f, 1f, 1f), true);
 		zone.collider.enabled = false;
 		controller.allKillzones = new[] { zone.collider };
 
@@ -187,43 +178,6 @@ public class KingTests : World
 		return emitter;
 	}
 
-	static GameObject Child(GameObject parent, string name, Vector3 localPosition)
-	{
-		var child = new GameObject(name);
-		child.transform.parent = parent.transform;
-		child.transform.localPosition = localPosition;
-		return child;
-	}
-
-	static GameObject Box(string name, Transform parent, Vector3 position, Vector3 size, bool trigger)
-	{
-		var box = new GameObject(name);
-		box.transform.parent = parent;
-		box.transform.position = position;
-		var collider = box.AddComponent<BoxCollider>();
-		collider.size = size;
-		collider.isTrigger = trigger;
-		return box;
-	}
-
-	/// A staff's charge hand put at the given place.
-	static StaffChargeHand Staff(Vector3 position, Charge charge)
-	{
-		var hand = new GameObject("StaffHand");
-		hand.transform.position = position;
-		hand.AddComponent<BoxCollider>().size = new Vector3(0.3f, 0.3f, 1f);
-		StaffChargeHand staff = hand.AddComponent<StaffChargeHand>();
-		staff.charge = charge;
-		return staff;
-	}
-
-	static void Hold(KeyCode key, int frames)
-	{
-		Host.Press(key);
-		Host.Run(frames);
-		Host.Release(key);
-	}
-
 	/// Walks the player into the manager's box: the fight starts.
 	void EnterTheBox()
 	{
@@ -233,7 +187,7 @@ public class KingTests : World
 	/// A staff in his back box for a few frames, taken away again; then the hurt clip plays out.
 	void HitInTheBack()
 	{
-		StaffChargeHand staff = Staff(new Vector3(5f, 1.5f, 0f), Charge.Negative);
+		StaffChargeHand staff = StaffHand(new Vector3(5f, 1.5f, 0f), Charge.Negative);
 		Host.Run(3);
 		Object.Destroy(staff.gameObject);
 		Host.Run(40);
@@ -256,7 +210,7 @@ public class KingTests : World
 
 		// The front box: the effect shows at the staff's tip in its charge's colour, follows it,
 		// and goes when the staff does; the King loses nothing.
-		StaffChargeHand staff = Staff(new Vector3(3f, 1.5f, 0f), Charge.Positive);
+		StaffChargeHand staff = StaffHand(new Vector3(3f, 1.5f, 0f), Charge.Positive);
 		Host.Run(2);
 		Assert.True(king.deflectEffect.gameObject.activeSelf);
 		Assert.Equal(ColorConfig.config.positiveColor, king.deflectEffect.material.GetColor("_TintColor"));
@@ -349,9 +303,7 @@ public class KingTests : World
 		KingXCannon cannon = null;
 		Player player = Start(-4f, elements =>
 		{
-			GameObject g = new GameObject("XCannon");
-			g.transform.parent = root.transform;
-			g.transform.position = new Vector3(6f, 6f, 0f);
+			GameObject g = ChildAt(root, "XCannon", new Vector3(6f, 6f, 0f));
 			g.AddComponent<BeamCannon>().charge = Charge.Negative;
 			cannon = g.AddComponent<KingXCannon>();
 			cannon.moveSpeed = 6f;

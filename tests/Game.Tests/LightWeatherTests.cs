@@ -7,26 +7,14 @@ using Xunit;
 /// run through the host loop.
 public class LightWeatherTests : World
 {
-	static GameObject Child(GameObject parent, string name, Vector3 position)
-	{
-		var g = new GameObject(name);
-		if (parent != null) g.transform.parent = parent.transform;
-		g.transform.position = position;
-		return g;
-	}
-
 	static GameObject Area(GameObject parent, string name, float x, float width)
 	{
-		var g = Child(parent, name, new Vector3(x, 2f, 0f));
-		var box = g.AddComponent<BoxCollider>();
-		box.size = new Vector3(width, 4f, 2f);
-		box.isTrigger = true;
-		return g;
+		return BoxAt(parent, name, new Vector3(x, 2f, 0f), new Vector3(width, 4f, 2f), true);
 	}
 
 	static Light Lamp(GameObject parent, string name)
 	{
-		var light = Child(parent, name, Vector3.zero).AddComponent<Light>();
+		var light = ChildAt(parent, name, Vector3.zero).AddComponent<Light>();
 		var dimmable = light.gameObject.AddComponent<DimmableLight>();
 		dimmable.maxIntensity = 1.5f;
 		dimmable.minIntensity = 0.5f;
@@ -46,25 +34,24 @@ public class LightWeatherTests : World
 	[Fact]
 	public void ALightAreaAndALightAreaCompoundDimTheirLightsUpWhileThePlayerIsInAndDownAfter()
 	{
-		GameBuilders.BuildPlayerPrefab();
-		TeslagradInput.ChangeControllerSetTo(ControllerSet.Standard);
+		PlayerPrefab();
 		Light lamp = null, hallLamp = null;
 		Player player = null;
 		Host.Build(() => {
 			var root = new GameObject("Scene");
-			var ground = Child(root, "Ground", new Vector3(0f, -0.5f, 0f));
+			var ground = ChildAt(root, "Ground", new Vector3(0f, -0.5f, 0f));
 			ground.AddComponent<BoxCollider>().size = new Vector3(60f, 1f, 2f);
 			var lampArea = Area(root, "LampArea", 4f, 2f);
 			lampArea.AddComponent<LightArea>();
 			lamp = Lamp(lampArea, "Lamp");
 			lampArea.GetComponent<LightManager>().lights.Add(lamp.GetComponent<DimmableLight>());
-			var hall = Child(root, "Hall", Vector3.zero);
+			var hall = ChildAt(root, "Hall", Vector3.zero);
 			hall.AddComponent<LightAreaCompound>();
 			Area(hall, "West", 10f, 2f).AddComponent<BasicPlayerArea>();
 			Area(hall, "East", 12f, 2f).AddComponent<BasicPlayerArea>();
 			hallLamp = Lamp(hall, "HallLamp");
 			hall.GetComponent<LightManager>().lights.Add(hallLamp.GetComponent<DimmableLight>());
-			player = (Player)Object.Instantiate(GameConfig.config.player, new Vector3(0f, 0.7f, 0f), Quaternion.identity);
+			player = SpawnPlayer(0f);
 		});
 		Host.Run(20);
 		Assert.False(lamp.enabled);
@@ -99,9 +86,7 @@ public class LightWeatherTests : World
 	{
 		GameObject prefab = Host.BuildPrefab(name, go => {
 			go.AddComponent<MeshRenderer>().material = new Material(Shader.Find("Particles/Additive")) { color = Color.white };
-			var start = new GameObject("StartPointMiddle");
-			start.transform.parent = go.transform;
-			start.transform.localPosition = new Vector3(0f, -0.5f, 0f);
+			var start = Child(go, "StartPointMiddle", new Vector3(0f, -0.5f, 0f));
 			go.AddComponent<Lightning>().startPointMiddle = start.transform;
 		});
 		return prefab.GetComponent<Lightning>();
@@ -157,7 +142,7 @@ public class LightWeatherTests : World
 			compound.AddComponent<RainyAreaCompound>().mode = RainyAreaMode.Graphical;
 			Area(compound, "West", 0f, 4f).AddComponent<BasicRainyArea>();
 			Area(compound, "East", 4f, 4f).AddComponent<BasicRainyArea>();
-			var drops = Child(null, "Drops", new Vector3(-6f, 2f, 0f));
+			var drops = ChildAt(null, "Drops", new Vector3(-6f, 2f, 0f));
 			drops.AddComponent<BoxCollider>();
 			drops.AddComponent<Rigidbody>().isKinematic = true;
 			rain = drops.AddComponent<exSprite>();
@@ -231,8 +216,8 @@ public class LightWeatherTests : World
 		Host.Build(() => {
 			var g = new GameObject("Sign");
 			parts = new Renderer[] {
-				Child(g, "Board", Vector3.zero).AddComponent<MeshRenderer>(),
-				Child(g, "Letters", Vector3.zero).AddComponent<MeshRenderer>(),
+				ChildAt(g, "Board", Vector3.zero).AddComponent<MeshRenderer>(),
+				ChildAt(g, "Letters", Vector3.zero).AddComponent<MeshRenderer>(),
 			};
 			foreach (Renderer r in parts) r.sharedMaterial = shared;
 			fader = g.AddComponent<MaterialFader>();
@@ -283,9 +268,9 @@ public class LightWeatherTests : World
 		Host.Build(() => {
 			var g = new GameObject("Machine");
 			parent = g.AddComponent<MeshRenderer>();
-			var holder = Child(g, "Lights", Vector3.zero);
+			var holder = ChildAt(g, "Lights", Vector3.zero);
 			holder.AddComponent<ActiveWhenParentRenders>();
-			children = new[] { Child(holder, "Red", Vector3.zero), Child(holder, "Green", Vector3.zero) };
+			children = new[] { ChildAt(holder, "Red", Vector3.zero), ChildAt(holder, "Green", Vector3.zero) };
 		});
 		Host.Step();
 		Assert.All(children, c => Assert.True(c.activeSelf));

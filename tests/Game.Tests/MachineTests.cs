@@ -10,36 +10,9 @@ public class MachineTests : World
 {
 	public MachineTests()
 	{
-		GameBuilders.BuildPlayerPrefab();
-		TeslagradInput.ChangeControllerSetTo(ControllerSet.Standard);
+		PlayerPrefab();
 		// Host.Reset sends no OnDestroy, so scenes of an earlier test would stay listed.
 		Scene.allScenes.Clear();
-	}
-
-	static GameObject Child(GameObject parent, string name, Vector3 localPosition)
-	{
-		var g = new GameObject(name);
-		if (parent != null) g.transform.parent = parent.transform;
-		g.transform.localPosition = localPosition;
-		return g;
-	}
-
-	static GameObject Box(GameObject parent, string name, Vector3 localPosition, Vector3 size, bool trigger)
-	{
-		var g = Child(parent, name, localPosition);
-		var box = g.AddComponent<BoxCollider>();
-		box.size = size;
-		box.isTrigger = trigger;
-		return g;
-	}
-
-	static Animation Animated(GameObject g, string clip, float length)
-	{
-		var animation = g.GetComponent<Animation>() ?? g.AddComponent<Animation>();
-		animation.playAutomatically = false;
-		animation.AddClip(new AnimationClip(clip, length), clip);
-		animation.clip = animation[clip].clip;
-		return animation;
 	}
 
 	static Rigidbody Kinematic(GameObject g)
@@ -589,7 +562,7 @@ public class MachineTests : World
 			mono.exit = Child(null, "Exit", new Vector3(20f, 0.7f, 0f)).transform;
 			mono.flipMode = MonoTunnel.MonoTunnelFlipMode.Turn;
 			mono.playSound = true;
-			player = (Player)Object.Instantiate(GameConfig.config.player, new Vector3(0f, 0.7f, 0f), Quaternion.identity);
+			player = SpawnPlayer(0f);
 		});
 		Host.Run(10);
 		Assert.True(player.transform.localScale.x > 0f);

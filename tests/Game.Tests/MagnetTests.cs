@@ -27,24 +27,12 @@ public class MagnetTests : World
 
 	static GameObject Child(Component parent, string name)
 	{
-		var g = new GameObject(name);
-		g.transform.parent = parent.transform;
-		g.transform.localPosition = Vector3.zero;
-		return g;
+		return Child(parent.gameObject, name, Vector3.zero);
 	}
 
 	static Material Plain(string name)
 	{
 		return new Material(Shader.Find("Diffuse")) { name = name };
-	}
-
-	static exSpriteAnimClip SpriteClip(string name, float length)
-	{
-		var clip = new exSpriteAnimClip();
-		clip.name = name;
-		clip.wrapMode = WrapMode.Once;
-		clip.AddFrame(null, 0, length);
-		return clip;
 	}
 
 	static Color Tint(Component c)
@@ -74,7 +62,7 @@ public class MagnetTests : World
 			var clips = zapObject.AddComponent<exSpriteAnimation>();
 			clips.playAutomatically = false;
 			foreach (string clip in new[] { "active_positive", "active_negative", "forced_positive", "forced_negative" })
-				clips.animations.Add(SpriteClip(clip, 0.5f));
+				clips.animations.Add(SpriteClip(clip, 0.5f, WrapMode.Once));
 			zap = zapObject.AddComponent<Zap>();
 			opposite = Box("Opposite", new Vector3(0f, -1.5f, 0f), Charge.Positive);
 		});
@@ -266,15 +254,12 @@ public class MagnetTests : World
 
 	static Player SpawnPlayer(float x, System.Action build)
 	{
-		GameBuilders.BuildPlayerPrefab();
-		TeslagradInput.ChangeControllerSetTo(ControllerSet.Standard);
+		PlayerPrefab();
 		Player player = null;
 		Host.Build(() => {
-			var ground = new GameObject("Ground");
-			ground.transform.position = new Vector3(0f, -0.5f, 0f);
-			ground.AddComponent<BoxCollider>().size = new Vector3(60f, 1f, 2f);
+			BoxAt(null, "Ground", new Vector3(0f, -0.5f, 0f), new Vector3(60f, 1f, 2f), false);
 			build();
-			player = (Player)Object.Instantiate(GameConfig.config.player, new Vector3(x, 0.7f, 0f), Quaternion.identity);
+			player = SpawnPlayer(x);
 		});
 		Host.Run(20);
 		return player;
@@ -288,9 +273,7 @@ public class MagnetTests : World
 			flier = new GameObject("Flier").AddComponent<Flier>();
 			flier.transform.position = new Vector3(0f, 6f, 0f);
 			var root = new GameObject("Scene");
-			var zone = new GameObject("FlyZone");
-			zone.transform.parent = root.transform;
-			zone.transform.position = new Vector3(10f, 2f, 0f);
+			var zone = ChildAt(root, "FlyZone", new Vector3(10f, 2f, 0f));
 			zone.AddComponent<BoxCollider>().size = new Vector3(6f, 4f, 2f);
 			zone.collider.isTrigger = true;
 			zone.AddComponent<FlyArea>();

@@ -8,16 +8,6 @@ public class MonsterTests : World
 	// Each ex2D clip shows its own frame index, so the sprite tells which clip played last.
 	static readonly string[] frames = { "", "walk", "turn", "fold", "unfold", "clamped", "deliver", "die" };
 
-	static GameObject Block(string name, Vector3 position, Vector3 size, bool trigger = false)
-	{
-		var g = new GameObject(name);
-		g.transform.position = position;
-		var box = g.AddComponent<BoxCollider>();
-		box.size = size;
-		box.isTrigger = trigger;
-		return g;
-	}
-
 	static exSpriteAnimClip Clip(string name, int frame, float length, WrapMode mode, string evt = null)
 	{
 		var clip = new exSpriteAnimClip();
@@ -58,7 +48,7 @@ public class MonsterTests : World
 
 	static void Ground()
 	{
-		Block("Ground", new Vector3(0f, -0.5f, 0f), new Vector3(40f, 1f, 1f));
+		BoxAt(null, "Ground", new Vector3(0f, -0.5f, 0f), new Vector3(40f, 1f, 1f), false);
 	}
 
 	[Fact]
@@ -68,7 +58,7 @@ public class MonsterTests : World
 		Host.Build(() =>
 		{
 			Ground();
-			Block("Wall", new Vector3(4f, 1.5f, 0f), new Vector3(1f, 3f, 1f));
+			BoxAt(null, "Wall", new Vector3(4f, 1.5f, 0f), new Vector3(1f, 3f, 1f), false);
 			louse = MonsterBody("Ironlouse", new Vector3(0f, 2f, 0f), "_positive");
 			var attractor = louse.AddComponent<Attractor>();
 			attractor.charge = Charge.Positive;
@@ -103,7 +93,7 @@ public class MonsterTests : World
 		Host.Build(() =>
 		{
 			Ground();
-			var crate = Block("Crate", new Vector3(3f, 0.5f, 0f), Vector3.one);
+			var crate = BoxAt(null, "Crate", new Vector3(3f, 0.5f, 0f), Vector3.one, false);
 			crate.AddComponent<Rigidbody>().constraints = RigidbodyConstraints.FreezeRotation | RigidbodyConstraints.FreezePositionZ;
 			box = crate.AddComponent<Attractor>();
 			box.charge = Charge.Positive;
@@ -111,9 +101,7 @@ public class MonsterTests : World
 			box.strength = 1f;
 			walker = MonsterBody("VoltWalker", new Vector3(0f, 0.55f, 0f), "",
 				Clip("deliver", 6, 0.3f, WrapMode.Once, "EndDeliver"), Clip("die", 7, 0.5f, WrapMode.Once));
-			var zap = new GameObject("Zap");
-			zap.transform.parent = walker.transform;
-			zap.transform.localPosition = Vector3.zero;
+			var zap = Child(walker, "Zap", Vector3.zero);
 			zap.AddComponent<exSprite>().enabled = false;
 			var zapAnimation = zap.AddComponent<exSpriteAnimation>();
 			zapAnimation.playAutomatically = false;
@@ -182,14 +170,14 @@ public class MonsterTests : World
 		GameObject listed = null, other = null;
 		Host.Build(() =>
 		{
-			var g = Block("Spikes", new Vector3(0f, -0.5f, 0f), new Vector3(10f, 1f, 1f));
+			var g = BoxAt(null, "Spikes", new Vector3(0f, -0.5f, 0f), new Vector3(10f, 1f, 1f), false);
 			var kill = g.AddComponent<KillCollider>();
 			kill.usesAudioSources = false;
 			kill.triggingTypes.Add("SpeedLimited");
-			listed = Block("Limited", new Vector3(-2f, 2f, 0f), Vector3.one);
+			listed = BoxAt(null, "Limited", new Vector3(-2f, 2f, 0f), Vector3.one, false);
 			listed.AddComponent<Rigidbody>();
 			listed.AddComponent<SpeedLimited>().maxSpeed = 20f;
-			other = Block("Stone", new Vector3(2f, 2f, 0f), Vector3.one);
+			other = BoxAt(null, "Stone", new Vector3(2f, 2f, 0f), Vector3.one, false);
 			other.AddComponent<Rigidbody>();
 		});
 
@@ -201,7 +189,7 @@ public class MonsterTests : World
 
 	static MonsterNavigationNode Node(string name, float left, float right)
 	{
-		var g = Block(name, new Vector3((left + right) / 2f, 2f, 0f), new Vector3(right - left, 4f, 1f), true);
+		var g = BoxAt(null, name, new Vector3((left + right) / 2f, 2f, 0f), new Vector3(right - left, 4f, 1f), true);
 		return g.AddComponent<MonsterNavigationNode>();
 	}
 
@@ -211,33 +199,22 @@ public class MonsterTests : World
 		right.SetNeighbour(left, MonsterNavigationDirection.Left);
 	}
 
-	static void GrueClip(Animation animation, string name, float length, WrapMode mode, string evt = null, float at = 0f)
-	{
-		var clip = new AnimationClip(name, length);
-		clip.wrapMode = mode;
-		if (evt != null)
-			clip.AddEvent(new AnimationEvent { functionName = evt, time = at });
-		animation.AddClip(clip, name);
-	}
-
 	/// The grue with its model child (the clips and the handler of their events) made first.
 	static GameObject Grue(Vector3 position)
 	{
 		var g = new GameObject("Grue");
 		g.transform.position = position;
-		var model = new GameObject("model");
-		model.transform.parent = g.transform;
-		model.transform.localPosition = Vector3.zero;
+		var model = Child(g, "model", Vector3.zero);
 		var animation = model.AddComponent<Animation>();
-		GrueClip(animation, "idle", 1f, WrapMode.Loop);
-		GrueClip(animation, "run", 0.6f, WrapMode.Loop);
-		GrueClip(animation, "launch", 0.2f, WrapMode.Once, "launch", 0.15f);
-		GrueClip(animation, "jump", 0.5f, WrapMode.Once);
-		GrueClip(animation, "attack", 0.4f, WrapMode.Once, "attack", 0.25f);
-		GrueClip(animation, "give_up", 0.8f, WrapMode.Once);
-		GrueClip(animation, "climb", 0.5f, WrapMode.Once);
-		GrueClip(animation, "death", 1f, WrapMode.Once);
-		GrueClip(animation, "faint", 1f, WrapMode.Once);
+		AddClip(animation, "idle", 1f, WrapMode.Loop);
+		AddClip(animation, "run", 0.6f, WrapMode.Loop);
+		AddClip(animation, "launch", 0.2f, WrapMode.Once, "launch", 0.15f);
+		AddClip(animation, "jump", 0.5f, WrapMode.Once);
+		AddClip(animation, "attack", 0.4f, WrapMode.Once, "attack", 0.25f);
+		AddClip(animation, "give_up", 0.8f, WrapMode.Once);
+		AddClip(animation, "climb", 0.5f, WrapMode.Once);
+		AddClip(animation, "death", 1f, WrapMode.Once);
+		AddClip(animation, "faint", 1f, WrapMode.Once);
 		model.AddComponent<GrueAnimationHandler>();
 		g.AddComponent<Grue>();
 		g.rigidbody.constraints = RigidbodyConstraints.FreezeRotation | RigidbodyConstraints.FreezePositionZ;
@@ -255,15 +232,15 @@ public class MonsterTests : World
 		Player p = null;
 		Host.Build(() =>
 		{
-			Block("Ground", new Vector3(10f, -0.5f, 0f), new Vector3(60f, 1f, 1f));
+			BoxAt(null, "Ground", new Vector3(10f, -0.5f, 0f), new Vector3(60f, 1f, 1f), false);
 			MonsterNavigationNode a = Node("NodeA", -6f, 2f), b = Node("NodeB", 2f, 12f), c = Node("NodeC", 12f, 20f);
 			Node("NodeD", 24f, 32f);
 			Link(a, b);
 			Link(b, c);
-			Block("JumpMark", new Vector3(5.5f, 0.5f, 0f), Vector3.one, true).AddComponent<JumpTrigger>().jumpWhenComingFrom = JumpTrigger.JumpWhenComingFrom.Left;
-			Block("LowWall", new Vector3(8f, 0.75f, 0f), new Vector3(1f, 1.5f, 1f));
+			BoxAt(null, "JumpMark", new Vector3(5.5f, 0.5f, 0f), Vector3.one, true).AddComponent<JumpTrigger>().jumpWhenComingFrom = JumpTrigger.JumpWhenComingFrom.Left;
+			BoxAt(null, "LowWall", new Vector3(8f, 0.75f, 0f), new Vector3(1f, 1.5f, 1f), false);
 			g = Grue(new Vector3(-2f, 0.5f, 0f));
-			p = (Player)Object.Instantiate(GameConfig.config.player, new Vector3(17f, 0.7f, 0f), Quaternion.identity);
+			p = SpawnPlayer(17f);
 		});
 		grue = g;
 		player = p;

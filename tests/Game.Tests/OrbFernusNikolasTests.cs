@@ -30,37 +30,13 @@ public class OrbFernusNikolasTests : World
 		TeslagradInput.ChangeControllerSetTo(ControllerSet.Standard);
 		Host.RegisterLevel(level, () =>
 		{
-			root = new GameObject(level);
-			root.AddComponent<Scene>();
-			Box("Ground", root, new Vector3(0f, -0.5f, 0f), new Vector3(60f, 1f, 1f), false);
+			root = LevelRoot(level, 60f);
 			build();
 		});
-		Host.LoadLevel(level);
-		var player = (Player)Object.Instantiate(GameConfig.config.player, new Vector3(x, 0.7f, 0f), Quaternion.identity);
-		Host.Run(30);
-		return player;
+		return LoadWithPlayer(level, x);
 	}
 
 	// ---- shared pieces ----
-
-	static GameObject Child(GameObject parent, string name, Vector3 localPosition)
-	{
-		var child = new GameObject(name);
-		child.transform.parent = parent.transform;
-		child.transform.localPosition = localPosition;
-		return child;
-	}
-
-	static GameObject Box(string name, GameObject parent, Vector3 position, Vector3 size, bool trigger)
-	{
-		var box = new GameObject(name);
-		box.transform.parent = parent.transform;
-		box.transform.position = position;
-		var collider = box.AddComponent<BoxCollider>();
-		collider.size = size;
-		collider.isTrigger = trigger;
-		return box;
-	}
 
 	/// An Animation on a new child with the named clips, all one-shot of the given length.
 	static Animation Animated(GameObject parent, string name, float length, params string[] clips)
@@ -71,17 +47,6 @@ public class OrbFernusNikolasTests : World
 		if (clips.Length > 0)
 			animation.clip = animation[clips[0]].clip;
 		return animation;
-	}
-
-	static exSpriteAnimClip SpriteClip(string name, float length, WrapMode mode, string evt = null, float at = 0f)
-	{
-		var clip = new exSpriteAnimClip();
-		clip.name = name;
-		clip.wrapMode = mode;
-		clip.AddFrame(null, 0, length);
-		if (evt != null)
-			clip.eventInfos.Add(new exSpriteAnimClip.EventInfo { time = at, methodName = evt });
-		return clip;
 	}
 
 	/// An ex2D animation (with its sprite and renderer) on a new child; the first clip is its
@@ -139,13 +104,6 @@ public class OrbFernusNikolasTests : World
 		return condition();
 	}
 
-	static void Hold(KeyCode key, int frames)
-	{
-		Host.Press(key);
-		Host.Run(frames);
-		Host.Release(key);
-	}
-
 	// ---- Fernus ----
 
 	Fernus fernus;
@@ -179,11 +137,11 @@ public class OrbFernusNikolasTests : World
 		fernus.floor = floor.AddComponent<Rigidbody>();
 		fernus.floor.isKinematic = true;
 
-		var entrance = Box("FernusEntrance", root, new Vector3(4f, 1f, 0f), new Vector3(1f, 3f, 2f), true).AddComponent<FernusEntrance>();
+		var entrance = BoxAt(root, "FernusEntrance", new Vector3(4f, 1f, 0f), new Vector3(1f, 3f, 2f), true).AddComponent<FernusEntrance>();
 		entrance.fernus = fernus;
 		fernus.fernusEntrance = entrance;
 
-		GameObject mouth = Box("Mouth", f, new Vector3(10f, 2f, 0f), new Vector3(2f, 2f, 2f), true);
+		GameObject mouth = BoxAt(f, "Mouth", new Vector3(10f, 2f, 0f), new Vector3(2f, 2f, 2f), true);
 		var eat = mouth.AddComponent<KillZone>();
 		eat.usesAudioSources = false;
 		eat.customCauseOfDeath = CauseOfDeath.Eaten;
@@ -230,7 +188,7 @@ public class OrbFernusNikolasTests : World
 		var damage = new Texture[] { new Texture2D(1, 1), new Texture2D(1, 1), new Texture2D(1, 1), new Texture2D(1, 1) };
 		fernus.mouthOpenDamageTextures = fernus.mouthClosedDamageTextures = fernus.faceDamageTextures = damage;
 		fernus.mouthExplosions = fernus.jawAnimations = fernus.darkJawAnimations = new exSpriteAnimation[0];
-		fernus.headColliders = new[] { Box("Head", f, new Vector3(12f, 8f, 0f), Vector3.one, false).GetComponent<BoxCollider>() };
+		fernus.headColliders = new[] { BoxAt(f, "Head", new Vector3(12f, 8f, 0f), Vector3.one, false).GetComponent<BoxCollider>() };
 		fernus.headKillZones = new BoxCollider[0];
 		fernus.smoke = new[] { Child(f, "Smoke", Vector3.zero) };
 		fernus.blackSmoke = new[] { Child(f, "BlackSmoke", Vector3.zero) };
@@ -363,9 +321,9 @@ public class OrbFernusNikolasTests : World
 		GameObject floorObject = Child(root, "OrbFloor", Vector3.zero);
 		var floor = floorObject.AddComponent<OrbFloorController>();
 		floor.floorAnimation = Animated(floorObject, "FloorAnimation", 1f, "floorReset", "floorOpen");
-		floor.floorColliders = new Collider[] { Box("BreakingFloor", floorObject, new Vector3(0f, 2f, 0f), new Vector3(4f, 0.5f, 1f), false).collider };
+		floor.floorColliders = new Collider[] { BoxAt(floorObject, "BreakingFloor", new Vector3(0f, 2f, 0f), new Vector3(4f, 0.5f, 1f), false).collider };
 
-		GameObject g = Box("Orb", root, new Vector3(0f, 7f, 0f), new Vector3(2f, 2f, 1f), true);
+		GameObject g = BoxAt(root, "Orb", new Vector3(0f, 7f, 0f), new Vector3(2f, 2f, 1f), true);
 		var body = g.AddComponent<Rigidbody>();
 		body.isKinematic = true;
 		body.constraints = RigidbodyConstraints.FreezeRotation | RigidbodyConstraints.FreezePositionZ;
@@ -407,7 +365,7 @@ public class OrbFernusNikolasTests : World
 		orb.eyeShield = Animated(g, "EyeShield", 1f, "eyeShieldReset", "eyeShieldOpen", "eyeLidsOpen", "eyeLidsCloseHurt", "eyeLidsClose");
 		orb.eyeShieldRoot = Child(g, "ShieldRoot", Vector3.zero).transform;
 		orb.eyeShieldOuterRoot = Child(g, "ShieldOuterRoot", Vector3.zero).transform;
-		orb.eyeBeam = Box("EyeBeam", g, new Vector3(0f, 3f, 0f), new Vector3(1f, 6f, 1f), true);
+		orb.eyeBeam = BoxAt(g, "EyeBeam", new Vector3(0f, 3f, 0f), new Vector3(1f, 6f, 1f), true);
 		orb.eyeBeam.AddComponent<MeshRenderer>().material = new Material(Shader.Find("Transparent/Diffuse"));
 		orb.eyeBeam.collider.enabled = false;
 		orb.eyeBeamAnim = orb.eyeBeam.AddComponent<Animation>();
@@ -443,7 +401,7 @@ public class OrbFernusNikolasTests : World
 		};
 		orb.magnetArms = Animated(g, "MagnetArms", 1f, "magnetArmsReset", "magnetArmsAwaken", "magnetArmsShake", "magnetArmsDown", "magnetArmsUp", "magnetArmsFalling");
 		orb.floorKillField = Animated(root, "FloorKillField", 1f, "floorKillFieldReset", "floorKillFieldTurnOn", "floorKillFieldTurnOff").gameObject;
-		orb.mainBodyKillZone = Box("BodyKillZone", g, new Vector3(0f, 7f, 0f), new Vector3(3f, 3f, 1f), true).collider;
+		orb.mainBodyKillZone = BoxAt(g, "BodyKillZone", new Vector3(0f, 7f, 0f), new Vector3(3f, 3f, 1f), true).collider;
 		orb.mainBodyKillZone.enabled = false;
 		orb.blackOverlay = Animated(g, "BlackOverlay", 1f, "gorb light fade out", "gorb light fade in");
 		orb.chargeBeamAttack = Animated(g, "ChargeBeamAttack", 1f, "charge");
@@ -466,7 +424,7 @@ public class OrbFernusNikolasTests : World
 		oleg.targetPlayerPoint = Child(sequence, "PlayerPoint", new Vector3(-4f, 0.7f, 0f)).transform;
 		oleg.rubble = Sprite(sequence, "Rubble", SpriteClip("rubble", 0.5f, WrapMode.Once));
 		oleg.smoke = Sprite(sequence, "Smoke", SpriteClip("smoke", 0.5f, WrapMode.Once));
-		oleg.fakeFloor = Box("FakeFloor", sequence, new Vector3(0f, -30f, 0f), Vector3.one, false).collider;
+		oleg.fakeFloor = BoxAt(sequence, "FakeFloor", new Vector3(0f, -30f, 0f), Vector3.one, false).collider;
 		oleg.playerDeadObject = Child(sequence, "PlayerDead", Vector3.zero).transform;
 		oleg.orbSpecificVisuals = Child(sequence, "OrbVisuals", Vector3.zero);
 		oleg.lengthOfOlegSequence = 5f;
@@ -475,13 +433,13 @@ public class OrbFernusNikolasTests : World
 	CameraRail Rail(string name)
 	{
 		GameObject rail = Child(root, name, Vector3.zero);
-		Box("CameraArea", rail, new Vector3(0f, 4f, 0f), new Vector3(20f, 10f, 1f), true).AddComponent<CameraArea>();
+		BoxAt(rail, "CameraArea", new Vector3(0f, 4f, 0f), new Vector3(20f, 10f, 1f), true).AddComponent<CameraArea>();
 		return rail.AddComponent<CameraRail>();
 	}
 
 	static OrbStaffReciever Reciever(GameObject orbObject, Vector3 position)
 	{
-		GameObject g = Box("StaffReciever", orbObject, position, Vector3.one, true);
+		GameObject g = BoxAt(orbObject, "StaffReciever", position, Vector3.one, true);
 		var reciever = g.AddComponent<OrbStaffReciever>();
 		reciever.intact = Child(g, "Intact", Vector3.zero);
 		reciever.explosionParticles = Particles(g, "Explosion");
@@ -491,10 +449,7 @@ public class OrbFernusNikolasTests : World
 	/// A staff's charge hand held at the place for the given frames, then gone.
 	static void Staff(Vector3 position, int frames)
 	{
-		var hand = new GameObject("StaffHand");
-		hand.transform.position = position;
-		hand.AddComponent<BoxCollider>().size = new Vector3(0.3f, 0.3f, 1f);
-		hand.AddComponent<StaffChargeHand>().charge = Charge.Positive;
+		GameObject hand = StaffHand(position, Charge.Positive).gameObject;
 		Host.Run(frames);
 		Object.Destroy(hand);
 		Host.Step();
@@ -518,10 +473,7 @@ public class OrbFernusNikolasTests : World
 		// The mega beam, then its body can be charged: a staff kept on it charges it full three
 		// times, a cable lost each time, the sparks where each broke.
 		Host.Run(240);
-		var hand = new GameObject("StaffHand");
-		hand.transform.position = orb.transform.position;
-		hand.AddComponent<BoxCollider>().size = new Vector3(0.3f, 0.3f, 1f);
-		hand.AddComponent<StaffChargeHand>().charge = Charge.Negative;
+		GameObject hand = StaffHand(orb.transform.position, Charge.Negative).gameObject;
 		Assert.True(Until(() => sparks.sparks[0].light.enabled, 600), "first cable");
 		Assert.False(sparks.sparks[1].light.enabled);
 		Assert.True(Until(() => sparks.sparks[1].light.enabled, 900), "second cable");
@@ -567,7 +519,7 @@ public class OrbFernusNikolasTests : World
 		GameObject chaseMode = Host.BuildPrefab("NikolasChaseMode", g => { });
 		GameObject falling = Host.BuildPrefab("NikolasFalling", g => { });
 
-		GameObject n = Box("Nikolas", root, new Vector3(0f, 1f, 0f), new Vector3(1f, 2f, 1f), false);
+		GameObject n = BoxAt(root, "Nikolas", new Vector3(0f, 1f, 0f), new Vector3(1f, 2f, 1f), false);
 		n.AddComponent<AudioSourcePool>();
 		var ender = n.AddComponent<PBTriggerAreaCompound>();
 		ender.triggingTypes.Add("Player");
@@ -579,10 +531,10 @@ public class OrbFernusNikolasTests : World
 		nikolas.fallingPrefab = falling;
 		nikolas.chaseModeSpawnPoint = Child(root, "ChaseSpawn", new Vector3(-8f, 1f, 0f)).transform;
 		nikolas.chaseModeInitialSpawn = Child(root, "ChaseStart", new Vector3(-8f, 1f, 0f)).transform;
-		nikolas.killField = Box("KillField", n, new Vector3(0f, 4f, 0f), Vector3.one, true).GetComponent<BoxCollider>();
-		nikolas.chaseEnder = Box("ChaseEnder", n, new Vector3(0f, 1f, 0f), new Vector3(12f, 3f, 2f), true);
+		nikolas.killField = BoxAt(n, "KillField", new Vector3(0f, 4f, 0f), Vector3.one, true).GetComponent<BoxCollider>();
+		nikolas.chaseEnder = BoxAt(n, "ChaseEnder", new Vector3(0f, 1f, 0f), new Vector3(12f, 3f, 2f), true);
 		nikolas.chaseEnder.AddComponent<BasicTriggerArea>();
-		nikolas.voltWalkerCleanupZone = Box("Cleanup", root, new Vector3(0f, 8f, 0f), Vector3.one, true).GetComponent<BoxCollider>();
+		nikolas.voltWalkerCleanupZone = BoxAt(root, "Cleanup", new Vector3(0f, 8f, 0f), Vector3.one, true).GetComponent<BoxCollider>();
 
 		var guns = new List<exSpriteAnimClip>
 		{
@@ -639,8 +591,8 @@ public class OrbFernusNikolasTests : World
 		nikolas.stage_two.killFieldsLeft = new[] { Child(stageTwo, "FieldLeft", Vector3.zero) };
 		nikolas.stage_two.killFieldsRight = new[] { Child(stageTwo, "FieldRight", Vector3.zero) };
 
-		var right = Box("StartRight", root, new Vector3(10f, 1f, 0f), new Vector3(1f, 3f, 2f), true).AddComponent<NicoStartTrigger>();
-		var left = Box("StartLeft", root, new Vector3(-10f, 1f, 0f), new Vector3(1f, 3f, 2f), true).AddComponent<NicoStartTrigger>();
+		var right = BoxAt(root, "StartRight", new Vector3(10f, 1f, 0f), new Vector3(1f, 3f, 2f), true).AddComponent<NicoStartTrigger>();
+		var left = BoxAt(root, "StartLeft", new Vector3(-10f, 1f, 0f), new Vector3(1f, 3f, 2f), true).AddComponent<NicoStartTrigger>();
 		right.nico = left.nico = nikolas;
 		right.otherTrigger = left;
 		left.otherTrigger = right;
@@ -648,7 +600,7 @@ public class OrbFernusNikolasTests : World
 
 	SpringButton Button(string name, float x)
 	{
-		GameObject g = Box(name, root, new Vector3(x, 6f, 0f), Vector3.one, true);
+		GameObject g = BoxAt(root, name, new Vector3(x, 6f, 0f), Vector3.one, true);
 		g.AddComponent<MeshRenderer>();
 		return g.AddComponent<SpringButton>();
 	}

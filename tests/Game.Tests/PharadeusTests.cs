@@ -32,23 +32,21 @@ public class PharadeusTests : World
 		TeslagradInput.ChangeControllerSetTo(ControllerSet.Standard);
 		Host.RegisterLevel(SceneName, () =>
 		{
-			root = new GameObject(SceneName);
-			root.AddComponent<Scene>();
-			Box("Ground", root.transform, new Vector3(0f, -0.5f, 0f), new Vector3(40f, 1f, 1f), false);
+			root = LevelRoot(SceneName, 40f);
 			entryGate = Gate("EntryGate", -12f, "PharadeusEntryOpen", "PharadeusEntryClose");
 			Animation exitGate = Gate("ExitGate", 12f, "PharadeusExitGateOpen", "PharadeusExitGateClose");
 			BuildBird(egg.GetComponent<PharadeusEgg>());
 			bird.entryGate = entryGate;
 			bird.exitGate = exitGate;
 
-			lid = Box("CloseLid", root.transform, new Vector3(10f, 1f, 0f), new Vector3(1f, 4f, 2f), true);
+			lid = BoxAt(root, "CloseLid", new Vector3(10f, 1f, 0f), new Vector3(1f, 4f, 2f), true);
 			var close = lid.AddComponent<PharadeusCloseLid>();
 			close.entryGate = entryGate.gameObject;
 			close.exitGate = exitGate.gameObject;
-			Box("StartPharadeus", root.transform, new Vector3(8f, 1f, 0f), new Vector3(1f, 4f, 2f), true)
+			BoxAt(root, "StartPharadeus", new Vector3(8f, 1f, 0f), new Vector3(1f, 4f, 2f), true)
 				.AddComponent<StartPharadeus>().boss = bird;
 
-			GameObject w = Box("EggWall", root.transform, new Vector3(2.5f, 2f, 0f), new Vector3(1f, 4f, 1f), false);
+			GameObject w = BoxAt(root, "EggWall", new Vector3(2.5f, 2f, 0f), new Vector3(1f, 4f, 1f), false);
 			wall = w.AddComponent<PharadeusDestructibleFromEgg>();
 			wall.debrisPieces = new[] { Debris(w, 1f), Debris(w, 3f) };
 		});
@@ -56,31 +54,29 @@ public class PharadeusTests : World
 		// Start and lid triggers are armed again by a scene exit (their flags outlive a world).
 		root.GetComponent<Scene>().TurnOn();
 		root.GetComponent<Scene>().TurnOff(false);
-		var player = (Player)Object.Instantiate(GameConfig.config.player, new Vector3(13f, 0.7f, 0f), Quaternion.identity);
+		var player = SpawnPlayer(13f);
 		Host.Run(30);
 		return player;
 	}
 
 	void BuildBird(PharadeusEgg eggPrefab)
 	{
-		GameObject g = new GameObject("Pharadeus");
-		g.transform.parent = root.transform;
-		g.transform.position = new Vector3(0f, 4f, 0f);
+		GameObject g = ChildAt(root, "Pharadeus", new Vector3(0f, 4f, 0f));
 		g.AddComponent<AudioSourcePool>();
 		bird = g.AddComponent<Pharadeus>();
 
 		GameObject main = Child(g, "MainBody", Vector3.zero);
 		body = main.AddComponent<Animation>();
-		Clip(body, "PreAwake", 1f, WrapMode.Loop);
-		Clip(body, "Awake", 1f, WrapMode.Once);
-		Clip(body, "Idle", 1f, WrapMode.Loop);
-		Clip(body, "Layegg", 1f, WrapMode.Once, "SpawnEgg", 0.5f);
-		Clip(body, "Lightningstrike", 1f, WrapMode.Once);
-		Clip(body, "Attack_Crashland", 1f, WrapMode.Once);
-		Clip(body, "Beam", 1f, WrapMode.Once);
-		Clip(body, "Pain", 0.5f, WrapMode.Once);
-		Clip(body, "Death", 1f, WrapMode.Once);
-		Clip(body, "PostDeath", 1f, WrapMode.Loop);
+		AddClip(body, "PreAwake", 1f, WrapMode.Loop);
+		AddClip(body, "Awake", 1f, WrapMode.Once);
+		AddClip(body, "Idle", 1f, WrapMode.Loop);
+		AddClip(body, "Layegg", 1f, WrapMode.Once, "SpawnEgg", 0.5f);
+		AddClip(body, "Lightningstrike", 1f, WrapMode.Once);
+		AddClip(body, "Attack_Crashland", 1f, WrapMode.Once);
+		AddClip(body, "Beam", 1f, WrapMode.Once);
+		AddClip(body, "Pain", 0.5f, WrapMode.Once);
+		AddClip(body, "Death", 1f, WrapMode.Once);
+		AddClip(body, "PostDeath", 1f, WrapMode.Loop);
 		main.AddComponent<PharadeusMainBodyScriptLink>().bird = bird;
 		bird.mainBody = body;
 
@@ -94,7 +90,7 @@ public class PharadeusTests : World
 		wings.clawKillRight = Child(wingObject, "ClawRight", Vector3.zero);
 		bird.wings = wings;
 
-		heart = Box("Heart", g.transform, new Vector3(0f, 1.5f, 0f), Vector3.one, true);
+		heart = BoxAt(g, "Heart", new Vector3(0f, 1.5f, 0f), Vector3.one, true);
 		heart.AddComponent<MeshRenderer>().material = new Material(Shader.Find("Transparent/Diffuse"));
 		bird.heartGlow = new[] { heart.AddComponent<PharadeusPingPongFade>() };
 		heart.AddComponent<PharadeusHeart>().boss = bird;
@@ -116,9 +112,9 @@ public class PharadeusTests : World
 			var egg = g.AddComponent<PharadeusEgg>();
 			egg.mainEggBody = Child(g, "Shell", Vector3.zero);
 			egg.mainEggAnimation = egg.mainEggBody.AddComponent<Animation>();
-			Clip(egg.mainEggAnimation, "Open", 0.5f, WrapMode.Once);
-			Clip(egg.mainEggAnimation, "RunCycle", 0.5f, WrapMode.Loop);
-			Clip(egg.mainEggAnimation, "Explode", 1.3f, WrapMode.Once);
+			AddClip(egg.mainEggAnimation, "Open", 0.5f, WrapMode.Once);
+			AddClip(egg.mainEggAnimation, "RunCycle", 0.5f, WrapMode.Loop);
+			AddClip(egg.mainEggAnimation, "Explode", 1.3f, WrapMode.Once);
 
 			egg.explodeZone = Child(g, "ExplodeZone", Vector3.zero);
 			var zone = egg.explodeZone.AddComponent<SphereCollider>();
@@ -140,7 +136,7 @@ public class PharadeusTests : World
 			sprite.AddComponent<exSprite>().enabled = false;
 			var anim = sprite.AddComponent<exSpriteAnimation>();
 			anim.playAutomatically = false;
-			anim.defaultAnimation = SpriteClip("Blast", WrapMode.Once);
+			anim.defaultAnimation = SpriteClip("Blast", 0.5f, WrapMode.Once);
 			anim.animations.Add(anim.defaultAnimation);
 			egg.explodeAnimForward = anim;
 		});
@@ -153,24 +149,15 @@ public class PharadeusTests : World
 		var anim = g.AddComponent<exSpriteAnimation>();
 		anim.playAutomatically = false;
 		foreach (string move in new[] { "PreAwake", "Awake", "Idle", "Lightningstrike", "Attack_Crashland", "Layegg", "Death", "PostDeath" })
-			anim.animations.Add(SpriteClip(side + "_Wing_" + move, move == "Idle" || move.StartsWith("P") ? WrapMode.Loop : WrapMode.Once));
+			anim.animations.Add(SpriteClip(side + "_Wing_" + move, 0.5f, move == "Idle" || move.StartsWith("P") ? WrapMode.Loop : WrapMode.Once));
 		return anim;
-	}
-
-	static exSpriteAnimClip SpriteClip(string name, WrapMode mode)
-	{
-		var clip = new exSpriteAnimClip();
-		clip.name = name;
-		clip.wrapMode = mode;
-		clip.AddFrame(null, 0, 0.5f);
-		return clip;
 	}
 
 	Animation Gate(string name, float x, params string[] clips)
 	{
 		var gate = Child(root, name, new Vector3(x, 2f, 0f)).AddComponent<Animation>();
 		foreach (string clip in clips)
-			Clip(gate, clip, 1f, WrapMode.Once);
+			AddClip(gate, clip, 1f, WrapMode.Once);
 		return gate;
 	}
 
@@ -179,34 +166,6 @@ public class PharadeusTests : World
 		GameObject piece = Child(wall, "Debris", Vector3.zero);
 		piece.transform.position = new Vector3(2.5f, y, 0f);
 		return piece.AddComponent<Rigidbody>();
-	}
-
-	static void Clip(Animation animation, string name, float length, WrapMode mode, string evt = null, float at = 0f)
-	{
-		var clip = new AnimationClip(name, length);
-		clip.wrapMode = mode;
-		if (evt != null)
-			clip.AddEvent(new AnimationEvent { functionName = evt, time = at });
-		animation.AddClip(clip, name);
-	}
-
-	static GameObject Child(GameObject parent, string name, Vector3 localPosition)
-	{
-		var child = new GameObject(name);
-		child.transform.parent = parent.transform;
-		child.transform.localPosition = localPosition;
-		return child;
-	}
-
-	static GameObject Box(string name, Transform parent, Vector3 position, Vector3 size, bool trigger)
-	{
-		var box = new GameObject(name);
-		box.transform.parent = parent;
-		box.transform.position = position;
-		var collider = box.AddComponent<BoxCollider>();
-		collider.size = size;
-		collider.isTrigger = trigger;
-		return box;
 	}
 
 	/// A charged hand of the given kind at the heart for a few frames, taken away again.
@@ -223,13 +182,6 @@ public class PharadeusTests : World
 		Host.Run(3);
 		Object.Destroy(hand);
 		Host.Step();
-	}
-
-	static void Hold(KeyCode key, int frames)
-	{
-		Host.Press(key);
-		Host.Run(frames);
-		Host.Release(key);
 	}
 
 	[Fact]
@@ -298,7 +250,7 @@ public class PharadeusTests : World
 		Host.Run(2);
 		Assert.True(body.IsPlaying("PostDeath"));
 		Assert.False(lid.activeInHierarchy);
-		Object.Instantiate(GameConfig.config.player, new Vector3(13f, 0.7f, 0f), Quaternion.identity);
+		SpawnPlayer(13f);
 		Host.Run(30);
 		Hold(KeyCode.A, 80);
 		Assert.False(entryGate.IsPlaying("PharadeusEntryClose"));

@@ -26,36 +26,16 @@ public class PlayerAbilityTests : World
 		{
 			root = new GameObject(SceneName);
 			root.AddComponent<Scene>();
-			GameObject area = Box("SceneArea", new Vector3(0f, 5f, 0f), new Vector3(40f, 12f, 2f), true);
+			GameObject area = BoxAt(root, "SceneArea", new Vector3(0f, 5f, 0f), new Vector3(40f, 12f, 2f), true);
 			area.layer = 2;
 			area.AddComponent<SceneArea>();
-			GameObject camera = Child("Main Camera", new Vector3(0f, 2f, -25f), null);
+			GameObject camera = ChildAt(null, "Main Camera", new Vector3(0f, 2f, -25f));
 			camera.tag = "MainCamera";
 			camera.AddComponent<Camera>();
-			Box("Ground", new Vector3(0f, -0.5f, 0f), new Vector3(40f, 1f, 1f), false);
+			BoxAt(root, "Ground", new Vector3(0f, -0.5f, 0f), new Vector3(40f, 1f, 1f), false);
 			if (build != null) build();
 		});
-		Host.LoadLevel(SceneName);
-		var player = (Player)UnityEngine.Object.Instantiate(GameConfig.config.player, new Vector3(x, 0.7f, 0f), Quaternion.identity);
-		Host.Run(30);
-		return player;
-	}
-
-	GameObject Child(string name, Vector3 position, Transform parent)
-	{
-		var child = new GameObject(name);
-		child.transform.parent = parent;
-		child.transform.position = position;
-		return child;
-	}
-
-	GameObject Box(string name, Vector3 position, Vector3 size, bool trigger, Transform parent = null)
-	{
-		GameObject box = Child(name, position, parent ?? root.transform);
-		var collider = box.AddComponent<BoxCollider>();
-		collider.size = size;
-		collider.isTrigger = trigger;
-		return box;
+		return LoadWithPlayer(SceneName, x);
 	}
 
 	/// A 1x2 box the charges take (kinematic, as fixed in the level), standing on the ground at x:
@@ -63,7 +43,7 @@ public class PlayerAbilityTests : World
 	/// TextureConfig's 1x2 materials.
 	Attractor ChargeableBox(string name, float x, float y = 1f)
 	{
-		GameObject box = Box(name, new Vector3(x, y, 0f), new Vector3(1f, 2f, 1f), false);
+		GameObject box = BoxAt(root, name, new Vector3(x, y, 0f), new Vector3(1f, 2f, 1f), false);
 		box.AddComponent<Rigidbody>().isKinematic = true;
 		BasicAttractorTextureSet textures = TextureConfig.config.database["1x2"];
 		box.AddComponent<MeshRenderer>().material = textures.neutral;
@@ -82,13 +62,6 @@ public class PlayerAbilityTests : World
 		return attractor;
 	}
 
-	static void Hold(KeyCode key, int frames)
-	{
-		Host.Press(key);
-		Host.Run(frames);
-		Host.Release(key);
-	}
-
 	static bool Hears(Player player, string clip)
 	{
 		return player.GetComponentsInChildren<AudioSource>().Any(s => s.isPlaying && s.clip != null && s.clip.name == clip);
@@ -100,7 +73,7 @@ public class PlayerAbilityTests : World
 		GameObject glove = null;
 		Player player = Start(0f, () =>
 		{
-			glove = Box("Glove", new Vector3(3f, 0.5f, 0f), new Vector3(0.5f, 1f, 2f), true);
+			glove = BoxAt(root, "Glove", new Vector3(3f, 0.5f, 0f), new Vector3(0.5f, 1f, 2f), true);
 			glove.AddComponent<Glove>();
 			var pickup = glove.AddComponent<Pickup>();
 			pickup.pickup = PickupThings.Glove;
@@ -154,7 +127,7 @@ public class PlayerAbilityTests : World
 		{
 			magnet = ChargeableBox("Magnet", 2.5f);
 			magnet.charge = Charge.Positive;
-			GameObject field = Box("Field", new Vector3(2.5f, 1f, 0f), new Vector3(12f, 6f, 2f), true, magnet.transform);
+			GameObject field = BoxAt(magnet.gameObject, "Field", new Vector3(2.5f, 1f, 0f), new Vector3(12f, 6f, 2f), true);
 			field.AddComponent<Rigidbody>().isKinematic = true;
 			field.AddComponent<AttractorProximity>().type = ProximityType.All;
 		});
@@ -187,23 +160,23 @@ public class PlayerAbilityTests : World
 	{
 		Player player = Start(0f, () =>
 		{
-			GameObject flowerObject = Box("Flower", new Vector3(2f, 0.5f, 0f), new Vector3(0.6f, 1f, 2f), true);
+			GameObject flowerObject = BoxAt(root, "Flower", new Vector3(2f, 0.5f, 0f), new Vector3(0.6f, 1f, 2f), true);
 			flowerObject.AddComponent<AudioSourcePool>();
 			flowerObject.AddComponent<exSprite>();
 			var animations = flowerObject.AddComponent<exSpriteAnimation>();
-			animations.animations.Add(SpriteClip("idle", 1f, WrapMode.Loop, null));
-			animations.animations.Add(SpriteClip("deliver", 0.5f, WrapMode.Once, "EndDeliver"));
+			animations.animations.Add(SpriteClip("idle", 1f, WrapMode.Loop));
+			animations.animations.Add(SpriteClip("deliver", 0.5f, WrapMode.Once, "EndDeliver", 0.5f));
 			var flower = flowerObject.AddComponent<Flower>();
 			flower.deliverCharge = Charge.Negative;
 			flower.playerChargeDuration = 2f;
-			GameObject overlay = Child("DeliverOverlay", flowerObject.transform.position, flowerObject.transform);
+			GameObject overlay = ChildAt(flowerObject, "DeliverOverlay", flowerObject.transform.position);
 			flower.deliverOverlaySprite = overlay.AddComponent<exSprite>();
 			flower.deliverOverlay = overlay.AddComponent<exSpriteAnimation>();
-			flower.deliverOverlay.animations.Add(SpriteClip("deliver_overlay", 0.5f, WrapMode.Once, null));
-			GameObject idle = Child("IdleOverlay", flowerObject.transform.position, flowerObject.transform);
+			flower.deliverOverlay.animations.Add(SpriteClip("deliver_overlay", 0.5f, WrapMode.Once));
+			GameObject idle = ChildAt(flowerObject, "IdleOverlay", flowerObject.transform.position);
 			idle.AddComponent<exSprite>();
 			flower.idleOverlay = idle.AddComponent<exSpriteAnimation>();
-			flower.idleOverlay.animations.Add(SpriteClip("idle_overlay", 1f, WrapMode.Loop, null));
+			flower.idleOverlay.animations.Add(SpriteClip("idle_overlay", 1f, WrapMode.Loop));
 		});
 		Attractor charge = player.GetComponent<Attractor>();
 
@@ -214,16 +187,6 @@ public class PlayerAbilityTests : World
 		Assert.Equal(Charge.Negative, charge.charge);
 		Host.Run(60);   // two seconds after the last delivery
 		Assert.Equal(Charge.Neutral, charge.charge);
-	}
-
-	static exSpriteAnimClip SpriteClip(string name, float length, WrapMode wrapMode, string endEvent)
-	{
-		var clip = new exSpriteAnimClip();
-		clip.name = name;
-		clip.wrapMode = wrapMode;
-		clip.AddFrame(null, 0, length);
-		if (endEvent != null) clip.eventInfos.Add(new exSpriteAnimClip.EventInfo { time = length, methodName = endEvent });
-		return clip;
 	}
 
 	[Fact]

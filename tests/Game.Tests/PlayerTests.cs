@@ -21,39 +21,10 @@ public class PlayerTests : World
 		TeslagradInput.ChangeControllerSetTo(ControllerSet.Standard);
 		Host.RegisterLevel(SceneName, () =>
 		{
-			root = new GameObject(SceneName);
-			root.AddComponent<Scene>();
-			Box("Ground", new Vector3(0f, -0.5f, 0f), new Vector3(40f, 1f, 1f), false);
+			root = LevelRoot(SceneName, 40f);
 			if (build != null) build();
 		});
-		Host.LoadLevel(SceneName);
-		var player = (Player)UnityEngine.Object.Instantiate(GameConfig.config.player, new Vector3(x, 0.7f, 0f), Quaternion.identity);
-		Host.Run(30);
-		return player;
-	}
-
-	GameObject Child(string name, Vector3 position, Transform parent)
-	{
-		var child = new GameObject(name);
-		child.transform.parent = parent;
-		child.transform.position = position;
-		return child;
-	}
-
-	GameObject Box(string name, Vector3 position, Vector3 size, bool trigger, Transform parent = null)
-	{
-		GameObject box = Child(name, position, parent ?? root.transform);
-		var collider = box.AddComponent<BoxCollider>();
-		collider.size = size;
-		collider.isTrigger = trigger;
-		return box;
-	}
-
-	static void Hold(KeyCode key, int frames)
-	{
-		Host.Press(key);
-		Host.Run(frames);
-		Host.Release(key);
+		return LoadWithPlayer(SceneName, x);
 	}
 
 	[Fact]
@@ -107,8 +78,8 @@ public class PlayerTests : World
 	{
 		Player player = Start(0f, () =>
 		{
-			GameObject block = Box("Block", new Vector3(4f, 1.25f, 0f), new Vector3(2f, 2.5f, 1f), false);
-			GameObject ledge = Box("Ledge", new Vector3(3f, 2.5f, 0f), Vector3.one, true, block.transform);
+			GameObject block = BoxAt(root, "Block", new Vector3(4f, 1.25f, 0f), new Vector3(2f, 2.5f, 1f), false);
+			GameObject ledge = BoxAt(block, "Ledge", new Vector3(3f, 2.5f, 0f), Vector3.one, true);
 			ledge.transform.localScale = new Vector3(0.15f, 0.12f, 1f);
 			ledge.AddComponent<Ledge>();
 		});
@@ -139,18 +110,18 @@ public class PlayerTests : World
 		Transform camera = null;
 		Player player = Start(0f, () =>
 		{
-			GameObject cameraObject = Child("Main Camera", new Vector3(-30f, 10f, -25f), null);
+			GameObject cameraObject = ChildAt(null, "Main Camera", new Vector3(-30f, 10f, -25f));
 			cameraObject.tag = "MainCamera";
 			cameraObject.AddComponent<Camera>();
 			cameraObject.AddComponent<Animation>();
 			cameraObject.AddComponent<CameraController>().fixedPosTransition = AnimationCurve.EaseInOut(0f, 0f, 1f, 1f);
 			camera = cameraObject.transform;
 
-			Transform rail = Child("CameraRail", Vector3.zero, root.transform).transform;
+			Transform rail = ChildAt(root, "CameraRail", Vector3.zero).transform;
 			rail.gameObject.AddComponent<CameraRail>().targetCameraDepth = 25f;
-			Box("CameraPlayerArea", Vector3.zero, new Vector3(40f, 10f, 2f), true, rail).AddComponent<CameraPlayerArea>();
+			BoxAt(rail.gameObject, "CameraPlayerArea", Vector3.zero, new Vector3(40f, 10f, 2f), true).AddComponent<CameraPlayerArea>();
 			// The camera's centre may go from x -10 to 2 and y 0 to 4.
-			Box("CameraArea", new Vector3(-4f, 2f, 0f), new Vector3(12f, 4f, 1f), true, rail).AddComponent<CameraArea>();
+			BoxAt(rail.gameObject, "CameraArea", new Vector3(-4f, 2f, 0f), new Vector3(12f, 4f, 1f), true).AddComponent<CameraArea>();
 		});
 		Assert.Equal(new Vector3(0f, 1.7f, -25f), camera.position);   // on the player, a little above
 
@@ -173,11 +144,11 @@ public class PlayerTests : World
 		Player player = Start(0f, () =>
 		{
 			var scene = root.GetComponent<Scene>();
-			Checkpoint first = Box("Checkpoint0", new Vector3(0f, 1f, 0f), new Vector3(1f, 2f, 2f), true).AddComponent<Checkpoint>();
-			second = Box("Checkpoint1", new Vector3(3f, 1f, 0f), new Vector3(1f, 2f, 2f), true).AddComponent<Checkpoint>();
+			Checkpoint first = BoxAt(root, "Checkpoint0", new Vector3(0f, 1f, 0f), new Vector3(1f, 2f, 2f), true).AddComponent<Checkpoint>();
+			second = BoxAt(root, "Checkpoint1", new Vector3(3f, 1f, 0f), new Vector3(1f, 2f, 2f), true).AddComponent<Checkpoint>();
 			first.target = second.target = GameConfig.config.player;
 			scene.checkpoints = new Checkpoint[] { first, second };
-			var zone = Box("KillZone", new Vector3(7f, 1f, 0f), new Vector3(1f, 2f, 2f), true).AddComponent<KillZone>();
+			var zone = BoxAt(root, "KillZone", new Vector3(7f, 1f, 0f), new Vector3(1f, 2f, 2f), true).AddComponent<KillZone>();
 			zone.usesAudioSources = false;
 			zone.triggingTypes.Add("Player");
 		});

@@ -7,55 +7,16 @@ public class PushButtonTests : World
 {
 	public PushButtonTests()
 	{
-		GameBuilders.BuildPlayerPrefab();
-		TeslagradInput.ChangeControllerSetTo(ControllerSet.Standard);
+		PlayerPrefab();
 		// Statics of earlier worlds: Host.Reset sends no OnDestroy.
 		Scene.allScenes.Clear();
 		EndGame.transitionObjects.Clear();
 		AmbienceController.controllers.Clear();
 	}
 
-	static GameObject Child(GameObject parent, string name, Vector3 localPosition)
-	{
-		var g = new GameObject(name);
-		if (parent != null) g.transform.parent = parent.transform;
-		g.transform.localPosition = localPosition;
-		return g;
-	}
-
-	static GameObject Box(GameObject parent, string name, Vector3 localPosition, Vector3 size, bool trigger)
-	{
-		var g = Child(parent, name, localPosition);
-		var box = g.AddComponent<BoxCollider>();
-		box.size = size;
-		box.isTrigger = trigger;
-		return g;
-	}
-
 	static void Ground()
 	{
 		Box(null, "Ground", new Vector3(0f, -0.5f, 0f), new Vector3(60f, 1f, 6f), false);
-	}
-
-	static Player Spawn(float x)
-	{
-		return (Player)Object.Instantiate(GameConfig.config.player, new Vector3(x, 0.7f, 0f), Quaternion.identity);
-	}
-
-	static void Walk(KeyCode key, int frames)
-	{
-		Host.Press(key);
-		Host.Run(frames);
-		Host.Release(key);
-	}
-
-	static Animation Animated(GameObject g, string clip, float length)
-	{
-		var animation = g.GetComponent<Animation>() ?? g.AddComponent<Animation>();
-		animation.playAutomatically = false;
-		animation.AddClip(new AnimationClip(clip, length), clip);
-		animation.clip = animation[clip].clip;
-		return animation;
 	}
 
 	static Rigidbody Crate(string name, Vector3 position)
@@ -100,15 +61,15 @@ public class PushButtonTests : World
 			button.AddComponent<PBDeactivator>().skipFirstFrame = true;
 
 			Crate("Crate", new Vector3(5.5f, 4f, 2f));   // falls into the button beside the player's path
-			Spawn(0f);
+			SpawnPlayer(0f);
 		});
 		Host.Run(60);
 		Assert.False(gate.activeSelf);
 		Assert.True(fan.isPlaying);
 
-		Walk(KeyCode.D, 30);          // over the spring button: it goes down and stays down (Trig)
+		Hold(KeyCode.D, 30);          // over the spring button: it goes down and stays down (Trig)
 		Assert.Equal(1f, spring["PushDown"].speed);
-		Walk(KeyCode.D, 55);          // into the button
+		Hold(KeyCode.D, 55);          // into the button
 		Assert.True(gate.activeSelf);
 		Assert.False(wallA.activeSelf);
 		Assert.False(wallB.activeSelf);
@@ -263,7 +224,7 @@ public class PushButtonTests : World
 			end.AddComponent<PBWhenEndGameIsOver>();
 			end.AddComponent<PBFader>().Target = fade;
 			end.AddComponent<PBInputBlocker>().blockMenuLoader = true;
-			player = Spawn(0f);
+			player = SpawnPlayer(0f);
 		});
 		Host.Run(90);
 		Object.Destroy(marker);       // the transition ends at 1.5 s: the poll at 2 s sees it, then 5 s more
@@ -275,7 +236,7 @@ public class PushButtonTests : World
 		Assert.InRange(cover.material.color.a, 0.1f, 0.9f);
 		Assert.True(menu.menuBlocked);
 		float x = player.transform.position.x;
-		Walk(KeyCode.D, 30);
+		Hold(KeyCode.D, 30);
 		Assert.Equal(x, player.transform.position.x, 2);
 	}
 
@@ -307,16 +268,16 @@ public class PushButtonTests : World
 			byName.nameToTriggerByIfTriggerByName = "Boulder";
 			hatch = Animated(Child(null, "Hatch", Vector3.zero), "Move", 1f);
 			byName.objectsThatMove = new[] { hatch.gameObject };
-			Spawn(0f);
+			SpawnPlayer(0f);
 		});
-		Walk(KeyCode.D, 56);
+		Hold(KeyCode.D, 56);
 		Assert.True(button.IsPlaying("PushDown"));
 		Assert.True(moverA.IsPlaying("Move") && moverB.IsPlaying("Move"));
 		Assert.True(bridge.activeSelf);
 		Assert.False(wall.activeSelf);
 		Assert.False(trigger);
 
-		Walk(KeyCode.D, 80);          // the player through the named trigger: nothing
+		Hold(KeyCode.D, 80);          // the player through the named trigger: nothing
 		Assert.False(hatch.isPlaying);
 		Crate("Boulder", new Vector3(8f, 4f, 2f));
 		Host.Run(40);

@@ -17,6 +17,7 @@ public class SaveTests : World
 	public override void Dispose()
 	{
 		SavedGame.NewGame(1, 1);   // the slot in play and the chosen multiplier are statics
+		AmbienceController.ambienceVolume = AmbienceController.musicVolume = 1f;   // so are the applied volumes
 		base.Dispose();
 	}
 
@@ -40,28 +41,13 @@ public class SaveTests : World
 
 	static string First { get { return LevelBuilders.FirstScene; } }
 
-	static GameObject Trigger(string name, Vector3 position, Vector3 size)
-	{
-		var g = new GameObject(name);
-		g.transform.position = position;
-		var box = g.AddComponent<BoxCollider>();
-		box.size = size;
-		box.isTrigger = true;
-		return g;
-	}
-
 	static OrbController OrbAt(float x)
 	{
-		var g = Trigger("Orb", new Vector3(x, 1f, 0f), new Vector3(0.6f, 0.6f, 1f));
+		var g = BoxAt(null, "Orb", new Vector3(x, 1f, 0f), new Vector3(0.6f, 0.6f, 1f), true);
 		g.AddComponent<AudioSourcePool>();
 		var orb = g.AddComponent<OrbController>();
 		orb.orb = Orb.StoryWar;
 		return orb;
-	}
-
-	Player Spawn(float x)
-	{
-		return (Player)Object.Instantiate(GameConfig.config.player, new Vector3(x, 0.7f, 0f), Quaternion.identity);
 	}
 
 	[Fact]
@@ -70,11 +56,11 @@ public class SaveTests : World
 		Player player = null;
 		Host.RegisterLevel(First, () => {
 			LevelBuilders.BuildFirstScene(playerPrefab);
-			var button = Trigger("BarrierButton", new Vector3(17.2f, 1f, 0f), new Vector3(0.5f, 2f, 1f));
+			var button = BoxAt(null, "BarrierButton", new Vector3(17.2f, 1f, 0f), new Vector3(0.5f, 2f, 1f), true);
 			button.AddComponent<PBTriggerArea>()._triggingTypes.Add("Player");
 			button.AddComponent<PBBarrierOpener>().barrier = Barrier.Tower1;
 			OrbAt(18.6f);
-			player = Spawn(LevelBuilders.HomeStop + 0.5f);
+			player = SpawnPlayer(LevelBuilders.HomeStop + 0.5f);
 		});
 		Host.LoadLevel(First);
 		Host.Press(KeyCode.D);
@@ -134,7 +120,7 @@ public class SaveTests : World
 		Player player = null;
 		Host.RegisterLevel(First, () => {
 			LevelBuilders.BuildFirstScene(playerPrefab);
-			player = Spawn(LevelBuilders.HomeStop + 0.5f);
+			player = SpawnPlayer(LevelBuilders.HomeStop + 0.5f);
 		});
 		Host.LoadLevel(First);
 		Host.Run(10);                 // standing in the checkpoint

@@ -7,28 +7,9 @@ public class SceneTests : World
 {
 	public SceneTests()
 	{
-		GameBuilders.BuildPlayerPrefab();
-		TeslagradInput.ChangeControllerSetTo(ControllerSet.Standard);
+		PlayerPrefab();
 		// Host.Reset sends no OnDestroy, so scenes of an earlier test would stay listed.
 		Scene.allScenes.Clear();
-	}
-
-
-	static GameObject Child(GameObject parent, string name, Vector3 localPosition)
-	{
-		var g = new GameObject(name);
-		if (parent != null) g.transform.parent = parent.transform;
-		g.transform.localPosition = localPosition;
-		return g;
-	}
-
-	static GameObject Box(GameObject parent, string name, Vector3 localPosition, Vector3 size, bool trigger)
-	{
-		var g = Child(parent, name, localPosition);
-		var box = g.AddComponent<BoxCollider>();
-		box.size = size;
-		box.isTrigger = trigger;
-		return g;
 	}
 
 	/// <summary>
@@ -42,25 +23,9 @@ public class SceneTests : World
 		return root;
 	}
 
-	static Player Spawn(float x)
-	{
-		return (Player)Object.Instantiate(GameConfig.config.player, new Vector3(x, 0.7f, 0f), Quaternion.identity);
-	}
-
-	static void Walk(KeyCode key, int frames)
-	{
-		Host.Press(key);
-		Host.Run(frames);
-		Host.Release(key);
-	}
-
 	static Animation Animated(GameObject parent, string name, string clip)
 	{
-		var animation = Child(parent, name, Vector3.zero).AddComponent<Animation>();
-		animation.playAutomatically = false;
-		animation.AddClip(new AnimationClip(clip, 0.5f), clip);
-		animation.clip = animation[clip].clip;
-		return animation;
+		return Animated(Child(parent, name, Vector3.zero), clip, 0.5f);
 	}
 
 	[Fact]
@@ -76,7 +41,7 @@ public class SceneTests : World
 			Child(root, "DoorOpener", Vector3.zero).AddComponent<SceneGameObjectActivator>().target = door;
 			lamp = Child(root, "Lamp", new Vector3(5f, 4f, 0f)).AddComponent<Light>();
 			root.AddComponent<SceneComponentToggle>().target = lamp;
-			Spawn(-3f);
+			SpawnPlayer(-3f);
 		});
 		Host.RegisterLevel("Y", () => {
 			var root = SceneRoot("Y");
@@ -89,13 +54,13 @@ public class SceneTests : World
 		Assert.False(lamp.enabled);   // Init: the toggle keeps its lamp off until the scene is entered
 		Assert.False(door.activeSelf);
 
-		Walk(KeyCode.D, 75);          // into the area: the scene turns on, its neighbour loads
+		Hold(KeyCode.D, 75);          // into the area: the scene turns on, its neighbour loads
 		Assert.True(door.activeSelf);
 		Assert.True(lamp.enabled);
 		Assert.True(GameObject.Find("/Y"));
 		Assert.False(nextLamp.enabled);   // the neighbour's behaviours had their Init
 
-		Walk(KeyCode.A, 90);          // back out: the area's poll sees the player gone
+		Hold(KeyCode.A, 90);          // back out: the area's poll sees the player gone
 		Host.Run(10);
 		Assert.False(lamp.enabled);
 		Assert.True(door.activeSelf);
@@ -114,13 +79,13 @@ public class SceneTests : World
 			button.AddComponent<PBActivator>().remoteTarget = gate;
 			crate = Box(null, "Crate", new Vector3(5.5f, 4f, 0f), Vector3.one, false);
 			crate.AddComponent<Rigidbody>();
-			Spawn(0f);
+			SpawnPlayer(0f);
 		});
 		Host.Run(60);                 // the crate falls into the button: no listed type
 		Assert.True(crate.transform.position.y < 1f);
 		Assert.False(gate.activeSelf);
 
-		Walk(KeyCode.D, 45);          // the player steps in
+		Hold(KeyCode.D, 45);          // the player steps in
 		Assert.True(gate.activeSelf);
 	}
 
@@ -141,9 +106,9 @@ public class SceneTests : World
 			gate.SetActive(false);
 			plate.AddComponent<PBActivator>().remoteTarget = gate;
 			Box(plate, "Plate", new Vector3(4f, 1f, 0f), new Vector3(4f, 2f, 2f), true).AddComponent<PBTriggerArea>()._triggingTypes.Add("Player");
-			Spawn(0f);
+			SpawnPlayer(0f);
 		});
-		Walk(KeyCode.D, 45);
+		Hold(KeyCode.D, 45);
 		Assert.True(gate.activeSelf);
 	}
 
@@ -154,7 +119,7 @@ public class SceneTests : World
 		Host.Build(() => {
 			Box(null, "Ground", new Vector3(0f, -0.5f, 0f), new Vector3(60f, 1f, 2f), false);
 			Box(null, "Rain", new Vector3(10f, 3f, 0f), new Vector3(8f, 8f, 2f), true).AddComponent<RainyArea>();
-			player = Spawn(0f);
+			player = SpawnPlayer(0f);
 		});
 		Host.Press(KeyCode.D);
 		Host.Run(60);
@@ -188,17 +153,17 @@ public class SceneTests : World
 			var west = Lever(root, "WestLever", 2f, controller);
 			var east = Lever(root, "EastLever", 6f, controller);
 			controller.leverEntries = new[] { Entry("West", west), Entry("East", east) };
-			Spawn(0f);
+			SpawnPlayer(0f);
 		});
 		Host.RegisterLevel("West", () => SceneRoot("West").transform.position = new Vector3(-70f, 0f, 0f));
 		Host.RegisterLevel("East", () => SceneRoot("East").transform.position = new Vector3(70f, 0f, 0f));
 		Host.LoadLevel("Hub");
 
-		Walk(KeyCode.D, 40);          // onto the west lever
+		Hold(KeyCode.D, 40);          // onto the west lever
 		Assert.True(GameObject.Find("/West"));
 		Assert.False(GameObject.Find("/East"));
 
-		Walk(KeyCode.D, 60);          // on to the east lever: east loads, west goes
+		Hold(KeyCode.D, 60);          // on to the east lever: east loads, west goes
 		Assert.True(GameObject.Find("/East"));
 		Assert.False(GameObject.Find("/West"));
 	}

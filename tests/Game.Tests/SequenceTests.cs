@@ -15,21 +15,9 @@ public class SequenceTests : World
 		base.Dispose();
 	}
 
-	static GameObject Child(GameObject parent, string name, Vector3 position)
-	{
-		var g = new GameObject(name);
-		if (parent != null) g.transform.parent = parent.transform;
-		g.transform.position = position;
-		return g;
-	}
-
 	static GameObject Area(GameObject parent, string name, float x)
 	{
-		var g = Child(parent, name, new Vector3(x, 2f, 0f));
-		var box = g.AddComponent<BoxCollider>();
-		box.size = new Vector3(2f, 4f, 2f);
-		box.isTrigger = true;
-		return g;
+		return BoxAt(parent, name, new Vector3(x, 2f, 0f), new Vector3(2f, 4f, 2f), true);
 	}
 
 	static Animation Animated(GameObject g, string clip, float length, params string[] endEvents)
@@ -47,14 +35,8 @@ public class SequenceTests : World
 	/// The ground of a scene under root, and the player from the shared prefab at (x, 0.7).
 	static Player Level(GameObject root, float x)
 	{
-		Child(root, "Ground", new Vector3(0f, -0.5f, 0f)).AddComponent<BoxCollider>().size = new Vector3(60f, 1f, 2f);
-		return (Player)Object.Instantiate(GameConfig.config.player, new Vector3(x, 0.7f, 0f), Quaternion.identity);
-	}
-
-	static void Prefabs()
-	{
-		GameBuilders.BuildPlayerPrefab();
-		TeslagradInput.ChangeControllerSetTo(ControllerSet.Standard);
+		ChildAt(root, "Ground", new Vector3(0f, -0.5f, 0f)).AddComponent<BoxCollider>().size = new Vector3(60f, 1f, 2f);
+		return SpawnPlayer(x);
 	}
 
 	/// Holds the right key until until() (or 10 s).
@@ -147,7 +129,7 @@ public class SequenceTests : World
 	[Fact]
 	public void AnAnimationAreaRunsItsMachineWithStartTurnTicksAndLoopUntilItsEnderStopsItAndBackOnLeaving()
 	{
-		Prefabs();
+		PlayerPrefab();
 		MachineSounds();
 		AnimationArea area = null;
 		Animation plateau = null;
@@ -158,7 +140,7 @@ public class SequenceTests : World
 			areaObject.AddComponent<AudioSourcePool>();
 			areaObject.AddComponent<EndAnimationSound>();
 			areaObject.AddComponent<TickLooper>().staticDelta = 0.2f;
-			var plateauObject = Child(root, "Plateau", new Vector3(4f, 3f, 0f));
+			var plateauObject = ChildAt(root, "Plateau", new Vector3(4f, 3f, 0f));
 			plateau = Animated(plateauObject, "raise", 1f, "EndStop");
 			plateauObject.AddComponent<AudioSourcePool>();
 			plateauObject.AddComponent<ReversableSound>();
@@ -203,16 +185,16 @@ public class SequenceTests : World
 	[Fact]
 	public void AnAnimationAreaCompoundPlaysItsTargetsForwardWhileThePlayerIsInAnyPartAndBackWhenOutOfAll()
 	{
-		Prefabs();
+		PlayerPrefab();
 		Animation bridge = null;
 		PlayerAreaCompound compound = null;
 		Player player = null;
 		Host.Build(() => {
 			var root = new GameObject("Scene");
-			var bridgeArea = Child(root, "BridgeArea", Vector3.zero);
+			var bridgeArea = ChildAt(root, "BridgeArea", Vector3.zero);
 			Area(bridgeArea, "West", 4f).AddComponent<BasicPlayerArea>();
 			Area(bridgeArea, "East", 6f).AddComponent<BasicPlayerArea>();
-			bridge = Animated(Child(root, "Bridge", new Vector3(5f, 4f, 0f)), "lower", 2f);
+			bridge = Animated(ChildAt(root, "Bridge", new Vector3(5f, 4f, 0f)), "lower", 2f);
 			var animated = bridgeArea.AddComponent<AnimationAreaCompound>();
 			animated.targets = new[] { bridge };
 			compound = animated;
@@ -241,7 +223,7 @@ public class SequenceTests : World
 	[Fact]
 	public void AWatchAreaEasesTheCameraToItsTargetWhileThePlayerStandsInItAndLetsGoOnLeaving()
 	{
-		Prefabs();
+		PlayerPrefab();
 		Player player = null;
 		Host.Build(() => {
 			var root = new GameObject("Scene");
@@ -269,20 +251,20 @@ public class SequenceTests : World
 	[Fact]
 	public void ATheaterAreaPushesItsListenersOnTimeAndEndsTheWatchAfterItsAnimationEvenWithThePlayerInside()
 	{
-		Prefabs();
+		PlayerPrefab();
 		Player player = null;
 		GameObject first = null, second = null;
 		Host.Build(() => {
 			var root = new GameObject("Scene");
 			var stage = Area(root, "Stage", 4f);
-			var show = Animated(Child(root, "Show", new Vector3(4f, 5f, 0f)), "show", 1f);
-			first = Child(root, "First", Vector3.zero);
+			var show = Animated(ChildAt(root, "Show", new Vector3(4f, 5f, 0f)), "show", 1f);
+			first = ChildAt(root, "First", Vector3.zero);
 			first.SetActive(false);
-			second = Child(root, "Second", Vector3.zero);
+			second = ChildAt(root, "Second", Vector3.zero);
 			second.SetActive(false);
 			var firstButton = stage.AddComponent<PBActivator>();
 			firstButton.remoteTarget = first;
-			var secondButton = Child(root, "SecondButton", Vector3.zero).AddComponent<PBActivator>();
+			var secondButton = ChildAt(root, "SecondButton", Vector3.zero).AddComponent<PBActivator>();
 			secondButton.remoteTarget = second;
 			var theater = stage.AddComponent<TheaterArea>();
 			theater.mainAnimation = show;
@@ -321,7 +303,7 @@ public class SequenceTests : World
 			var showcase = g.AddComponent<CardShowcase>();
 			showcase.buildSpecificController = filter;
 			showcase.cards = Enumerable.Range(0, 3).Select(i => {
-				var card = Child(g, "Card" + i, Vector3.zero);
+				var card = ChildAt(g, "Card" + i, Vector3.zero);
 				card.AddComponent<exSprite>();
 				return new CardShowcase.Card { card = card, indexInDatabase = i };
 			}).ToArray();
@@ -346,7 +328,7 @@ public class SequenceTests : World
 	[Fact]
 	public void OnAPlayerResetTheRespondersThatAskForItAreDestroyedAndOthersStay()
 	{
-		Prefabs();
+		PlayerPrefab();
 		GameObject crate = null, statue = null;
 		Player player = null;
 		Host.RegisterLevel("007TrialRun", () => {
@@ -356,10 +338,10 @@ public class SequenceTests : World
 			var checkpoint = checkpointObject.AddComponent<Checkpoint>();
 			checkpoint.target = GameConfig.config.player;
 			scene.checkpoints = new[] { checkpoint };
-			crate = Child(root, "Crate", new Vector3(3f, 1f, 0f));
+			crate = ChildAt(root, "Crate", new Vector3(3f, 1f, 0f));
 			crate.AddComponent<GameEventResponder>().connections.Add(
 				new GameEventConnection { gameEvent = GameEventEventType.PlayerReset, response = GameEventRespondType.Destroy });
-			statue = Child(root, "Statue", new Vector3(5f, 1f, 0f));
+			statue = ChildAt(root, "Statue", new Vector3(5f, 1f, 0f));
 			statue.AddComponent<GameEventResponder>();
 			player = Level(root, 0f);
 		});

@@ -8,30 +8,18 @@ public class SlipTests : World
 {
 	GameObject level;
 
-	static GameObject Box(GameObject parent, string name, Vector3 position, Vector3 size, bool trigger)
-	{
-		var g = new GameObject(name);
-		if (parent != null) g.transform.parent = parent.transform;
-		g.transform.position = position;
-		var box = g.AddComponent<BoxCollider>();
-		box.size = size;
-		box.isTrigger = trigger;
-		return g;
-	}
-
 	/// The player from GameConfig's prefab on a ground box at (x, 0.7), settled; build adds the
 	/// level's other objects under the level root.
 	Player PlayerOnGround(float x, System.Action build = null)
 	{
-		GameBuilders.BuildPlayerPrefab();
-		TeslagradInput.ChangeControllerSetTo(ControllerSet.Standard);
+		PlayerPrefab();
 		Player player = null;
 		Host.Build(() =>
 		{
 			level = new GameObject("Level");
-			Box(level, "Ground", new Vector3(0f, -0.5f, 0f), new Vector3(60f, 1f, 2f), false);
+			BoxAt(level, "Ground", new Vector3(0f, -0.5f, 0f), new Vector3(60f, 1f, 2f), false);
 			if (build != null) build();
-			player = (Player)Object.Instantiate(GameConfig.config.player, new Vector3(x, 0.7f, 0f), Quaternion.identity);
+			player = SpawnPlayer(x);
 		});
 		Host.Run(30);
 		return player;
@@ -39,7 +27,7 @@ public class SlipTests : World
 
 	void WalkTrigger(bool grabPlayerOnAwake)
 	{
-		var trigger = Box(level, "WalkTrigger", new Vector3(10f, 1f, 0f), new Vector3(1f, 2f, 2f), true).AddComponent<PlayerWalkTrigger>();
+		var trigger = BoxAt(level, "WalkTrigger", new Vector3(10f, 1f, 0f), new Vector3(1f, 2f, 2f), true).AddComponent<PlayerWalkTrigger>();
 		trigger.trigger = true;
 		trigger.direction = PlayerWalkTrigger.WalkToThe.Right;
 		trigger.secondsToWalk = 0.5f;
@@ -119,7 +107,7 @@ public class SlipTests : World
 		BasicAttractor basic = null;
 		Host.Build(() =>
 		{
-			var box = Box(null, "Box", Vector3.zero, Vector3.one, false);
+			var box = BoxAt(null, "Box", Vector3.zero, Vector3.one, false);
 			box.transform.localScale = new Vector3(2f, 1f, 1f);
 			box.AddComponent<Rigidbody>().isKinematic = true;
 			box.AddComponent<MeshRenderer>().material = TextureConfig.config.database["1x1"].neutral;
@@ -195,7 +183,7 @@ public class SlipTests : World
 		MonsterNavigator navigator = null;
 		Host.Build(() =>
 		{
-			node = Box(null, "Node", Vector3.zero, new Vector3(2f, 2f, 2f), true).AddComponent<MonsterNavigationNode>();
+			node = BoxAt(null, "Node", Vector3.zero, new Vector3(2f, 2f, 2f), true).AddComponent<MonsterNavigationNode>();
 			var g = new GameObject("Monster");
 			g.transform.position = new Vector3(-1.3f, 0f, 0f);   // its right fifth inside the node
 			g.AddComponent<SphereCollider>().radius = 0.5f;
@@ -238,7 +226,7 @@ public class SlipTests : World
 	public void PressingAChargeKeyStopsThePlayerWatchingUntilHeIsIdleAgain()
 	{
 		Player player = PlayerOnGround(0f, () =>
-			Box(level, "Watch", new Vector3(0f, 2f, 0f), new Vector3(6f, 4f, 2f), true).AddComponent<WatchArea>());
+			BoxAt(level, "Watch", new Vector3(0f, 2f, 0f), new Vector3(6f, 4f, 2f), true).AddComponent<WatchArea>());
 		PlayerInputController input = player.GetComponent<PlayerInputController>();
 		Host.Run(60);
 		Assert.True(input.watching);
@@ -282,7 +270,7 @@ public class SlipTests : World
 			string[] names = { "Street", "Rain", "Title" };
 			for (int i = 0; i < names.Length; i++)
 			{
-				var trigger = Box(null, names[i], new Vector3(10f * (i + 1), 0f, 0f), new Vector3(4f, 40f, 4f), true).AddComponent<AmbienceTrigger>();
+				var trigger = BoxAt(null, names[i], new Vector3(10f * (i + 1), 0f, 0f), new Vector3(4f, 40f, 4f), true).AddComponent<AmbienceTrigger>();
 				trigger.ambienceName = names[i];
 				trigger.controller = AmbienceControllerIndex.A1;
 				trigger.volume = 96f;
