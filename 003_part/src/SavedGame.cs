@@ -180,9 +180,9 @@ public static class SavedGame
 	}
 
 	/// <summary>
-	/// The "key: value" lines of a file; lines starting with # are comments.
+	/// The "key: value" lines of a file (a save or the settings); lines starting with # are comments.
 	/// </summary>
-	static Dictionary<string, string> Fields(string text) {
+	internal static Dictionary<string, string> Fields(string text) {
 		Dictionary<string, string> fields = new Dictionary<string, string>();
 		foreach (string line in text.Split('\n')) {
 			int colon = line.IndexOf(':');

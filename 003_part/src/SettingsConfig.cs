@@ -155,7 +155,7 @@ public static class SettingsConfig
 	static SettingsConfigState Read() {
 		SettingsConfigState s = Defaults();
 		if (!File.Exists(path)) return s;
-		foreach (KeyValuePair<string, string> field in Fields(File.ReadAllText(path))) {
+		foreach (KeyValuePair<string, string> field in SavedGame.Fields(File.ReadAllText(path))) {
 			string v = field.Value;
 			switch (field.Key) {
 			case "resolutionWidth": s.resolutionWidth = Int(v); break;
@@ -192,19 +192,6 @@ public static class SettingsConfig
 		text.Append("customControls: ").Append(string.Join(", ", Array.ConvertAll(s.customControls, (k) => k.ToString(CultureInfo.InvariantCulture)))).Append('\n');
 		text.Append("maxTimeMultiplier: ").Append(s.maxTimeMultiplier).Append('\n');
 		return text.ToString();
-	}
-
-	/// <summary>
-	/// The "key: value" lines of a file; lines starting with # are comments.
-	/// </summary>
-	static Dictionary<string, string> Fields(string text) {
-		Dictionary<string, string> fields = new Dictionary<string, string>();
-		foreach (string line in text.Split('\n')) {
-			int colon = line.IndexOf(':');
-			if (colon < 0 || line.TrimStart().StartsWith("#")) continue;
-			fields[line.Substring(0, colon).Trim()] = line.Substring(colon + 1).Trim();
-		}
-		return fields;
 	}
 
 	static int Int(string text) {
