@@ -286,7 +286,7 @@ public static class MenuBuilder
 	static TextMesh Text(GameObject parent, string name, Vector3 localPosition)
 	{
 		var label = Child(parent, name, localPosition);
-		label.AddComponent<MeshRenderer>();
+		label.AddComponent<MeshRenderer>().enabled = false;
 		return label.AddComponent<TextMesh>();
 	}
 

@@ -8,7 +8,8 @@ using UnityEngine;
 /// level, then runs frames for the commands typed on standard input and prints what happened.
 /// Commands: "KeyName [frames]" holds the key for that many frames (default 1) and lets go; an
 /// empty line runs one frame; "run N" runs N frames; "click Label" clicks the menu button or the
-/// GUI button of that name or text; "quit" ends, as does the end of the input.
+/// GUI button of that name or text; "quit" ends, as does the end of the input. An optional argument
+/// is the folder of the saves and settings.
 /// </summary>
 public static class Program
 {
@@ -17,6 +18,7 @@ public static class Program
 
 	public static void Main(string[] args)
 	{
+		if (args.Length > 0) Host.persistentDataPath = args[0];
 		Start();
 		Print();
 		string line;

@@ -519,6 +519,10 @@ public class TeslaGUIManager : MonoBehaviour
 			TeslaGUIButton button = current2.GetComponent<TeslaGUIButton>();
 			if ((bool)button && button.function == ButtonFunction.SlotButton)
 			{
+				if (SavedGame.IsEmptySavedGame(button.slotNumber))
+				{
+					button.textContainer.text = T.Empty;
+				}
 				SavedGame.LoadPassively(button.slotNumber, delegate(SavedGameState saveState)
 				{
 					button.textContainer.text = T.get_SceneName(saveState.sceneIndex);
@@ -651,6 +655,7 @@ public class TeslaGUIManager : MonoBehaviour
 
 	public void OverWrite(TeslaGUIButton button)
 	{
+		HideButtonSet(activeButtonSet, hideAll: false);
 		if (BuildConfig.demo)
 		{
 			SavedGame.NewGame(chosenButtonNumber);
@@ -709,7 +714,8 @@ public class TeslaGUIManager : MonoBehaviour
 	public void NewGameWithTimeMultiplier(TeslaGUIButton button)
 	{
 		Screen.showCursor = false;
-		SavedGame.NewGame(button.slotNumber, button.timeMultiplier);
+		SavedGame.NewGame(chosenButtonNumber, button.timeMultiplier);
+		SetTimeFromSave(chosenButtonNumber);
 		IntroSequence();
 		DestroyMenu(0.4f);
 	}

@@ -33,6 +33,7 @@ public class MenuTests : World
 		TeslagradInput.customKeyBindings = customKeys;
 		TeslagradInput.ChangeControllerSetTo(ControllerSet.Standard);
 		SavedGame.NewGame(1, 1);
+		MenuPrefabLoader.timeSetting = 1f;
 		base.Dispose();
 	}
 
@@ -178,6 +179,9 @@ public class MenuTests : World
 		Assert.Equal("Arabic", T.customLanguage);
 		Assert.Equal(new[] { "التحكم", "الصوت", "الرسومات", "العربية", "رجوع" }, Labels());
 		SettingsConfig.Load(s => Assert.Equal("Arabic", s.customLanguage));
+		Key(KeyCode.Escape);
+		Click("NewGame");
+		Assert.Equal(new[] { "فارغ", "فارغ", "فارغ", "رجوع" }, Labels());
 	}
 
 	[Fact]
@@ -211,6 +215,28 @@ public class MenuTests : World
 	}
 
 	[Fact]
+	public void NewGameAtAChosenSpeedOverASecondSlotKeepsTheFirstAndRunsAtThatSpeed()
+	{
+		File.WriteAllText(Path.Combine(Application.persistentDataPath, "settings.yaml"), "maxTimeMultiplier: 3\n");
+		string used = "sceneIndex: 0\ncheckpointIndex: 0\nglove: true\ntimeMultiplier: 1\n";
+		File.WriteAllText(SavePath(1), used);
+		File.WriteAllText(SavePath(2), used);
+		OpenMainMenu();
+		Click("NewGame");
+		Click("Slot2");
+		Click("Yes");
+		Assert.Equal(new[] { "1x", "2x", "3x" }, Labels());
+		Click("Time2");
+		Host.Run(300);
+		Assert.Equal(used, File.ReadAllText(SavePath(1)));
+		Assert.Contains("timeMultiplier: 2", File.ReadAllText(SavePath(2)));
+		Assert.Equal(2f, Time.timeScale);
+		Key(KeyCode.Escape);
+		Key(KeyCode.Escape);
+		Assert.Equal(2f, Time.timeScale);
+	}
+
+	[Fact]
 	public void LoadOnASavedSlotSpawnsThePlayerAtTheSavedCheckpointWithTheSavedGear()
 	{
 		File.WriteAllText(SavePath(2), "sceneIndex: 0\ncheckpointIndex: 0\nglove: true\ntimeMultiplier: 1\n");
@@ -231,7 +257,11 @@ public class MenuTests : World
 	public void TheMenuKeyPausesTheGameUnderThePauseMenuAndUnpausesIt()
 	{
 		StartNewGame();
-		Key(KeyCode.Escape);
+		Host.Press(KeyCode.Escape);
+		Host.Step();
+		Assert.Equal("", Program.Screen());   // the pages show as they flip in, none before
+		Host.Release(KeyCode.Escape);
+		Host.Run(49);
 		Assert.Equal(0f, Time.timeScale);
 		Assert.Equal(new[] { "Resume", "Options", "Main Menu", "Exit" }, Labels());
 		Key(KeyCode.Escape);

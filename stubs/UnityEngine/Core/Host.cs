@@ -32,10 +32,11 @@ namespace UnityEngine
 		/// <summary>Set by Application.Quit.</summary>
 		public static bool quitRequested { get; internal set; }
 		static string persistent;
-		/// <summary>Application.persistentDataPath; default a folder of this process under the temp folder.</summary>
+		/// <summary>Application.persistentDataPath; default the game's folder under the user's application data folder,
+		/// kept from one start to the next as the engine's is.</summary>
 		public static string persistentDataPath
 		{
-			get { return persistent ??= Path.Combine(Path.GetTempPath(), "standin-persistent-" + Environment.ProcessId); }
+			get { return persistent ??= Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData, Environment.SpecialFolderOption.Create), "unity3d", "Game"); }
 			set { persistent = value; }
 		}
 
