@@ -26,7 +26,12 @@ public static class ServerConnection {
 		TcpClient client = new TcpClient();
 		// Connect blocks and throws on failure; the caller owns and must close the returned
 		// client.
-		client.Connect(rep_end);
+		try {
+			client.Connect(rep_end);
+		} catch {
+			client.Close();
+			throw;
+		}
 		return client;
 	}
 	
@@ -37,7 +42,12 @@ public static class ServerConnection {
 		IPAddress[] addr = Dns.GetHostAddresses(domain);
 		IPEndPoint rep_end = new IPEndPoint(addr[0], server_port);
 		TcpClient client = new TcpClient();
-		client.Connect(rep_end);
+		try {
+			client.Connect(rep_end);
+		} catch {
+			client.Close();
+			throw;
+		}
 		return client;
 	}
 }

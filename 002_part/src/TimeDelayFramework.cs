@@ -36,7 +36,7 @@ public class TimeDelayFramework : MonoBehaviour {
 	[NonSerialized]
 	public static Boo.Lang.List<int> identifiers = new Boo.Lang.List<int>();
 	[NonSerialized]
-	private static int identifierCounter = 0;
+	private static int identifierCounter = 1;
     [NonSerialized]
 	public static Boo.Lang.List<int> identifiersToBeRemoved = new Boo.Lang.List<int>();
     private System.Collections.Generic.List<TimedCallable> callList;
@@ -54,7 +54,8 @@ public class TimeDelayFramework : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Ids are registered as they are handed out and never reused; the counter throws on overflow.
+	/// Ids are registered as they are handed out and never reused; they start at 1, since 0 is the
+	/// id of callbacks added without one. The counter throws on overflow.
 	/// </summary>
 	public static Int32 GetNextUniqueInt() {
 		Int32 ident = identifierCounter;

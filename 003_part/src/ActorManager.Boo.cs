@@ -64,7 +64,7 @@ public class ActorManager : MonoBehaviour {
 			if(!act.actor){
 				var foundActor = GameObject.Find(act.actorHint);
 				if(foundActor){
-					gameObjectHintCache.Add(act.actorHint, foundActor);
+					gameObjectHintCache[act.actorHint] = foundActor;
 					act.actor = foundActor;
 				}
 			}		
@@ -135,14 +135,15 @@ public class ActorManager : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Alpha climbs from 0 to 1 over start to end; the loop ends once alpha reaches 0.999.
+	/// Alpha climbs from 0 to 1 over start to end (at once for a zero length); the loop ends once
+	/// alpha reaches 0.999.
 	/// </summary>
 	public IEnumerator FadeIn (Actor act, float start, float end){
 		do{
 			yield return null;
 
 			Color newCol = act.actor.renderer.material.color;
-			newCol.a = Mathf.InverseLerp(start, end, Time.time);
+			newCol.a = Time.time < end ? Mathf.InverseLerp(start, end, Time.time) : 1f;
 			act.actor.renderer.material.color = newCol;
 
 

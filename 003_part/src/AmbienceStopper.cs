@@ -16,8 +16,8 @@ public class AmbienceStopper : MonoBehaviour {
 	bool usingControllers;
 
 	/// <summary>
-	/// On first read, the single legacy controller field is merged into the mask; after that only
-	/// the mask counts.
+	/// On first read, unless the mask was set before, the single legacy controller field is merged
+	/// into the mask; after that only the mask counts.
 	/// </summary>
 	public int controllers {
 		get {
@@ -32,6 +32,7 @@ public class AmbienceStopper : MonoBehaviour {
 			// Rebuilds the label from the enum names of the set bits, comma-separated in enum
 			// order.
 			_controllers = value;
+			usingControllers = true;
 
 			displayLabel = string.Empty;
 			bool d = false;

@@ -12,10 +12,10 @@ public interface IAttractorListener {
 public partial class Attractor : SceneBehaviour {
     public IEnumerable<IAttractorListener> activeListeners {
         get {
-            // Skips null entries so callers never have to null-check. The cast lets a serialized
-            // collection of a wider element type be enumerated as listeners.
+            // Skips null and destroyed entries so callers never have to null-check. The cast lets a
+            // serialized collection of a wider element type be enumerated as listeners.
             foreach (IAttractorListener listener in (IEnumerable<IAttractorListener>)listeners)
-                if (listener != null)
+                if (listener is UnityEngine.Object ? (bool)(UnityEngine.Object)listener : listener != null)
                     yield return listener;
         }
     }

@@ -89,7 +89,7 @@ List<MaxStrengthCache> cachedMaxStrengthValues;
 		var oldCount=listeners.Count;
 		// Rebuilds the list without destroyed or null listeners and returns true if any were
 		// dropped.
-		listeners=new List<IAttractorListener>((from l in listeners where l!=null select l));
+		listeners=new List<IAttractorListener>((from l in listeners where l is Object ? (bool)(Object)l : l!=null select l));
 		return oldCount>listeners.Count;
 	}
 	
@@ -287,17 +287,17 @@ List<MaxStrengthCache> cachedMaxStrengthValues;
 			if (myfac!=0 && whatsmyStrength != 0) {				
 			if (attractorNeighbour.fieldShape==FieldShape.Circular) {
 				
-				// When both bodies are kinematic, neither moves. The relative strength computed
-				// once is reused, and only the glow runs.
+				// When both bodies are kinematic, neither moves. The size of the relative strength
+				// computed once is reused with the current charge factor, and only the glow runs.
 				bool isCached=q.isKinematic && attractorNeighbour.isKinematic;
 				
 				if (isCached && att.cached) {
 					if (att.glowing) {
 						// do visual glow effect
-						q.GlowByProximity(attractorNeighbour.visualAffectiveness*-att.cached_relative_strength);
+						q.GlowByProximity(attractorNeighbour.visualAffectiveness*-myfac*att.cached_relative_strength);
 	                   
 	                    // reciprocal visual glow
-						attractorNeighbour.GlowByProximity(visualAffectiveness*-att.cached_relative_strength);
+						attractorNeighbour.GlowByProximity(visualAffectiveness*-myfac*att.cached_relative_strength);
 					} 
 				} else {
 					var pos1=localTransform.position;
@@ -395,7 +395,7 @@ List<MaxStrengthCache> cachedMaxStrengthValues;
 							// Caching happens once, after the first full computation for a
 							// kinematic pair. Nothing here clears the cached flag.
 							att.cached=true;
-							att.cached_relative_strength=myrelativestr;
+							att.cached_relative_strength=Mathf.Abs(myrelativestr);
 						}
 				}
 				

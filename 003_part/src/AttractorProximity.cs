@@ -55,6 +55,11 @@ public class AttractorProximity :SceneBehaviour
 	public bool runningNeighbourCheck;
 	List<Attractor> deactivated;
 	
+	// Deactivating the object stops the polling coroutine with the flag still set, as disabling
+	// stops it here, so it starts again on enable while neighbours are tracked.
+	public void OnDisable() { StopCoroutine("CheckNeighbours"); }
+	public void OnEnable() { if (runningNeighbourCheck) StartCoroutine("CheckNeighbours"); }
+	
 	public IEnumerator CheckNeighbours() {
 		runningNeighbourCheck=true;
 		while(runningNeighbourCheck) {

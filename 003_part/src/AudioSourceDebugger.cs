@@ -26,21 +26,21 @@ public class AudioSourceDebugger : MonoBehaviour {
         // testPriority is still overwritten, so the label shows the last key pressed.
         if (Input.GetKey(KeyCode.Alpha0)) {
             testPriority = 0;
-            StartCoroutine(Sounds(testPriority, 32));
             if (!testing)
                 Debug.Log("Testing 100&% priority");
+            StartCoroutine(Sounds(testPriority, 32));
         }
         if (Input.GetKey(KeyCode.Alpha1)) {
             testPriority = SoundPriority.PlayerPriority - 1;
-            StartCoroutine(Sounds(testPriority, 32));
             if (!testing)
                 Debug.Log(new StringBuilder("Testing priority below ").Append(SoundPriority.PlayerPriority).Append(" (player)").ToString());
+            StartCoroutine(Sounds(testPriority, 32));
         }
         if (Input.GetKey(KeyCode.Alpha2)) {
             testPriority = SoundPriority.PlayerPriority + 1;
-            StartCoroutine(Sounds(testPriority, 32));
             if (!testing)
                 Debug.Log(new StringBuilder("Testing priority above ").Append(SoundPriority.PlayerPriority).Append(" (player)").ToString());
+            StartCoroutine(Sounds(testPriority, 32));
         }
     }
     

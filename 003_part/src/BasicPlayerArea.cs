@@ -42,21 +42,30 @@ public class BasicPlayerArea : PlayerArea {
 	}
 	
 	/// <summary>
-	/// Clears both lists and both flags so the next entry starts polling again.
+	/// Clears both lists and both flags so the next entry starts polling again, and tells the
+	/// compound that the players and travelers have left.
 	/// </summary>
 	public bool OnDisable () {
+		List<Player> leftPlayers = new List<Player>(players);
+		List<Traveler> leftTravelers = new List<Traveler>(travelers);
 		players.Clear();
 		travelers.Clear();
 		
 		runningPlayerCheck = false;
 		runningTravelerCheck = false;
 		
+		if (_areaCompound) {
+			// Told once, after the lists are cleared, so the compound no longer counts this area.
+			if (leftPlayers.Count > 0) _areaCompound.OnChildPlayerEscaped(leftPlayers[0]);
+			foreach (Traveler traveler in leftTravelers) _areaCompound.OnChildTravelerExit(traveler);
+		}
+		
 		return false;
 	}
 	
 	public virtual void Awake () {
-		// With no compound assigned, the parent's one is used, so a parent transform must exist.
-		if (!_areaCompound) _areaCompound = transform.parent.GetComponent<PlayerAreaCompound>();
+		// With no compound assigned, the parent's one is used, if there is a parent.
+		if (!_areaCompound && transform.parent) _areaCompound = transform.parent.GetComponent<PlayerAreaCompound>();
 	}
 	
 	public IEnumerator CheckPlayers () {

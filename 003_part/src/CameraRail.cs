@@ -82,10 +82,10 @@ public class CameraRail : CameraTarget {
             cachedExtension = true;
         } else if (cameraExtend.direction.z < 0 && cameraExtend.origin.z > 0) {
             // Camera looking towards negative z: contactDist comes out negative here, hence the
-            // sign flip on x.
+            // sign flip on y.
             var contactDist = targetCameraDepth / cameraExtend.direction.z;
-            upRightExtension.x = -contactDist * cameraExtend.direction.x;
-            upRightExtension.y = contactDist * cameraExtend.direction.y;
+            upRightExtension.x = contactDist * cameraExtend.direction.x;
+            upRightExtension.y = -contactDist * cameraExtend.direction.y;
             extensionDepth = targetCameraDepth;
             cachedExtension = true;
         } else {
@@ -270,7 +270,7 @@ public class CameraRail : CameraTarget {
     /// </summary>
     public IEnumerator Start() {
         // Wait for the controller to initialise.
-        while (!CameraController.controller) yield return null;
+        while (!CameraController.controller || !CameraController.controller.initialized) yield return null;
 
         _calculateExtensions();
 

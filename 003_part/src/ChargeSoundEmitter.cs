@@ -61,7 +61,7 @@ public class ChargeSoundEmitter : MonoBehaviour, IAttractorListener {
 	private bool playingSourcesMuted;
 
 	/// <summary>
-	/// Tokens are never removed from loopTokens, so the list grows with every loop started.
+	/// Each loop keeps its token; ShutDownLoops drops the ones it disables from loopTokens.
 	/// </summary>
 	public ChargeSoundEmitterToken GetLoopToken(int group) {
 		ChargeSoundEmitterToken token = new ChargeSoundEmitterToken { group = group };
@@ -83,6 +83,7 @@ public class ChargeSoundEmitter : MonoBehaviour, IAttractorListener {
 			if (token.group == group)
 				token.disabled = true;
 		}
+		loopTokens.RemoveAll(token => token.disabled);
 	}
 
 	public void PauseLoopingSounds() {
@@ -139,13 +140,13 @@ public class ChargeSoundEmitter : MonoBehaviour, IAttractorListener {
 
 				playingSource.loop = false;
 				playingSource.Stop();
-				playingSources.Remove(loopingSource);
-				// Waits one frame after Stop before handing the source back to the pool as spent.
-				yield return null;
-				managedSource.audioSource.enabled = true;
-				managedSource.spent = true;
 			}
 		}
+		playingSources.Remove(loopingSource);
+		// Waits one frame after Stop before handing the source back to the pool as spent.
+		yield return null;
+		managedSource.audioSource.enabled = true;
+		managedSource.spent = true;
 	}
 
 	private void MaintainPlayingSources() {

@@ -446,6 +446,7 @@ public partial class ContactAwareBody : SceneBehaviour {
 		this.objectsInContactAt[BeneathLeft].Clear();
 		this.objectsInContactAt[BeneathRight].Clear();
 		this.CleanGroundGraces();
+		surroundingsChanged = true;
 	}
 	
 	public void CleanGroundGraces () {
@@ -460,12 +461,12 @@ public partial class ContactAwareBody : SceneBehaviour {
 	}
 	
 	/// <summary>
-	/// Destroyed ground objects compare equal to null, so this removes one stale entry from each
-	/// list.
+	/// Removes the destroyed ground objects, which no exit callback removes, from each list.
 	/// </summary>
 	public void CleanContactTables () {
-		this.objectsInContactAt[Beneath].Remove (null);
-		this.objectsInContactAt[BeneathLeft].Remove (null);
-		this.objectsInContactAt[BeneathRight].Remove (null);
+		int removed = this.objectsInContactAt[Beneath].RemoveAll (o => !o);
+		removed += this.objectsInContactAt[BeneathLeft].RemoveAll (o => !o);
+		removed += this.objectsInContactAt[BeneathRight].RemoveAll (o => !o);
+		if (removed > 0) surroundingsChanged = true;
 	}
 }

@@ -22,7 +22,7 @@ public class Ex2DSpeedController : MonoBehaviour {
 	public void FixedUpdate() {
 		var velo = targetBody.velocity;
 		float speed;
-		// Takes an estimated reciprocal square root of the squared velocity.
+		// Estimates the square root of the squared velocity, that is the speed in x and y.
 		speed = Math.Frsqrte(velo.x*velo.x + velo.y*velo.y);
 		// Animation speed is speedFactor times that value.
 		animationState.speed = speedFactor*speed;

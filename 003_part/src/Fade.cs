@@ -67,8 +67,6 @@ public class Fade : MonoBehaviour
 	{
 		if (fadeOut)
 		{
-			// currentAlpha starts at 0 rather than at the material alpha, so fading out first goes
-			// below 0 at once and stops.
 			currentAlpha -= fadeSpeed * Time.deltaTime;
 			if (mode == FadeMode.MainColor)
 			{
@@ -119,6 +117,8 @@ public class Fade : MonoBehaviour
 
 	public void FadeOut()
 	{
+		// The fade goes down from the alpha the material shows now.
+		currentAlpha = (mode == FadeMode.MainColor) ? renderer.material.color.a : renderer.material.GetColor("_TintColor").a;
 		fadeOut = true;
 		fadeInn = false;
 	}

@@ -367,12 +367,14 @@ public class Fernus : LethalListener
 		animation.Stop();
 		StopAllCoroutines();
 		CleanUpFieldProjections();
+		// A chew or phase sequence stopped here would have cleared eating through MainLoop.
+		eating = false;
 		coalEaten = 3;
 		// This temporary object carries a BasicAttractor so OnKill takes the coal path. OnKill
 		// reads the component before its first yield, so destroying the object right after
 		// StartCoroutine does not affect it.
 		GameObject fakeobject = new GameObject();
-		Instantiate(fakeobject, Vector3.one, Quaternion.identity);
+		var fakeclone = Instantiate(fakeobject, Vector3.one, Quaternion.identity);
 		fakeobject.AddComponent(typeof(ChargeSoundEmitter));
 		fakeobject.AddComponent(typeof(AudioSourcePool));
 		fakeobject.AddComponent(typeof(BoxCollider));
@@ -380,6 +382,7 @@ public class Fernus : LethalListener
 		fakeobject.AddComponent(typeof(BasicAttractor));
 		StartCoroutine(OnKill(fakeobject));
 		Destroy(fakeobject);
+		Destroy(fakeclone);
 	}
 
 	/// <summary>
@@ -868,8 +871,8 @@ public class Fernus : LethalListener
 		// set the fernus cone projection
 		while (true)
 		{
-			// If projections already exist, nothing yields and this loop spins within one frame.
-			// The block is only entered after everything has been cleaned up.
+			// While projections already exist it waits a frame and looks again; the block is only
+			// entered after everything has been cleaned up.
 			if (fieldProjections.Count == 0)
 			{
 				try
@@ -928,6 +931,8 @@ public class Fernus : LethalListener
 					CleanUpFieldProjections();
 				}
 			}
+			else
+				yield return null;
 		}
 	}
 

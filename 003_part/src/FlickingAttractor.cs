@@ -43,7 +43,9 @@ public class FlickingAttractor : BasicAttractor {
 	}
 	
 	public void OnEnable() {
-		StartCoroutine(run());
+		// Disabling leaves the loop running, so the one from before is stopped first.
+		StopCoroutine("run");
+		StartCoroutine("run");
 	}
 	
 	public void Update() {

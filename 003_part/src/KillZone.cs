@@ -85,7 +85,7 @@ public class KillZone : Lethal {
 			float f2 = Mathf.Min(localAreaVertices[2].y, a.y);
 			float f3 = Mathf.Max(localAreaVertices[0].x, f);
 			float f4 = Mathf.Max(localAreaVertices[0].y, f2);
-			nearestPlayerPoint = new Vector3(f3, f4, localTransform.position.z);
+			nearestPlayerPoint = new Vector3(f3, f4, 0f);
 		} else nearestPlayerPoint = Vector3.zero;
 		return nearestPlayerPoint;
 	}

@@ -45,8 +45,8 @@ public class KingEnergyAttack : MonoBehaviour
 	{
 		yield return new WaitForSeconds(delay);
 		
-		// The loop sound starts with the loop clip; DestroySelfAfterEnd stops it, so it expects
-		// this coroutine to have run first.
+		// The loop sound starts with the loop clip; DestroySelfAfterEnd stops it, and this
+		// coroutine with it when the wave ends before the start clip is done.
 		loopingAudioSource = audioSources.GetIdle();
 		loopingAudioSource.loop = true;
 		SoundConfig.fade_in(gameObject,
@@ -70,7 +70,7 @@ public class KingEnergyAttack : MonoBehaviour
 			if (brakesOn)
 			{
 				if (accumulatedLoss > 0)
-					accumulatedLoss -= Time.deltaTime * (1.0f / secondsToZeroSpeed);
+					accumulatedLoss = Mathf.Max(0, accumulatedLoss - Time.deltaTime * (1.0f / secondsToZeroSpeed));
 				else
 				{
 					accumulatedLoss = 0;
@@ -108,7 +108,10 @@ public class KingEnergyAttack : MonoBehaviour
 	
 	public void DestroySelfAfterEnd ()
 	{
-		loopingAudioSource.Stop();
+		move = false;
+		StopAllCoroutines();
+		if (loopingAudioSource)
+			loopingAudioSource.Stop();
 		
 		SoundConfig.play(
 				audioSources.GetIdle(),

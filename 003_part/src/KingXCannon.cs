@@ -11,6 +11,7 @@ public class KingXCannon : KingBossElement
 	
 	private Transform locTrans;
 	private BeamCannon beamCannon;
+	private bool overPlayer;
 	
 	public void Awake ()
 	{
@@ -43,14 +44,15 @@ public class KingXCannon : KingBossElement
 				else
 					locTrans.position = new Vector3(jTransformX, locTrans.position.y, locTrans.position.z);
 			}
-			// Distance uses x read before this frame's move, and every aligned frame fires again
-			// and starts another stop timer.
+			// Distance uses x read before this frame's move; it fires once each time it comes over
+			// the player, not again in the frames it stays there.
 			float dist = Mathf.Abs(kTransformX - jTransformX);
-			if (dist < 0.1f)
+			if (dist < 0.1f && !overPlayer)
 			{
 				beamCannon.StartStaff();
 				StartCoroutine(StaffTimer());
 			}
+			overPlayer = dist < 0.1f;
 		}
 	}
 	

@@ -8,14 +8,11 @@ using UnityEngine;
 
 public static class LogReader
 {
-	[NonSerialized]
-	static WWW www;
-
 	public static IEnumerator LogAsString (CompilerGenerated.aau f)
 	{
 		// Reads the log through a file URL so it can be fetched asynchronously; the callback
 		// receives the text once the request finishes.
-		www = new WWW (new StringBuilder ("file://").Append (LogPath ()).ToString ());
+		WWW www = new WWW (new StringBuilder ("file://").Append (LogPath ()).ToString ());
 		yield return www;
 		f (www.text);
 	}

@@ -139,8 +139,8 @@ public class MenuPrefabLoader : MonoBehaviour {
 			System.Action<bool> bat = (bool success) => {
 				if (TeslaGUIManager.manager) TeslaGUIManager.manager.UnlockInput();
 				// Restores the stored time scale when the report finishes, whether or not it
-				// succeeded.
-				Time.timeScale = timeSetting;
+				// succeeded, unless the menu or the map holds the game paused.
+				if (!menuActive && !mapActive) Time.timeScale = timeSetting;
 				bugReportIsActive = false;
 			};
 			
@@ -261,8 +261,8 @@ public class MenuPrefabLoader : MonoBehaviour {
 	public void Unpause() {
 		if (Player.player) PlayerInputController.controller.Unblock();
 		if (Player.player) Player.player.UnPauseLoopingSounds();
-		// Relies on PauseGame having set blur earlier; calling Unpause first leaves blur unset.
-		blur.enabled = false;
+		// The WiiU map opens at the start of the game without PauseGame, so blur may be unset.
+		if (blur) blur.enabled = false;
 		Screen.showCursor = false;
 		MicController.mic.StopAllReverb();
 		Time.timeScale = timeSetting;

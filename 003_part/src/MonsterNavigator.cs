@@ -86,8 +86,8 @@ public partial class MonsterNavigator : UnityEngine.MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Dropping to one zone switches currentNode to it and recomputes; dropping to zero leaves the
-	/// monster without hints.
+	/// Dropping to one zone, or leaving currentNode's zone, switches currentNode to the first zone
+	/// still held and recomputes; dropping to zero leaves the monster without hints.
 	/// </summary>
 	public void LeaveNode(MonsterNavigationNode node)
 	{
@@ -100,7 +100,7 @@ public partial class MonsterNavigator : UnityEngine.MonoBehaviour
 		}
 		else
 		{
-			if ((count == 1))
+			if ((count == 1 || node == currentNode))
 			{
 				currentNode = nodes[0];
 				self_.GenerateHint();

@@ -159,7 +159,7 @@ public class Nikolas : SceneBehaviour, IStaffProtected, IPBListener {
 					gonnaTurn = (GetRandomBoolean() || notTurnedShotCounter >= 2);
 					// Times the turn animation to end as the next shot starts, e.g. wait 2, shot
 					// anim 0.8 and turn 0.5 leave 0.7 s; a negative result means no wait.
-					if(gonnaTurn)Delay(waitTimeBetweenShots - shootAnimLength - spriteAnim.GetAnimation("GunTurn").length, delegate {spriteAnim.Play("GunTurn");});
+					if(gonnaTurn)Delay(waitTimeBetweenShots - shootAnimLength - spriteAnim.GetAnimation("GunTurn").length, delegate {if(shootModeActive) spriteAnim.Play("GunTurn");});
 				}
 			});
 			Delay(waitTimeBetweenShots, delegate { MainLoop(); });

@@ -74,11 +74,13 @@ public class GUIAnimate : MonoBehaviour {
 	/// the new one starts.
 	/// </summary>
 	public void PlayAnimationImportant (string animName){
-		if(isPlaying)
+		if(isPlaying){
 			if(_currMode == AnimationMode.Standard)
 				OnAnimationComplete();
 			else
 				OnAnimationReverseComplete();
+			_currState.enabled = false;
+		}
 		
 		_currMode = AnimationMode.Standard;
 		_currState = animation[animName];
@@ -118,11 +120,13 @@ public class GUIAnimate : MonoBehaviour {
 	}
 	
 	public void PlayBackwardsImportant (string animName){
-		if(isPlaying)
+		if(isPlaying){
 			if(_currMode == AnimationMode.Standard)
 				OnAnimationComplete();
 			else
 				OnAnimationReverseComplete();
+			_currState.enabled = false;
+		}
 		
 		_currMode = AnimationMode.Reverse;
 		_currState = animation[animName];

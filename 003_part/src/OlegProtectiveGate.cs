@@ -38,6 +38,7 @@ public class OlegProtectiveGate : SceneBehaviour, IPBListener {
     public override void OnSceneEnter() {}
 
 	public void Reset() {
+		isOpen = false;
 	    topGate.Play("ProtGateTopReset");
 	    botGate.Play("ProtGateBotReset");
 	}

@@ -23,13 +23,15 @@ public class PBSound : MonoBehaviour, IPBListener
 	{
 		audioSources = GetComponent<AudioSourcePool>() as AudioSourcePool;
 		if (!string.IsNullOrEmpty(register)) {
-			BindingFlags flags = BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public;
+			BindingFlags flags = BindingFlags.Instance | BindingFlags.Public;
 			FieldInfo registerField = typeof(SoundConfig).GetField(register, flags);
-			registerValue = registerField.GetValue(SoundConfig.config);
+			if (registerField != null)
+				registerValue = registerField.GetValue(SoundConfig.config);
 			object sound = null;
 			if (registerValue != null) {
 				soundFInfo = registerValue.GetType().GetField(soundName, flags);
-				sound = soundFInfo.GetValue(registerValue);
+				if (soundFInfo != null)
+					sound = soundFInfo.GetValue(registerValue);
 			}
 			if (sound != null)
 				playSoundMInfo = typeof(SoundConfig).GetMethod("play", new Type[]{typeof(AudioSource), sound.GetType(), typeof(int) });

@@ -9,13 +9,17 @@ public class PharadeusDestructibleFromEgg : SceneBehaviour, IVulnerable
 	public float multiplier = 1.00f;
 	public float debrisFallTime = 2.00f;
 	Vector3[] originalPositions;
+	Quaternion[] originalRotations;
 	
 	public void  Awake()
 	{
-		// Captured once here; Reset puts the debris back to these world positions.
+		// Captured once here; Reset puts the debris back to these world positions and rotations.
 		originalPositions = new Vector3[debrisPieces.Length];
-		for(int i = 0; i < debrisPieces.Length; ++i)
+		originalRotations = new Quaternion[debrisPieces.Length];
+		for(int i = 0; i < debrisPieces.Length; ++i) {
 			originalPositions[i] = debrisPieces[i].transform.position;
+			originalRotations[i] = debrisPieces[i].transform.rotation;
+		}
 	}
 	
 	/// <summary>
@@ -27,8 +31,10 @@ public class PharadeusDestructibleFromEgg : SceneBehaviour, IVulnerable
 		SavedGame.Load( delegate (SavedGameState s) {
 			if ((s.defeatedBosses & Boss.Faradeus) != 0) TurnOffFast();
 			else{
-				for(int i = 0; i < debrisPieces.Length; ++i)
+				for(int i = 0; i < debrisPieces.Length; ++i) {
 					debrisPieces[i].transform.position = originalPositions[i];
+					debrisPieces[i].transform.rotation = originalRotations[i];
+				}
 				TurnOnFast();
 			}
 		});

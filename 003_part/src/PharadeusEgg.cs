@@ -171,6 +171,8 @@ public class PharadeusEgg : MonoBehaviour
 	public IEnumerator ExplodeAfterSeconds(  float delay  )
 	{
 		yield return new WaitForSeconds(delay);
+		// A touch during the self-destruct's delay has already set the blast off.
+		if( exploding ) yield break;
 		if( activeAudioSource ) activeAudioSource.Stop();
 		
 		// Hides every mesh and sprite but keeps particle renderers so the blast stays visible.

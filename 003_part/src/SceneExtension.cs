@@ -30,7 +30,8 @@ public class SceneExtension : BasicPlayerArea
 		activeExtension = index;
 		SavedGame.SetSceneExtensionDetected(sceneName, true);
 	}
-	public override void OnLastPlayerEscaped() { activeExtension = -1; }
-	public override void OnLastPlayerDead() { activeExtension = -1; }
+	// Left alone when the player has since entered another extension.
+	public override void OnLastPlayerEscaped() { if (activeExtension == index) activeExtension = -1; }
+	public override void OnLastPlayerDead() { if (activeExtension == index) activeExtension = -1; }
 	
 }

@@ -16,11 +16,11 @@ public class SimpleSpriteBatcherObjectChecker : MonoBehaviour
 		var filter = child.GetComponent<MeshFilter> ();
 		if (rend)
 			material = rend.sharedMaterial;
-		var mono = child.GetComponent<MonoBehaviour> ();
+		var monos = child.GetComponents<MonoBehaviour> ();
 		var anima = child.GetComponent<ParticleAnimator> ();
 
 		return material && material.mainTexture && rend.enabled && filter &&
-						(!mono || allowAutotiles && mono is Autotile) &&
+						(monos.Length == 0 || allowAutotiles && monos.Length == 1 && monos[0] is Autotile) &&
 						!anima &&
 						(!checkShader || material.shader == mainShader) ?
 							SimpleChildBatchType.Main : SimpleChildBatchType.Not;

@@ -65,16 +65,16 @@ public class SoundLooper : MonoBehaviour, IPBListener
 		if( !string.IsNullOrEmpty(register) )
 		{
 			// The register and sound are fields looked up by name on SoundConfig. An unknown
-			// register name leaves rFInfo null, so GetValue throws.
+			// register or sound name leaves the sound null, and the looper is disabled below.
 			FieldInfo rFInfo = typeof(SoundConfig).GetField(register, flags);
 		
-			registerValue = rFInfo.GetValue(SoundConfig.config);
+			if( rFInfo != null ) { registerValue = rFInfo.GetValue(SoundConfig.config); }
 			
 			object soundValue = null;
 			
 			if( registerValue != null ) {
 				soundFInfo = registerValue.GetType().GetField(soundName, flags);
-				soundValue = soundFInfo.GetValue(registerValue);
+				if( soundFInfo != null ) { soundValue = soundFInfo.GetValue(registerValue); }
 			}
 			
 			if( soundValue != null )
@@ -103,6 +103,13 @@ public class SoundLooper : MonoBehaviour, IPBListener
 	
 	public void OnDisable()
 	{
+		// A looper that plays on enable ends its loop here, so OnEnable starts one anew instead of
+		// a second one beside it.
+		if( playOnEnable )
+		{
+			StopAllCoroutines();
+			foreach( AudioSource source in audioSources ) { if( source ) { source.Stop(); } }
+		}
 		started = false;
 	}
 	
@@ -215,10 +222,10 @@ public class SoundLooper : MonoBehaviour, IPBListener
 			audioSourceIndex = 1 - audioSourceIndex;
 			
 			float rDelay = (randomDelay == 0)?0:UnityEngine.Random.Range(0, randomDelay);
-			// Clip length in seconds is samples divided by output rate, multiplied by pitch
+			// Clip length in seconds is samples divided by the clip's own rate, multiplied by pitch
 			// because the source pitch is 1/pitch. A 48000-sample clip at 48000 Hz with pitch 2
 			// lasts 2 s.
-			double duration = fixedDelay + rDelay + delay + ((double) nextClip.samples / (double) AudioSettings.outputSampleRate) * pitch;
+			double duration = fixedDelay + rDelay + delay + ((double) nextClip.samples / (double) nextClip.frequency) * pitch;
 			
 			PlayScheduled(nextEventTime, source, nextClip, volume, pitch, delay, SoundPriority.Default);
 			

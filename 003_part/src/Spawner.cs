@@ -72,6 +72,7 @@ public class Spawner : SceneBehaviour
 	{
 		yield return new WaitForSeconds( wt.seconds );
 		Destroy ( wt.target );
+		targets.Remove( wt.target );
 	}
 	
 	public void NewTarget()
@@ -83,8 +84,9 @@ public class Spawner : SceneBehaviour
 		
 		if (independents)
 		{
-			m.transform.parent = scene.transform;
-			// Independent spawns are reparented to the scene root and survive SpawnerStop.
+			m.transform.parent = scene ? scene.transform : null;
+			// Independent spawns are reparented to the scene root (the top level without a scene)
+			// and survive SpawnerStop.
 			m.AddComponent<Traveler>();
 		}
 		else
@@ -227,6 +229,8 @@ public class Spawner : SceneBehaviour
 		// gap.
 		unitsLeft -= SpawnerChild.Count(token);
 		
+		// A loop still running from an earlier start is replaced, not doubled.
+		StopCoroutine("StartLoop");
 		if( this.gameObject.activeSelf ) { StartCoroutine("StartLoop"); }
 	}
 	

@@ -104,7 +104,7 @@ public sealed class SutherlandMacro : LexicalInfoPreservingGeneratorMacro
         method.Body = MakeBlock(
             Invoke("result", "Clear"),
             MakeFor("v", "remote", MakeBlock(AddToResult(Ref("v")))),
-            Assign("prev_local", Index("local", Integer(3))),
+            Assign("prev_local", Index("local", Binary(BinaryOperatorType.Subtraction, Member("local", "Length"), Integer(1)))),
             localLoop);
 
         return method;

@@ -1082,12 +1082,7 @@ public class TeslaGUIManager : MonoBehaviour
 		{
 			FlipTheseIn(overWriteElements, addAllToSelection: true);
 		}
-		// The control page keeps its selection because its plate and grey-out are set up after a
-		// random delay.
-		if (bSet != MenuSet.ControlSet)
-		{
-			currentlySelectedButton = GetElementWithIndex(0, 0);
-		}
+		currentlySelectedButton = GetElementWithIndex(0, 0);
 		if (!currentlySelectedButton)
 		{
 			currentlySelectedButton = GetNextElementInDirection(SelectDirection.Down, null);

@@ -47,7 +47,7 @@ public class ThreadTest : MonoBehaviour {
 	/// Each thread adds 100 to num under the lock, so 100 threads should bring display to 10000.
 	/// </summary>
 	public void Node (){
-		++numThreads;
+		Interlocked.Increment(ref numThreads);
 		for (int i = 0; i < 100; ++i){
 			// The read and write of num stay inside the lock so no increment is lost to another
 			// thread.

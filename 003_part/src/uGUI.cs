@@ -183,7 +183,7 @@ public static class MathOfIntersection {
         }
 
         // shape v
-        Vector2 v2 = local[3];
+        Vector2 v2 = local[local.Length - 1];
         for (int i = 0; i < local.Length; ++i) {
             // We copy the result to current
             current.Clear();
@@ -279,7 +279,7 @@ public static class MathOfIntersection {
         }
 
         // shape v
-        var v2 = local[3];
+        var v2 = local[local.Length - 1];
         for (int i = 0; i < local.Length; ++i) {
             // We copy the result to current
             current.Clear();

@@ -52,6 +52,7 @@ public class AnimationRenderJobTests : World
 			var g = new GameObject("MenuButton");
 			gui = g.AddComponent<GUIAnimate>();
 			g.animation.AddClip(new AnimationClip("FlipIn", 0.5f), "FlipIn");
+			g.animation.AddClip(new AnimationClip("FlipOut", 0.5f), "FlipOut");
 		});
 		Time.timeScale = 0f;
 		Host.Step();
@@ -75,6 +76,13 @@ public class AnimationRenderJobTests : World
 		Host.Run(30);
 		Assert.False(gui.isPlaying);
 		Assert.Equal(0f, state.normalizedTime);
+
+		gui.PlayAnimation("FlipIn");
+		Host.Run(6);
+		gui.PlayAnimationImportant("FlipOut");   // cuts the flip-in short: only the flip-out plays
+		Assert.Equal(1f, state.normalizedTime);
+		Assert.False(state.enabled);
+		Assert.True(gui.animation["FlipOut"].enabled);
 		Assert.Equal(0f, Time.time);
 	}
 

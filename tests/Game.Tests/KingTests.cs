@@ -332,4 +332,33 @@ public class KingTests : World
 		Assert.Null(cannon.GetComponentInChildren<StaffBeam>());
 		Assert.Null(cannon.GetComponentInChildren<StaffChargeHand>());
 	}
+
+	[Fact]
+	public void AnEnergyWaveReachingTheLimitBeforeItsStartClipEndsPlaysItsEndAndGoes()
+	{
+		KingEnergyAttack wave = null;
+		Start(-8f, elements =>
+		{
+			BoxAt(root, "Limit", new Vector3(-2f, 1f, 0f), new Vector3(1f, 4f, 2f), true).AddComponent<KingEnergyAttackLimit>();
+			GameObject g = BoxAt(root, "EnergyWave", new Vector3(0f, 1f, 0f), Vector3.one, true);
+			g.AddComponent<Rigidbody>().isKinematic = true;
+			g.AddComponent<AudioSourcePool>();
+			var sprite = g.AddComponent<exSpriteAnimation>();
+			sprite.playAutomatically = false;
+			sprite.animations.Add(SpriteClip("KingLargeEnergyStart", 1f, WrapMode.Once));
+			sprite.animations.Add(SpriteClip("KingLargeEnergyLoop", 1f, WrapMode.Loop));
+			sprite.animations.Add(SpriteClip("KingLargeEnergyEnd", 1f, WrapMode.Once));
+			wave = g.AddComponent<KingEnergyAttack>();
+			wave.sprite = sprite;
+			wave.moveSpeed = 10f;
+			wave.stopTarget = ChildAt(root, "ArenaLeft", new Vector3(-30f, 1f, 0f)).transform;
+		});
+		// At 10 a second it met the limit within its start clip's second: its end clip plays out,
+		// then it goes.
+		Assert.True(wave.sprite.IsPlaying("KingLargeEnergyEnd"));
+		Host.Run(20);
+		Assert.True(wave.sprite.IsPlaying("KingLargeEnergyEnd"));
+		Host.Run(30);
+		Assert.False(wave);
+	}
 }

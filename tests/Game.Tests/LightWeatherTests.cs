@@ -82,6 +82,34 @@ public class LightWeatherTests : World
 		Assert.Equal(0.5f, hallLamp.intensity, 3);
 	}
 
+	[Fact]
+	public void DisablingAnAreaOfALightAreaCompoundWithThePlayerInItDimsTheCompoundsLights()
+	{
+		PlayerPrefab();
+		Light hallLamp = null;
+		BasicPlayerArea west = null;
+		Player player = null;
+		Host.Build(() => {
+			var root = new GameObject("Scene");
+			ChildAt(root, "Ground", new Vector3(0f, -0.5f, 0f)).AddComponent<BoxCollider>().size = new Vector3(60f, 1f, 2f);
+			var hall = ChildAt(root, "Hall", Vector3.zero);
+			hall.AddComponent<LightAreaCompound>();
+			west = Area(hall, "West", 4f, 2f).AddComponent<BasicPlayerArea>();
+			hallLamp = Lamp(hall, "HallLamp");
+			hall.GetComponent<LightManager>().lights.Add(hallLamp.GetComponent<DimmableLight>());
+			player = SpawnPlayer(0f);
+		});
+		Host.Run(20);
+		WalkTo(player, 4f, () => hallLamp.enabled);
+		Host.Run(40);
+		Assert.Equal(1.5f, hallLamp.intensity, 3);
+
+		west.enabled = false;      // its player no longer counts in the hall
+		Host.Run(40);
+		Assert.False(hallLamp.enabled);
+		Assert.Equal(0.5f, hallLamp.intensity, 3);
+	}
+
 	static Lightning BoltPrefab(string name)
 	{
 		GameObject prefab = Host.BuildPrefab(name, go => {
@@ -258,6 +286,22 @@ public class LightWeatherTests : World
 		Assert.InRange(shown.GetColor("_TintColor").a, 0.25f, 0.35f);
 		Host.Run(30);
 		Assert.False(fade);
+	}
+
+	[Fact]
+	public void AFadeOutOfAVisibleObjectLowersItsAlphaFromWhereItIs()
+	{
+		Fade fade = null;
+		Host.Build(() => {
+			var g = new GameObject("Sign");
+			g.AddComponent<MeshRenderer>().material = new Material(Shader.Find("Transparent/Diffuse")) { color = Color.white };
+			fade = g.AddComponent<Fade>();
+		});
+		Host.Step();
+
+		fade.FadeOut();
+		Host.Run(30);              // half a second at 0.5 a second
+		Assert.InRange(fade.renderer.material.color.a, 0.7f, 0.8f);
 	}
 
 	[Fact]

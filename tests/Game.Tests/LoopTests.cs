@@ -23,4 +23,15 @@ public class LoopTests : World
 		Host.Run(40);
 		Assert.Equal(1, task.calls);
 	}
+
+	[Fact]
+	public void CancellingTheMenusAndTheUnloadsDelaysKeepsTheDelaysAddedWithoutAnId()
+	{
+		var task = new Counter();
+		TimeDelayFramework.Add(0.5f, task);
+		TimeDelayFramework.StopAllWithIdent(TeslaGUIManager.timeDelayIdentifier);   // the menu closes
+		GCUtility.LoadingDone();   // a level has loaded
+		Host.Run(40);
+		Assert.Equal(1, task.calls);
+	}
 }

@@ -615,4 +615,39 @@ public class MachineTests : World
 		Host.Run(60);
 		Assert.InRange(balloon.velocity.y, 4f, 4.5f);   // (700 / 50 - 9.81) units/s² for a second
 	}
+
+	[Fact]
+	public void AProtectiveGateOpenedByItsButtonOpensAgainAfterASceneExit()
+	{
+		Scene scene = null;
+		PBTrigger button = null;
+		Animation top = null, bottom = null;
+		Host.Build(() => {
+			var root = new GameObject("Arena");
+			scene = root.AddComponent<Scene>();
+			var g = Child(root, "ProtGate", Vector3.zero);
+			top = Child(g, "Top", Vector3.zero).AddComponent<Animation>();
+			bottom = Child(g, "Bottom", Vector3.zero).AddComponent<Animation>();
+			foreach (string move in new[] { "Down", "Up", "Reset" })
+			{
+				Animated(top.gameObject, "ProtGateTop" + move, 1f);
+				Animated(bottom.gameObject, "ProtGateBot" + move, 1f);
+			}
+			var gate = g.AddComponent<OlegProtectiveGate>();
+			gate.topGate = top;
+			gate.botGate = bottom;
+			button = g.AddComponent<PBTrigger>();
+		});
+		scene.TurnOn();
+		button.PushButton();
+		Host.Step();
+		Assert.True(top.IsPlaying("ProtGateTopDown") && bottom.IsPlaying("ProtGateBotDown"));
+
+		scene.TurnOff(false);         // back in its reset place, closed
+		Assert.True(top.IsPlaying("ProtGateTopReset") && bottom.IsPlaying("ProtGateBotReset"));
+		scene.TurnOn();
+		button.PushButton();
+		Host.Step();
+		Assert.True(top.IsPlaying("ProtGateTopDown") && bottom.IsPlaying("ProtGateBotDown"));
+	}
 }

@@ -127,12 +127,25 @@ public class MacroTests : World
 		Assert.Equal("IEnumerator[of Vector2]", edges.ReturnType.ToString());
 		Assert.Equal(4, toResult.Body.Statements.Count);
 		Assert.Equal("result.Clear()", toResult.Body.Statements[0].ToString());
-		Assert.Equal("prev_local = local[3]", toResult.Body.Statements[2].ToString());
+		Assert.Equal("prev_local = local[(local.Length - 1)]", toResult.Body.Statements[2].ToString());
 		Assert.Equal("SutherlandHodgmanEdgesToResult(local, remote)", edges.Body.Statements[0].ToString());
 		var loop = Assert.IsType<ForStatement>(edges.Body.Statements[1]);
 		Assert.Equal("v", Assert.Single(loop.Declarations).Name);
 		Assert.Equal("result", loop.Iterator.ToString());
 		Assert.Equal("v", Assert.IsType<YieldStatement>(Assert.Single(loop.Block.Statements)).Expression.ToString());
+	}
+
+	[Fact]
+	public void TheClippingMethodsCloseATriangleWithItsLastVertex()
+	{
+		Vector2[] triangle = { new Vector2(0f, 0f), new Vector2(0f, 2f), new Vector2(2f, 0f) };
+		Vector2[] square = { new Vector2(0f, 0f), new Vector2(0f, 2f), new Vector2(2f, 2f), new Vector2(2f, 0f) };
+		Vector2[] below = { new Vector2(0.5f, -2f), new Vector2(0.5f, -1f), new Vector2(1f, -1f), new Vector2(1f, -2f) };
+
+		Assert.True(MathOfIntersection.HasIntersection(triangle, ((IEnumerable<Vector2>)square).GetEnumerator()));
+		Assert.False(MathOfIntersection.HasIntersection(triangle, ((IEnumerable<Vector2>)below).GetEnumerator()));
+		Vector3[] flat = triangle.Select(v => (Vector3)v).ToArray();
+		Assert.Equal(2f, MathOfMagnets.AttractionOfIntersection(flat, ((IEnumerable<Vector2>)square).GetEnumerator()).force, 4);
 	}
 
 	[Fact]

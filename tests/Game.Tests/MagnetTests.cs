@@ -140,6 +140,9 @@ public class MagnetTests : World
 		Assert.True(pulled > 0.15f, "iron at " + iron.transform.position);
 		Assert.Equal(pulled, magnet.transform.position.x, 2);
 
+		proximity.gameObject.SetActive(false);   // away for a while: its polling stops and starts again
+		Host.Run(2);
+		proximity.gameObject.SetActive(true);
 		iron.transform.position = new Vector3(20f, 0f, 0f);
 		iron.rigidbody.velocity = Vector3.zero;
 		Host.Run(10);
@@ -250,6 +253,28 @@ public class MagnetTests : World
 		Assert.Equal(0f, buffer.Strength(), 3);
 		Host.Run(24);              // 1.4 s: on again since 1.25 s
 		Assert.Equal(2f, attractor.strength, 3);
+	}
+
+	[Fact]
+	public void CleaningAnAttractorsListenersDropsADestroyedOneSoItIsToldNoMore()
+	{
+		Attractor box = null;
+		ChargedTexture face = null;
+		Host.Build(() => {
+			box = Box("Box", Vector3.zero, Charge.Neutral);
+			var faceObject = Child(box, "Face");
+			faceObject.AddComponent<MeshRenderer>().material = Plain("neutral");
+			face = faceObject.AddComponent<ChargedTexture>();
+			face.neutralMaterial = faceObject.renderer.sharedMaterial;
+			face.positiveMaterial = Plain("positive");
+		});
+		Host.Step();
+
+		Object.Destroy(face.gameObject);
+		Host.Step();
+		Assert.True(box.CleanListeners());
+		box.SetCharge(Charge.Positive);
+		Assert.Same(face.neutralMaterial, face.renderer.sharedMaterial);
 	}
 
 	static Player SpawnPlayer(float x, System.Action build)

@@ -317,4 +317,14 @@ public class MenuTests : World
 		Key(KeyCode.DownArrow);       // flipped in: the key moves the selection
 		Assert.NotEqual(before, Selected);
 	}
+
+	[Fact]
+	public void ReturnOnControlsSelectsTheFirstButtonOfTheControlsPage()
+	{
+		OpenMainMenu();
+		Click("Options");
+		Key(KeyCode.Return);          // Controls is selected first on the options page
+		Assert.Equal(MenuSet.ControlSet, Page);
+		Assert.Equal("Standard", Selected);
+	}
 }

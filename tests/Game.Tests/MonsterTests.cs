@@ -165,6 +165,37 @@ public class MonsterTests : World
 	}
 
 	[Fact]
+	public void AnIndependentSpawnerOutsideASceneSpawnsAtTheTopAndARestartOnlyFillsTheGap()
+	{
+		GameObject crate = Host.BuildPrefab("Crate", g =>
+		{
+			g.AddComponent<BoxCollider>();
+			g.AddComponent<Rigidbody>().isKinematic = true;
+		});
+		Spawner spawner = null;
+		Host.Build(() =>
+		{
+			var g = new GameObject("FreeCrateSpawner");
+			g.AddComponent<SpawnerToken>().spawnerName = "MonsterTestsFreeCrates";
+			spawner = g.AddComponent<Spawner>();
+			spawner.target = crate;
+			spawner.independents = true;
+			spawner.units = 2;
+			spawner.waitSeconds = 0.5f;
+			spawner.liveSeconds = 0f;
+		});
+		Host.Run(90);
+		Assert.Equal(2, Object.FindObjectsOfType(typeof(SpawnerChild)).Length);
+		Assert.Equal(0, spawner.transform.childCount);
+
+		spawner.SpawnerStop();     // the independents stay
+		spawner.units = 1;
+		spawner.SpawnerStart();    // one more alive than it wants: nothing to spawn
+		Host.Run(120);
+		Assert.Equal(2, Object.FindObjectsOfType(typeof(SpawnerChild)).Length);
+	}
+
+	[Fact]
 	public void KillColliderKillsTheListedTypeThatTouchesItAndNothingElse()
 	{
 		GameObject listed = null, other = null;

@@ -287,6 +287,18 @@ public class OrbFernusNikolasTests : World
 		Assert.True(Player.player);
 	}
 
+	[Fact]
+	public void TheBeamLoopsOfACoalEatenDuringFernussIntroAndOfTheIntroTakeTurns()
+	{
+		Start("FernusFurnace", 0f, BuildFernus);
+		Hold(KeyCode.D, 60);   // in: the intro runs, the mouth still open from the scene
+		FeedCoal();            // he chews, then starts his beam loop before the intro starts its own
+		Host.Run(600);         // the intro's loop waits while the other's cone is up
+		Assert.True(Until(() => fernus.fernusCone.activeSelf, 600), "the beam cone");
+		FeedCoal();
+		Assert.Equal(2, fernus.coalEaten);
+	}
+
 	// ---- the Orb ----
 
 	OrbBoss orb;

@@ -209,10 +209,35 @@ public class PharadeusTests : World
 		Host.Run(130);  // its time is up: it explodes against the wall, which falls
 		Assert.False(wall.collider.enabled);
 		Assert.False(wall.debrisPieces[0].isKinematic);
+		wall.debrisPieces[0].angularVelocity = new Vector3(0f, 0f, 3f);   // it tumbles as it falls
 		Assert.True(Player.player);
 		Host.Run(150);
 		Assert.False(egg);
 		Assert.False(wall.debrisPieces[0].gameObject.activeSelf);
+
+		// Leaving the scene puts the wall back as it stood.
+		root.GetComponent<Scene>().TurnOn();
+		root.GetComponent<Scene>().TurnOff(false);
+		Assert.True(wall.debrisPieces[0].gameObject.activeSelf);
+		Assert.Equal(new Vector3(2.5f, 1f, 0f), wall.debrisPieces[0].transform.position);
+		Assert.Equal(0f, Quaternion.Angle(Quaternion.identity, wall.debrisPieces[0].transform.rotation), 2);
+	}
+
+	[Fact]
+	public void ThePlayerTouchingTheEggWhileItIsAboutToExplodeSetsItOffOnce()
+	{
+		SoundConfig.config.egg.explode = new SoundGroupOneFadeAble { sound = new AudioClip("egg_explode", 3f) };
+		Player player = Start();
+		Hold(KeyCode.A, 80);
+		Host.Run(60 + 90 + 35);
+		PharadeusEgg egg = Object.FindObjectOfType(typeof(PharadeusEgg)) as PharadeusEgg;
+		for (int i = 0; i < 300 && !egg.mainEggAnimation.IsPlaying("Explode"); i++)
+			Host.Step();
+
+		Host.Run(48);   // its 1.3 second fuse is burning: the player touches it, it blows at once
+		player.transform.position = egg.transform.position;
+		Host.Run(36);   // past the fuse's end
+		Assert.Single(egg.GetComponent<AudioSourcePool>().EachPlaying(), s => s.clip.name == "egg_explode");
 	}
 
 	[Fact]

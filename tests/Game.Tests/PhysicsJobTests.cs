@@ -146,6 +146,30 @@ public class PhysicsJobTests : World
 	}
 
 	[Fact]
+	public void ABodyStandingWhenItsSceneIsEnteredHasNoGroundUntilItsNextContactCheck()
+	{
+		GameObject root = null;
+		ContactAwareBody contacts = null;
+		Host.Build(() =>
+		{
+			root = LevelRoot("Hall", 10f);
+			var box = Body("Box", new Vector3(0f, 0.6f, 0f), true);
+			box.transform.parent = root.transform;
+			box.rigidbody.constraints = RigidbodyConstraints.FreezeRotation | RigidbodyConstraints.FreezePositionZ;
+			contacts = box.AddComponent<ContactAwareBody>();
+			contacts.SetListener(new ContactCounter());
+		});
+		Host.Run(30);
+		Assert.True(contacts.GetSurroundingsData(false).ground.contact);
+
+		root.GetComponent<Scene>().TurnOn();   // the old scene's ground is dropped
+		Assert.False(contacts.IsGrounded());
+		Assert.False(contacts.GetSurroundingsData(false).ground.contact);
+		Host.Run(15);
+		Assert.True(contacts.GetSurroundingsData(false).ground.contact);
+	}
+
+	[Fact]
 	public void BasicTriggerAreaRegistersABodyOfItsTypeThatEntersAndDropsItWhenItLeaves()
 	{
 		BasicTriggerArea area = null;

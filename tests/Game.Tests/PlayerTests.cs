@@ -137,6 +137,27 @@ public class PlayerTests : World
 		Assert.Equal(-25f, camera.position.z, 2);
 	}
 
+	[Theory]
+	[InlineData(0f, -25f)]
+	[InlineData(180f, 25f)]
+	public void ARailWithOnlyLimitsGetsAnAreaSmallerByTheCamerasView(float turn, float z)
+	{
+		GameObject rail = ChildAt(null, "CameraRail", Vector3.zero);
+		BoxAt(rail, "CameraLimits", Vector3.zero, new Vector3(80f, 40f, 1f), true).AddComponent<CameraLimits>();
+		rail.AddComponent<CameraRail>().targetCameraDepth = 25f;
+		GameObject cameraObject = ChildAt(null, "Main Camera", new Vector3(0f, 0f, z));
+		cameraObject.transform.rotation = Quaternion.Euler(0f, turn, 0f);
+		Camera camera = cameraObject.AddComponent<Camera>();
+		cameraObject.AddComponent<CameraController>();
+		Host.Run(2);
+
+		// At depth 25 the view reaches 25 tan 30° up and that times the aspect across.
+		float up = 25f * Mathf.Tan(30f * Mathf.Deg2Rad);
+		Transform area = rail.GetComponentInChildren<CameraArea>().transform;
+		Assert.Equal(80f - 2f * up * camera.aspect, area.localScale.x, 2);
+		Assert.Equal(40f - 2f * up, area.localScale.y, 2);
+	}
+
 	[Fact]
 	public void AKillZoneKillsThePlayerAndItRespawnsAtTheLastCheckpointEnteredAsSaved()
 	{

@@ -58,7 +58,7 @@ public class SequenceTests : World
 		Animation curtain = null;
 		exSpriteAnimation dancer = null;
 		GameObject lamp = null, door = null, gate = null;
-		GameObject sign = null;
+		GameObject sign = null, banner = null;
 		Host.Build(() => {
 			curtain = Animated(new GameObject("Curtain"), "open", 2f);
 			dancer = new GameObject("Dancer").AddComponent<exSpriteAnimation>();
@@ -74,6 +74,8 @@ public class SequenceTests : World
 			button.AddComponent<PBActivator>().remoteTarget = gate;
 			sign = new GameObject("Sign");
 			sign.AddComponent<MeshRenderer>().material = new Material(Shader.Find("Transparent/Diffuse")) { color = Color.white };
+			banner = new GameObject("Banner");
+			banner.AddComponent<MeshRenderer>().material = new Material(Shader.Find("Transparent/Diffuse")) { color = new Color(1f, 1f, 1f, 0f) };
 
 			var manager = new GameObject("Stage").AddComponent<ActorManager>();
 			manager.playOnAwake = true;
@@ -87,6 +89,7 @@ public class SequenceTests : World
 				new Actor { actor = door, type = Actor.ActorAnimType.ToggleObject, delay = 0.25f },
 				new Actor { actor = sign, type = Actor.ActorAnimType.FadeOut, length = 1f },
 				new Actor { actor = button, type = Actor.ActorAnimType.PushButton },
+				new Actor { actor = banner, type = Actor.ActorAnimType.FadeInn },   // no length: shown at once
 			};
 		});
 
@@ -97,6 +100,7 @@ public class SequenceTests : World
 		Assert.True(curtain.IsPlaying("open"));
 		Assert.True(gate.activeSelf);
 		Assert.InRange(sign.renderer.material.color.a, 0.8f, 0.99f);
+		Assert.Equal(1f, banner.renderer.material.color.a);
 		Host.Run(15);              // 0.85 s
 		Assert.True(dancer.IsPlaying("dance"));
 		Assert.False(door.activeSelf);
@@ -109,9 +113,13 @@ public class SequenceTests : World
 		Assert.True(sign.renderer.material.color.a < 0.001f);
 		Assert.False(door.activeSelf);
 
+		Object.Destroy(lamp);      // the lamp found by name is replaced by another of that name
+		Host.Build(() => lamp = new GameObject("Lamp"));
 		Host.Run(102);             // 3.4 s: restarted at 2.5 s, played again at 3 s
 		Assert.True(door.activeSelf);
 		Assert.True(curtain.IsPlaying("open"));
+		Host.Run(12);              // 3.6 s: the new lamp found by name and turned off
+		Assert.False(lamp.activeSelf);
 	}
 
 	static void MachineSounds()

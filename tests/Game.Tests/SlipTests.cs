@@ -319,9 +319,9 @@ public class SlipTests : World
 			spawner.liveSeconds = 0f;
 		});
 		Host.Run(120);
-		int spawned = spawner.transform.childCount;
+		Assert.Equal(1, spawner.transform.childCount);   // its one unit, spawned once
 		Host.Run(120);
-		Assert.Equal(spawned, spawner.transform.childCount);
+		Assert.Equal(1, spawner.transform.childCount);
 	}
 
 	[Fact]

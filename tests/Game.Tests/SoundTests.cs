@@ -168,4 +168,102 @@ public class SoundTests : World
 		Assert.Equal("door_open", playing.clip.name);
 		Assert.DoesNotContain(Host.log, l => l.StartsWith("Exception"));
 	}
+	static SoundLooper Looper(string register, string soundName, bool newSoundsEveryLoop, bool playOnEnable)
+	{
+		SoundLooper looper = null;
+		Host.Build(() => {
+			looper = new GameObject("looper").AddComponent<SoundLooper>();
+			looper.register = register;
+			looper.soundName = soundName;
+			looper.newSoundsEveryLoop = newSoundsEveryLoop;
+			looper.playOnEnable = playOnEnable;
+		});
+		return looper;
+	}
+
+	[Fact]
+	public void SoundLooperWithAnUnknownRegisterOrSoundLogsItAndStaysSilent()
+	{
+		SoundLooper noRegister = Looper("nosuch", "open", false, false);
+		SoundLooper noSound = Looper("door", "nosuch", false, false);
+		Host.Run(10);
+
+		Assert.DoesNotContain(Host.log, l => l.StartsWith("Exception"));
+		Assert.Contains("Log: Sound is not available: 'nosuch/open'", Host.log);
+		Assert.Contains("Log: Sound is not available: 'door/nosuch'", Host.log);
+		Assert.DoesNotContain(noRegister.GetComponents<AudioSource>(), s => s.isPlaying);
+		Assert.DoesNotContain(noSound.GetComponents<AudioSource>(), s => s.isPlaying);
+	}
+
+	[Fact]
+	public void SoundLooperPlaysNewSoundsBackToBackWhenTheClipsRateIsNotTheOutputs()
+	{
+		AudioSettings.outputSampleRate = 48000;
+		SoundConfig.config.door.open = new SoundGroupOne { sound = new AudioClip("door_open", 2f) };   // 44.1 kHz
+		SoundLooper looper = Looper("door", "open", true, false);
+		Host.Run(126);   // 2.1 s: the first clip, started at 0.2 s, still sounds
+		Assert.Single(looper.GetComponents<AudioSource>(), s => s.time > 0f);
+		Host.Run(12);    // 2.3 s: the second has followed it
+		Assert.Single(looper.GetComponents<AudioSource>(), s => s.time > 0f);
+	}
+
+	[Fact]
+	public void SoundLooperDisabledAndEnabledAgainPlaysOneLoop()
+	{
+		var clips = new AudioClip[20];
+		for (int i = 0; i < clips.Length; i++) clips[i] = new AudioClip("grue_idle" + i, 1f);
+		SoundGroupMany many = SoundConfig.config.grue.idle = new SoundGroupMany { sound = clips };
+		SoundLooper looper = Looper("grue", "idle", true, true);
+		Host.Run(60);
+		looper.enabled = false;
+		Host.Step();
+		looper.enabled = true;
+		Host.Step();
+
+		int current = many.current;
+		Host.Run(150);   // 2.5 s: two more clips
+		Assert.Equal(current + 2, many.current);
+	}
+
+	[Fact]
+	public void PBSoundPlaysASoundThatPredatorSoundsDeclares()
+	{
+		SoundConfig.config.grue.idle = new SoundGroupMany { sound = new[] { new AudioClip("grue_idle", 2f) } };
+		GameObject g = null;
+		Host.Build(() => {
+			g = new GameObject("GrueIdle");
+			var delay = g.AddComponent<PBTriggerDelay>();
+			delay.delay = 0.1f;
+			delay.startCountingOnAwake = true;
+			var sound = g.AddComponent<PBSound>();
+			sound.register = "grue";
+			sound.soundName = "idle";
+		});
+		Host.Run(10);
+
+		Assert.Contains(g.GetComponents<AudioSource>(), s => s.isPlaying && s.clip.name == "grue_idle");
+	}
+
+	[Fact]
+	public void AChargeLoopWithoutAMaintainSoundForBothChargesGivesItsSourceBack()
+	{
+		var maintain = new SoundGroupPolarized { positive = new AudioClip("hum_positive", 1f) };
+		ChargeSoundEmitter emitter = null;
+		Host.Build(() => {
+			var box = new GameObject("box");
+			box.AddComponent<AudioSourcePool>();
+			emitter = box.AddComponent<ChargeSoundEmitter>();
+		});
+		Host.Step();
+		emitter.ActivateGroup(emitter.AddChargeSoundTripple(new SoundGroupPolarized(), maintain, new SoundGroupPolarized(), false));
+		for (int i = 0; i < 5; i++) {
+			emitter.ManualChargeChange(Charge.Neutral, Charge.Positive);
+			Host.Run(2);
+		}
+
+		maintain.negative = new AudioClip("hum_negative", 1f);
+		emitter.ManualChargeChange(Charge.Neutral, Charge.Positive);
+		Host.Run(2);
+		Assert.Contains(emitter.GetComponents<AudioSource>(), s => s.isPlaying && s.loop && s.clip.name == "hum_positive");
+	}
 }
