@@ -89,7 +89,7 @@ List<MaxStrengthCache> cachedMaxStrengthValues;
 		var oldCount=listeners.Count;
 		// Rebuilds the list without destroyed or null listeners and returns true if any were
 		// dropped.
-		listeners=new List<IAttractorListener>((from l in listeners where l is Object ? (bool)(Object)l : l!=null select l));
+		listeners=new List<IAttractorListener>(activeListeners);
 		return oldCount>listeners.Count;
 	}
 	

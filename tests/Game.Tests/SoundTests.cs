@@ -154,12 +154,7 @@ public class SoundTests : World
 	[Fact]
 	public void SoundLooperLoopsItsRegistersSound()
 	{
-		SoundLooper looper = null;
-		Host.Build(() => {
-			looper = new GameObject("looper").AddComponent<SoundLooper>();
-			looper.register = "door";
-			looper.soundName = "open";
-		});
+		SoundLooper looper = Looper("door", "open", false, false);
 		Host.Run(150);
 
 		AudioSource playing = Assert.Single(looper.GetComponents<AudioSource>());
@@ -168,6 +163,7 @@ public class SoundTests : World
 		Assert.Equal("door_open", playing.clip.name);
 		Assert.DoesNotContain(Host.log, l => l.StartsWith("Exception"));
 	}
+
 	static SoundLooper Looper(string register, string soundName, bool newSoundsEveryLoop, bool playOnEnable)
 	{
 		SoundLooper looper = null;
