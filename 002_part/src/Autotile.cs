@@ -15,34 +15,31 @@ public partial class Autotile : AutotileBase {
 
 		[Serializable]
 		internal class Enumerator : IEnumerator<int>, IDisposable, ICloneable {
-		    private Autotile.o owner;
+		    private Autotile.Locals owner;
 		    private IEnumerator<int> rangeEnumerator;
 		    private int current;
-		    public Enumerator(Autotile.o source) { owner = source; Reset(); }
+		    public Enumerator(Autotile.Locals source) { owner = source; Reset(); }
 		    /// <summary>
-		    /// Six indices per unit of owner.ej, yielded as 0 to 6*ej-1. The checked multiply
+		    /// Six indices per unit of owner.tiles, yielded as 0 to 6*tiles-1. The checked multiply
 		    /// throws OverflowException rather than wrapping, and Reset starts the sequence over
 		    /// from zero.
 		    /// </summary>
-		    public virtual void Reset() {  rangeEnumerator = Builtins.range(checked(6 * owner.ej)).GetEnumerator(); }
-		    object IEnumerator.Current { get { return (object) current; } }
+		    public virtual void Reset() {  rangeEnumerator = Builtins.range(checked(6 * owner.tiles)).GetEnumerator(); }
+		    object IEnumerator.Current { get { return current; } }
 		    public virtual int Current { get { return current; } }
 		    public virtual bool MoveNext() {
-		        int b;
 		        if (rangeEnumerator.MoveNext()) {
-		            int value = rangeEnumerator.Current;
-		            current = value;
-		            b = 1;
+		            current = rangeEnumerator.Current;
+		            return true;
 		        }
-		        else b = 0;
-		        return b != 0;
+		        return false;
 		    }
 		    /// <summary>
 		    /// A shallow copy shares rangeEnumerator, so the clone and the original advance the
 		    /// same sequence.
 		    /// </summary>
 		    public virtual object Clone() { return MemberwiseClone(); }
-		    public virtual void Dispose() { (rangeEnumerator).Dispose(); }
+		    public virtual void Dispose() { rangeEnumerator.Dispose(); }
 		}
 	}
 }

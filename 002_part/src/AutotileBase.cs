@@ -100,8 +100,8 @@ public class AutotileBase : MonoBehaviour {
 				return;
 			}
 		}
-		var locals = new Autotile.o { ej = tilesX * tilesY };
-		var vertices = new Vector3[6 * locals.ej];
+		var locals = new Autotile.Locals { tiles = tilesX * tilesY };
+		var vertices = new Vector3[6 * locals.tiles];
 		for (int iy = 0; iy < tilesY; iy++) {
 			for (int ix = 0; ix < tilesX; ix++) {
 				float x0 = Edge(ix, tilesX, lengthX), x1 = Edge(ix + 1, tilesX, lengthX);

@@ -4,18 +4,17 @@ using UnityEngine;
 
 public partial class Autotile {
 	/// <summary>
-	/// The locals a tile mesh is built with, held for the IndexGenerator: ej is the number of
-	/// tiles.
+	/// The locals a tile mesh is built with, held for the IndexGenerator: the number of tiles.
 	/// </summary>
 	[Serializable]
-	internal class o {
-		public int ej;
+	internal class Locals {
+		public int tiles;
 	}
 
 	internal sealed partial class IndexGenerator {
-		internal Autotile.o owner;
+		internal Autotile.Locals owner;
 
-		public IndexGenerator(Autotile.o owner) {
+		public IndexGenerator(Autotile.Locals owner) {
 			this.owner = owner;
 		}
 
