@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using Boo.Lang;
-using Boo.Lang.Runtime;
 
 [Serializable]
 public class TimedCallable {
@@ -22,7 +21,7 @@ public class TimedCallable {
 		task = tsk;
 		id = ident;
 		// Registers the id only once, even when several callbacks share it.
-		if (!RuntimeServices.op_Member(((object)(id)), TimeDelayFramework.identifiers)) {
+		if (!TimeDelayFramework.identifiers.Contains(id)) {
 			TimeDelayFramework.identifiers.Add(id);
 		}
 	}
@@ -45,7 +44,7 @@ public class TimeDelayFramework : MonoBehaviour {
 		get {
 			// Unity's overloaded bool test also treats a destroyed component as missing and builds
 			// a new host.
-			if (!((UnityEngine.Object)_instance)) {
+			if (!_instance) {
 				GameObject obj = new GameObject("[TimeDelayFramework]");
 				_instance = obj.AddComponent<TimeDelayFramework>();
 			}
@@ -60,7 +59,7 @@ public class TimeDelayFramework : MonoBehaviour {
 	public static Int32 GetNextUniqueInt() {
 		Int32 ident = identifierCounter;
 		identifiers.Add(ident);
-		identifierCounter = ((checked((identifierCounter + 1))));
+		identifierCounter = checked(identifierCounter + 1);
 		return ident;
 	}
 	
@@ -93,19 +92,18 @@ public class TimeDelayFramework : MonoBehaviour {
 				removeIdents.Add(rem);
 			}
 		}
-		foreach (object removeCallBack in removeCallBacks) {
-			callList.Remove((TimedCallable)RuntimeServices.Coerce(removeCallBack, typeof(TimedCallable)));
+		foreach (TimedCallable removeCallBack in removeCallBacks) {
+			callList.Remove(removeCallBack);
 		}
-		foreach (object removeIdent in removeIdents) {
-			identifiersToBeRemoved.Remove(RuntimeServices.UnboxInt32(removeIdent));
-			identifiers.Remove(RuntimeServices.UnboxInt32(removeIdent));
+		foreach (int removeIdent in removeIdents) {
+			identifiersToBeRemoved.Remove(removeIdent);
+			identifiers.Remove(removeIdent);
 		}
 		removeCallBacks.Clear();
 		removeIdents.Clear();
 		
-		int i = 0;
 		// The count is taken first, so callbacks added during the loop wait until the next frame.
-		for (int _max = callList.Count; i < _max; ++i) {
+		for (int i = 0, count = callList.Count; i < count; ++i) {
             if (currentTime > callList[i].timeToExecute) {
                 try
                 {
@@ -126,8 +124,8 @@ public class TimeDelayFramework : MonoBehaviour {
             }
         }
 		
-		foreach (object removeCallBack in removeCallBacks) {
-			callList.Remove((TimedCallable)RuntimeServices.Coerce(removeCallBack, typeof(TimedCallable)));
+		foreach (TimedCallable removeCallBack in removeCallBacks) {
+			callList.Remove(removeCallBack);
 		}
 		if (error != null) {
 			throw error;
