@@ -16,7 +16,7 @@ public sealed partial class Define_developersMacro : Boo.Lang.Compiler.LexicalIn
     public Define_developersMacro(Boo.Lang.Compiler.CompilerContext context) : 
             base(context)
     {
-        if ((context == null))
+        if (context == null)
         {
             throw new System.ArgumentNullException("context");
         }
@@ -24,7 +24,7 @@ public sealed partial class Define_developersMacro : Boo.Lang.Compiler.LexicalIn
     
     protected override System.Collections.Generic.IEnumerable<Boo.Lang.Compiler.Ast.Node> ExpandGeneratorImpl(Boo.Lang.Compiler.Ast.MacroStatement define_developers)
     {
-        if ((define_developers == null))
+        if (define_developers == null)
         {
             throw new System.ArgumentNullException("define_developers");
         }

@@ -16,7 +16,7 @@ public sealed class Peltavel_server_settingsMacro : Boo.Lang.Compiler.LexicalInf
     public Peltavel_server_settingsMacro(CompilerContext context) : 
             base(context)
     {
-        if ((context == null))
+        if (context == null)
         {
             throw new System.ArgumentNullException("context");
         }
@@ -24,7 +24,7 @@ public sealed class Peltavel_server_settingsMacro : Boo.Lang.Compiler.LexicalInf
     
     protected override System.Collections.Generic.IEnumerable<Boo.Lang.Compiler.Ast.Node> ExpandGeneratorImpl(Boo.Lang.Compiler.Ast.MacroStatement peltavel_server_settings)
     {
-        if ((peltavel_server_settings == null))
+        if (peltavel_server_settings == null)
         {
             throw new System.ArgumentNullException("peltavel_server_settings");
         }

@@ -14,7 +14,7 @@ public static class ServerConnection {
 		// What the settings macro generates from the config file: line 0 the domain, line 1 the
 		// server port, line 2 the developer port.
 		string[] file = System.IO.File.ReadAllLines(new StringBuilder(UnityEngine.Application.dataPath).Append("/Plugins/PeltaVel/Config/ServerSettings.txt").ToString());
-		ServerConnection.domain = new StringBuilder().Append(file[0]).ToString();
+		ServerConnection.domain = file[0];
 		ServerConnection.server_port = int.Parse(file[1]);
 		ServerConnection.developer_port = int.Parse(file[2]);
 	}
