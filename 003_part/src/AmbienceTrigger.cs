@@ -100,14 +100,12 @@ public class AmbienceTrigger : MonoBehaviour {
 	}
 
 	public void TrigStart(bool as_volume_changer) {
-		var AT = this;
-		
 		var command = new AmbienceTriggerCommand();
 		command.controllerIndex = this.controller;
 		// A volume change never restarts the track.
 		command.restart = this.restart && !as_volume_changer;
 		command.name = this.ambienceName;
-		command.volume = AT.activeVolume;
+		command.volume = this.activeVolume;
 		command.priority = this.priority;
 		command.audioPriority = this.isMusic ? SoundPriority.Music : SoundPriority.Ambience;
 		command.fadeInTime = this.fadeInTime;
@@ -119,25 +117,22 @@ public class AmbienceTrigger : MonoBehaviour {
 
 	public void Trig()
 	{
-		var AT = this;
-		AT.Trig(false);
+		Trig(false);
 	}
 
 	public void Trig(bool as_volume_changer)
 	{
-		var AT = this;
 		// A zero effective volume acts as a stop, not as a start at silence.
-		if (AT.activeVolume == 0)
-			AT.TrigStop(as_volume_changer);
+		if (activeVolume == 0)
+			TrigStop(as_volume_changer);
 		else
-			AT.TrigStart(as_volume_changer);
+			TrigStart(as_volume_changer);
 	}
 
 	public void OnTriggerEnter(Collider other) {
-		var AT = this;
 		if (this.disabled)
 			return;
 		if (other.GetComponent<Player>())
-			AT.Trig(false);
+			Trig(false);
 	}
 }

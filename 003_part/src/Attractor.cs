@@ -190,8 +190,7 @@ List<MaxStrengthCache> cachedMaxStrengthValues;
 	
 	public override void OnSceneExit ()
 	{
-		var q=this;
-		q.ChargeReset(standardCharge);
+		ChargeReset(standardCharge);
 		if (!ignoreSceneState)
 		enabled=false;
 	}
@@ -221,8 +220,8 @@ List<MaxStrengthCache> cachedMaxStrengthValues;
 	}
 	
 	public void ImpactJingle(Vector3 p, Charge c) {
-		var poefff=Instantiate(GameConfig.config.chargeImpact, p, Quaternion.identity) as Component;
-		var poeff=poefff.GetComponent<ChargeImpact>();
+		var impactObject=Instantiate(GameConfig.config.chargeImpact, p, Quaternion.identity) as Component;
+		var impact=impactObject.GetComponent<ChargeImpact>();
 		
 		Color col=default(Color);
 		if (c==Charge.Positive) {
@@ -230,7 +229,7 @@ List<MaxStrengthCache> cachedMaxStrengthValues;
 		} else if (c==Charge.Negative) {
 			col=ColorConfig.config.negativeColor;
 		}
-		poeff.renderer.material.SetColor("_TintColor",col);
+		impact.renderer.material.SetColor("_TintColor",col);
 	}
 	
 	public Vector2 size {
@@ -256,8 +255,7 @@ List<MaxStrengthCache> cachedMaxStrengthValues;
 	
 	// divert actual via function
 	public void AttractByProximity(Vector2 f) {
-		var okay=this;
-		okay.AddForce(f);
+		AddForce(f);
 	}
 	
 	/// <summary>
@@ -274,7 +272,6 @@ List<MaxStrengthCache> cachedMaxStrengthValues;
 	}
 	
 	public override void FixedUpdate() {
-		var q=this;
 		// Relies on magneticBuffer existing whenever glow is set; SetGlow adds one if it is
 		// missing.
 		if (glow) glow.alpha=magneticBuffer.Strength();
@@ -289,19 +286,19 @@ List<MaxStrengthCache> cachedMaxStrengthValues;
 				
 				// When both bodies are kinematic, neither moves. The size of the relative strength
 				// computed once is reused with the current charge factor, and only the glow runs.
-				bool isCached=q.isKinematic && attractorNeighbour.isKinematic;
+				bool isCached=isKinematic && attractorNeighbour.isKinematic;
 				
 				if (isCached && att.cached) {
 					if (att.glowing) {
 						// do visual glow effect
-						q.GlowByProximity(attractorNeighbour.visualAffectiveness*-myfac*att.cached_relative_strength);
+						GlowByProximity(attractorNeighbour.visualAffectiveness*-myfac*att.cached_relative_strength);
 	                   
 	                    // reciprocal visual glow
 						attractorNeighbour.GlowByProximity(visualAffectiveness*-myfac*att.cached_relative_strength);
 					} 
 				} else {
 					var pos1=localTransform.position;
-						var thissize=q.size;
+						var thissize=size;
 					
 						var pos2=attractorNeighbour.localTransform.position;
 						var othersize=attractorNeighbour.size;
@@ -371,11 +368,11 @@ List<MaxStrengthCache> cachedMaxStrengthValues;
 							var projectedThrust=Vector3.Project(thrust*whatsmyStrength, forcePoint);
 							var torque=Vector3.Cross(pos2-pos1, projectedThrust);					
 							
-							if (!q.isKinematic) localBody.AddTorque(torque);
+							if (!isKinematic) localBody.AddTorque(torque);
 						}
 
 						// The neighbour gets the equal and opposite force.
-						q.AttractByProximity(thrust*whatsmyStrength);
+						AttractByProximity(thrust*whatsmyStrength);
 							
 						// Add a balance thrust to the other guy
 						// No visual effect from that event here
@@ -384,7 +381,7 @@ List<MaxStrengthCache> cachedMaxStrengthValues;
 											
 						if (att.glowing) {
 							// do visual glow effect
-							q.GlowByProximity(attractorNeighbour.visualAffectiveness*-myrelativestr);
+							GlowByProximity(attractorNeighbour.visualAffectiveness*-myrelativestr);
 
 							// reciprocal visual glow
 							attractorNeighbour.GlowByProximity(visualAffectiveness*-myrelativestr);

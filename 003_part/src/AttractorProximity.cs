@@ -19,7 +19,7 @@ public class AttractorProximity :SceneBehaviour
 	public AttractorProximity(){local=new List<Attractor>(); deactivated=new List<Attractor>();}	
 	public void Awake()
 	{
-		parent=(Attractor)transform.parent.GetComponent<Attractor>();
+		parent=transform.parent.GetComponent<Attractor>();
 		if (!parent) Debug.LogError("AttractorProximity is not child of an Attractor", this);		
 		verts = MathOfPlanes.GetVertsFromBox(this);
 	}
@@ -35,12 +35,11 @@ public class AttractorProximity :SceneBehaviour
 	// Triggers from regular colliders
 	public void OnTriggerEnter(Collider collider)
 	{
-		var myparent=this;
 		Attractor a = collider.GetComponent<Attractor>();
 		
 		// Ignores this object's own parent and neighbours already tracked.
-		if (a && a!=myparent.parent && !local.Contains(a)) {
-			myparent.RegisterNeighbour(a,true);
+		if (a && a!=parent && !local.Contains(a)) {
+			RegisterNeighbour(a,true);
 			// Kinematic pairs are not polled, so they stay registered until something else removes
 			// them.
 			if (!parent.isKinematic || !a.isKinematic) {

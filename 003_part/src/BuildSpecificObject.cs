@@ -43,9 +43,8 @@ public class BuildSpecificObject : MonoBehaviour {
 	}
 	
 	public void Awake() {
-		var script = this;
 		if (Application.isPlaying) {
-			if (script.terminal) Destroy(gameObject);
+			if (terminal) Destroy(gameObject);
 		} else if (contentModeFilter == 0) {
 			var contentLabel = string.Empty;
 			var hardwareLabel = string.Empty;

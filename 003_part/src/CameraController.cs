@@ -63,11 +63,11 @@ using UnityEngine;
 
 		public bool displaced {
 			get {
-				bool c = Application.isPlaying;
-				if (c) {
-					c = !Mathf.Approximately (originalZPos, localTransform.position.z);
+				bool moved = Application.isPlaying;
+				if (moved) {
+					moved = !Mathf.Approximately (originalZPos, localTransform.position.z);
 				}
-				return c;
+				return moved;
 			}
 		}
 
@@ -174,9 +174,8 @@ using UnityEngine;
 
 				// Weighted blend of the old and new position. The weights always sum to 1, so the
 				// camera only ever moves toward the point.
-				var vector = actualBackward * localTransform.position
+				localTransform.position = actualBackward * localTransform.position
 				+ actualForward * point;
-				localTransform.position = vector;
 			} else if (!waitingForRailWarp) {
 				player = Player.player;
 				// positionInitialized is set only after a delay. That leaves room for a rail
@@ -346,8 +345,7 @@ using UnityEngine;
 
 		public void RefreshRenderPath ()
 		{
-			var controller = this;
-			controller.cam.renderingPath = currentRenderPath;
+			cam.renderingPath = currentRenderPath;
 		}
 
 		public void FixToPosition (Vector3 p, float duration)

@@ -22,16 +22,15 @@ using UnityEngine;
 
 		public void OnDrawGizmos ()
 		{
-			var controller = this;
 			// Corners are recomputed only when the transform matrix changes, so unchanged boxes
 			// reuse them each editor repaint.
-			if (corners == null || appliedMat4x4 != controller.localTransform.localToWorldMatrix) {
-				appliedMat4x4 = controller.localTransform.localToWorldMatrix;
+			if (corners == null || appliedMat4x4 != localTransform.localToWorldMatrix) {
+				appliedMat4x4 = localTransform.localToWorldMatrix;
 				corners = new Vector3[4];
 				var verts = MathOfPlanes.GetVertsFromBox (this);
 				for (var index = 0; index < verts.Length; index++) {
 					var vector = verts[index];
-					corners[index] = controller.localTransform.TransformPoint(vector);
+					corners[index] = localTransform.TransformPoint(vector);
 				}
 			}
 			Gizmos.color = Color.yellow;

@@ -23,8 +23,7 @@ public class CardShowcase : MonoBehaviour
 
 	public void Awake ()
 	{
-		CardShowcase cardShowcase = this;
-		cardShowcase.UpdateCards ();
+		UpdateCards ();
 	}
 
 	public void Start ()
@@ -44,15 +43,15 @@ public class CardShowcase : MonoBehaviour
 			BoolArray boolArray = s.orbsFound;
 			if (s.gameComplete) {
 				for (int index = 0, count = cards.Length; index < count; index++) {
-					cards [RuntimeServices.NormalizeArrayIndex ((Array)cards, index)].card.SetActive (true);
+					cards [index].card.SetActive (true);
 					// The saved bit array returns false for indices beyond its stored bytes, so
 					// unrecorded cards count as not found.
-					if (!boolArray [cards [RuntimeServices.NormalizeArrayIndex ((Array)cards, index)].indexInDatabase])
-						cards [RuntimeServices.NormalizeArrayIndex ((Array)cards, index)].card.GetComponent<exSprite> ().color = new Color (0.568f, 0.568f, 0.568f, 0.505f);
+					if (!boolArray [cards [index].indexInDatabase])
+						cards [index].card.GetComponent<exSprite> ().color = new Color (0.568f, 0.568f, 0.568f, 0.505f);
 				}
 			} else {
 				for (int index = 0, count = cards.Length; index < count; index++) {
-					cards [RuntimeServices.NormalizeArrayIndex ((Array)cards, index)].card.SetActive (boolArray [cards [RuntimeServices.NormalizeArrayIndex ((Array)cards, index)].indexInDatabase]);
+					cards [index].card.SetActive (boolArray [cards [index].indexInDatabase]);
 				}
 			}
 		});
