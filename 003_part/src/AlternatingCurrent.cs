@@ -16,7 +16,7 @@ public class AlternatingCurrent : MonoBehaviour {
 	/// triggers do nothing further.
 	/// </summary>
 	public void OnTriggerEnter (Collider CollisionTarget ) { 
-		if(((counter) <= 4)){
+		if(counter <= 4){
 			counter = counter + 1;
 		}
 	}
@@ -24,19 +24,19 @@ public class AlternatingCurrent : MonoBehaviour {
 
 	
 	public void Update (){
-		if(((counter) == 1)){
-			(ActivationBar1.renderer).enabled = true;
+		if(counter == 1){
+			ActivationBar1.renderer.enabled = true;
 		}
-		if(((counter) == 2)){
-			(ActivationBar2.renderer).enabled = true;
+		if(counter == 2){
+			ActivationBar2.renderer.enabled = true;
 		}
-		if(((counter) == 3)){
-			(ActivationBar3.renderer).enabled = true;
+		if(counter == 3){
+			ActivationBar3.renderer.enabled = true;
 		}
 		// Runs every frame while counter is 4, so Play is called again each frame.
-		if(((counter) == 4)){
-			(AnimationContainer.animation).Play("bridge");
-			(ActivationBar4.renderer).enabled = true;
+		if(counter == 4){
+			AnimationContainer.animation.Play("bridge");
+			ActivationBar4.renderer.enabled = true;
 		}
 	}
 }

@@ -23,18 +23,18 @@ public class AlternatingCurrent2 : SceneBehaviour{
 		// Tracks crossing of the 0/360 seam: a 270+ to under-90 step adds a revolution, the
 		// reverse subtracts one.
 		if(targetZ < 90){
-			if(revolutionCarry == 1)checked{revolutions += 1;}
+			if(revolutionCarry == 1)revolutions += 1;
 			revolutionCarry=-1;
 		}else if(targetZ < 270){
 			revolutionCarry = 0;
 		}else{
-			if(revolutionCarry == -1)checked{revolutions -= 1;}
+			if(revolutionCarry == -1)revolutions -= 1;
 			revolutionCarry= 1;
 		}
 		
 		// Limits travel; x = start + (angle/360 + revolutions) * 2, e.g. 180 degrees after one
 		// turn gives start + 3.
-		revolutions = checked((int)Mathf.Clamp(revolutions, -15, 14));
+		revolutions = Mathf.Clamp(revolutions, -15, 14);
 		
 		Vector3 position = localTransform.position;
 		localBody.MovePosition(new Vector3(localXOffset + ((targetZ/360) + revolutions)*2,position.y,position.z));

@@ -16,12 +16,10 @@ public class Antirotation:MonoBehaviour {
 	/// </summary>
 	public void Update() {
 		
-		var z = 0;
+		var euler = localTransform.eulerAngles;
 		
-		var terp = localTransform.eulerAngles;
+		euler.z = 0;
 		
-		terp.z = z;
-		
-		localTransform.eulerAngles = terp;
+		localTransform.eulerAngles = euler;
 	}
 }

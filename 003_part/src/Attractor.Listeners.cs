@@ -12,9 +12,8 @@ public interface IAttractorListener {
 public partial class Attractor : SceneBehaviour {
     public IEnumerable<IAttractorListener> activeListeners {
         get {
-            // Skips null and destroyed entries so callers never have to null-check. The cast lets a
-            // serialized collection of a wider element type be enumerated as listeners.
-            foreach (IAttractorListener listener in (IEnumerable<IAttractorListener>)listeners)
+            // Skips null and destroyed entries so callers never have to null-check.
+            foreach (IAttractorListener listener in listeners)
                 if (listener is UnityEngine.Object ? (bool)(UnityEngine.Object)listener : listener != null)
                     yield return listener;
         }

@@ -49,9 +49,7 @@ public class AudioSourceDebugger : MonoBehaviour {
         if (testing) yield break;
         testing = true;
 
-        var i = 0;
-        
-        for (var max = repeats; i < max; ++i) {
+        for (var i = 0; i < repeats; ++i) {
             testIndex = i;
             // One idle source per second, repeats times; 32 repeats take about 32 s.
             AudioSource source = audioSources.GetIdle();

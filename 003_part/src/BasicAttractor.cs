@@ -59,7 +59,7 @@ public class BasicAttractor : SceneBehaviour, IAttractorListener, IVulnerable
 		
 		if( cod == CauseOfDeath.Eaten )
 		{
-			transform.position = new Vector3( transform.position.x, transform.position.y, (eatingZPos=eatingZPos) );
+			transform.position = new Vector3( transform.position.x, transform.position.y, eatingZPos );
 		}
 		else
 			smoke.Play ("smoke");

@@ -37,9 +37,9 @@ public class BoolArray
 			else if (arrayIndex >= _data.Length)
 				_data = (byte[])RuntimeServices.AddArrays (typeof (byte), _data, new byte[arrayIndex + 1 - _data.Length]);
 			if (value)
-				_data [arrayIndex] |= checked ((byte)(1 << bitMask));
+				_data [arrayIndex] |= (byte)(1 << bitMask);
 			else
-				_data [arrayIndex] = checked ((byte)(_data [arrayIndex] & ~(1 << bitMask)));
+				_data [arrayIndex] = (byte)(_data [arrayIndex] & ~(1 << bitMask));
 		}
 	}
 
@@ -49,7 +49,7 @@ public class BoolArray
 		for (int arrayIndex = 0, length = _data.Length; arrayIndex < length; arrayIndex++) {
 			for (int bitMask = 0; bitMask < 8; bitMask++) {
 				if ((_data [arrayIndex] & (1 << bitMask)) != 0)
-					sum = checked (sum + 1);
+					sum++;
 			}
 		}
 		return sum;

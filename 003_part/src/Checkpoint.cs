@@ -42,10 +42,10 @@ public class Checkpoint : MonoBehaviour {
 		if (box) {
 			var playerCollider = target.GetComponent<BoxCollider>();
 			var spawnPosition = transform.position - Vector3.Scale(transform.localScale, new Vector3(0, box.size.y*0.5F, 0)) + new Vector3(0, playerCollider.size.y*0.5F, 0);
-			var newObject = (Player)(Instantiate(target, spawnPosition, Quaternion.identity));
+			var newObject = (Player)Instantiate(target, spawnPosition, Quaternion.identity);
 			newPlayer = newObject.GetComponent<Player>();
 		} else {
-			var newObject = (Player)(Instantiate(target, transform.position, Quaternion.identity));
+			var newObject = (Player)Instantiate(target, transform.position, Quaternion.identity);
 			newPlayer = newObject.GetComponent<Player>();
 		}
 		
