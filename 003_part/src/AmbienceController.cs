@@ -50,8 +50,8 @@ public class AmbienceController : MonoBehaviour
 			int count = Enum.GetValues(typeof(AmbienceControllerIndex)).Length;
 			// Walks indices 5 up to the controller count; the step flip keeps the loop finite if
 			// fewer than five exist.
-			int step = count < 5 ? -1 : 1;
-			for (int i = 5; i != count; i += step) {
+			int step = count < (int)AmbienceControllerIndex.M1 ? -1 : 1;
+			for (int i = (int)AmbienceControllerIndex.M1; i != count; i += step) {
 				if (i < controllers.Count) controllers[i].ambienceVolumeProduct = value;
 			}
 		}
@@ -63,7 +63,7 @@ public class AmbienceController : MonoBehaviour
 		}
 		set {
 			_ambienceVolume = value;
-			for (int i = 0; i < 5; ++i) {
+			for (int i = 0; i < (int)AmbienceControllerIndex.M1; ++i) {
 				if (i < controllers.Count) controllers[i].ambienceVolumeProduct = value;
 			}
 		}
@@ -145,7 +145,7 @@ public class AmbienceController : MonoBehaviour
 		ambienceNames = new Dictionary<AudioSource, string>();
 		stopTimes = new Dictionary<string, float>();
 		// Picks music or ambience volume by index, matching the split used by the static setters.
-		if (index >= 5) ambienceVolumeProduct = musicVolume; else ambienceVolumeProduct = ambienceVolume;
+		if (index >= (int)AmbienceControllerIndex.M1) ambienceVolumeProduct = musicVolume; else ambienceVolumeProduct = ambienceVolume;
 		// Replays a command that arrived before this controller existed.
 		if (triggerCommandCache != null && (int)triggerCommandCache.controllerIndex == index)
 		{

@@ -35,17 +35,17 @@ public class AmbienceStopper : MonoBehaviour {
 			usingControllers = true;
 
 			displayLabel = string.Empty;
-			bool d = false;
+			bool needsComma = false;
 			var values = System.Enum.GetValues(typeof(AmbienceControllerIndex));
 			var names = System.Enum.GetNames(typeof(AmbienceControllerIndex));
 			for (int i = 0; i < values.Length && i < names.Length; i++) {
-				var pei = (AmbienceControllerIndex) values.GetValue(i);
-				var pen = names[i];
-				if ((_controllers & 1 << (int) pei) != 0) {
-					if (d)
+				var controllerIndex = (AmbienceControllerIndex) values.GetValue(i);
+				var controllerName = names[i];
+				if ((_controllers & 1 << (int) controllerIndex) != 0) {
+					if (needsComma)
 						displayLabel += ",";
-					displayLabel += pen;
-					d = true;
+					displayLabel += controllerName;
+					needsComma = true;
 				}
 			}
 		}

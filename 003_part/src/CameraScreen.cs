@@ -58,24 +58,24 @@ public class CameraScreen : MonoBehaviour {
     public void UpdateUVs() {
         // UV window of width 1/zoomLevel centered on 0.5. E.g. zoomLevel 90 gives 0.4944..0.5056.
         // zoomLevel must not be 0. The outer quads repeat the edge UV, stretching the edge texels.
-        var amount = 0.5f - 0.5f / zoomLevel;
+        var min = 0.5f - 0.5f / zoomLevel;
         var max = 0.5f + 0.5f / zoomLevel;
-        localUVs[0].x = amount;
+        localUVs[0].x = min;
         localUVs[0].y = max;
-        localUVs[1].x = amount;
+        localUVs[1].x = min;
         localUVs[1].y = max;
-        localUVs[2].x = amount;
-        localUVs[2].y = amount;
-        localUVs[3].x = amount;
-        localUVs[3].y = amount;
+        localUVs[2].x = min;
+        localUVs[2].y = min;
+        localUVs[3].x = min;
+        localUVs[3].y = min;
         localUVs[4].x = max;
         localUVs[4].y = max;
         localUVs[5].x = max;
         localUVs[5].y = max;
         localUVs[6].x = max;
-        localUVs[6].y = amount;
+        localUVs[6].y = min;
         localUVs[7].x = max;
-        localUVs[7].y = amount;
+        localUVs[7].y = min;
 
         localMesh.uv = localUVs;
     }
@@ -102,13 +102,13 @@ public class CameraScreen : MonoBehaviour {
             // Starting from alpha 1, about 23 steps reach the 0.005 cutoff, each step waiting one
             // fixedDeltaTime.
             currentAlpha *= 0.794f;
-            foreach (var i in renderers)
-                i.material.color = new Color(i.material.color.r, i.material.color.g, i.material.color.b, currentAlpha);
+            foreach (var renderer in renderers)
+                renderer.material.color = new Color(renderer.material.color.r, renderer.material.color.g, renderer.material.color.b, currentAlpha);
             yield return new WaitForSeconds(Time.fixedDeltaTime);
         }
 
-        foreach (var i in renderers)
-            i.material.color = new Color(i.material.color.r, i.material.color.g, i.material.color.b, 0);
+        foreach (var renderer in renderers)
+            renderer.material.color = new Color(renderer.material.color.r, renderer.material.color.g, renderer.material.color.b, 0);
 
         UnityEngine.Object.Destroy(gameObject);
     }

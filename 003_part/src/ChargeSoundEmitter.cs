@@ -154,13 +154,13 @@ public class ChargeSoundEmitter : MonoBehaviour, IAttractorListener {
 			MaintainPlayingSource(s, s.targetVolume);
 	}
 
-	private void MaintainPlayingSource(LoopingAudioSource ls, float t) {
-		ls.targetVolume = t;
+	private void MaintainPlayingSource(LoopingAudioSource ls, float volume) {
+		ls.targetVolume = volume;
 		// Muting scales to 1% instead of stopping, so the loop keeps its playback position and
 		// targetVolume stays unscaled.
 		if (playingSourcesMuted)
-			t *= 0.01f;
-		SoundConfig.set_pitch_and_volume(ls.audioSource, groups[(int)ls.fromGroup].maintain, t, groups[(int)ls.fromGroup].pitch, SoundPriority.Loop(localTransform.position));
+			volume *= 0.01f;
+		SoundConfig.set_pitch_and_volume(ls.audioSource, groups[(int)ls.fromGroup].maintain, volume, groups[(int)ls.fromGroup].pitch, SoundPriority.Loop(localTransform.position));
 	}
 
 	public void OnChargeChange(Charge old_c, Charge new_c) {

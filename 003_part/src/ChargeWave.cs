@@ -81,9 +81,9 @@ public class ChargeWave : MonoBehaviour {
 	}
 
 	private WaveObject StartWave(Transform parent, Vector3 src, Vector3 dest, Charge charge) {
-		GameObject config = (charge == Charge.Positive ? GameConfig.config.positiveRadioWave : GameConfig.config.negativeRadioWave);
+		GameObject prefab = (charge == Charge.Positive ? GameConfig.config.positiveRadioWave : GameConfig.config.negativeRadioWave);
 		WaveObject w = new WaveObject();
-		w.gameObject = (GameObject)Instantiate(config, src, Quaternion.FromToRotation(Vector3.up, dest - src));
+		w.gameObject = (GameObject)Instantiate(prefab, src, Quaternion.FromToRotation(Vector3.up, dest - src));
 		w.transform = w.gameObject.transform;
 		w.transform.parent = parent;
 		w.target = dest;

@@ -6,7 +6,7 @@ using UnityEngine;
 public class ColorConfig : ScriptableObject
 {
 	[NonSerialized]
-	static ColorConfig cc;
+	static ColorConfig colorConfig;
 
 	public Color positiveColor;
 
@@ -21,9 +21,9 @@ public class ColorConfig : ScriptableObject
 	/// </summary>
 	public static ColorConfig config {
 		get {
-			if (!cc)
-				cc = (ColorConfig)Resources.Load ("Standard/ColorConfig", typeof (ColorConfig));
-			return cc;
+			if (!colorConfig)
+				colorConfig = (ColorConfig)Resources.Load ("Standard/ColorConfig", typeof (ColorConfig));
+			return colorConfig;
 		}
 	}
 }
