@@ -75,30 +75,30 @@ public partial class ContactAwareBody : SceneBehaviour {
 		if (!(this.surroundingsChanged) && (turnedLeft == this.surroundingsCacheFacingLeft)) {
 			result = this.surroundingsCache;
 		} else {
-			int up = 2;
-			int down = 6;
+			int up = Above;
+			int down = Beneath;
 			int front;
-			int frontUp;
-			int frontDown;
-			int back;
-			int backUp;
+			int frontBeneath;
+			int backBeneath;
+			int backAbove;
+			int frontAbove;
 			if (turnedLeft) {
-				front = 4;
-				frontUp = 5;
-				frontDown = 7;
-				back = 1;
-				backUp = 3;
+				front = Left;
+				frontBeneath = BeneathLeft;
+				backBeneath = BeneathRight;
+				backAbove = AboveRight;
+				frontAbove = AboveLeft;
 			} else {
-				front = 0;
-				frontUp = 7;
-				frontDown = 5;
-				back = 3;
-				backUp = 1;
+				front = Right;
+				frontBeneath = BeneathRight;
+				backBeneath = BeneathLeft;
+				backAbove = AboveLeft;
+				frontAbove = AboveRight;
 			}
 			// For these indices only the two diagonals' order changes with facing, so the merged
 			// ground data is the same either way.
-			ContactData ground = this._mergeContacts(down, frontUp, frontDown);
-			ContactData ceiling = this._mergeContacts(up, back, backUp);
+			ContactData ground = this._mergeContacts(down, frontBeneath, backBeneath);
+			ContactData ceiling = this._mergeContacts(up, backAbove, frontAbove);
 			this.surroundingsCacheFacingLeft = turnedLeft;
 			this.surroundingsChanged = false;
 			result = (this.surroundingsCache = new SurroundingsData {
@@ -115,9 +115,9 @@ public partial class ContactAwareBody : SceneBehaviour {
 	/// Any of the three lower directions counts, so standing on a corner still grounds the body.
 	/// </summary>
 	public bool IsGrounded() {
-		GameObject bottomContact = this._rawContact (6);
-		if (!bottomContact) bottomContact = this._rawContact (7);
-		if (!bottomContact) bottomContact = this._rawContact (5);
+		GameObject bottomContact = this._rawContact (Beneath);
+		if (!bottomContact) bottomContact = this._rawContact (BeneathRight);
+		if (!bottomContact) bottomContact = this._rawContact (BeneathLeft);
 		return bottomContact ? true : false;
 	}
 	
@@ -127,7 +127,7 @@ public partial class ContactAwareBody : SceneBehaviour {
 	/// </summary>
 	public bool GroundGracing() {
 		float t = Time.time - ContactAwareBody.graceDuration;
-		return t < graceContactTime[6] || t < graceContactTime[7] || t < graceContactTime[5];
+		return t < graceContactTime[Beneath] || t < graceContactTime[BeneathRight] || t < graceContactTime[BeneathLeft];
 	}
 	
 	/// <summary>
@@ -239,7 +239,7 @@ public partial class ContactAwareBody : SceneBehaviour {
 	}
 	
 	private GameObject _rawContact (long d) {
-		return (this.objectsInContactAt[d].Count > 0) ? (this.objectsInContactAt[d][0] as GameObject) : null;
+		return (this.objectsInContactAt[d].Count > 0) ? this.objectsInContactAt[d][0] : null;
 	}
 	
 	private ContactData _contact (GameObject ob, long d) {
@@ -320,8 +320,8 @@ public partial class ContactAwareBody : SceneBehaviour {
 			GameObject downContact = this._rawContact(downDirection);
 			if (upContact && downContact) {
 				// Everything is entirely grounded (or on the ceiling). Merge.
-				ContactData upData = this._contact(upContact, upDirection) as ContactData;
-				ContactData downData = this._contact(downContact, downDirection) as ContactData;
+				ContactData upData = this._contact(upContact, upDirection);
+				ContactData downData = this._contact(downContact, downDirection);
 				
 				ContactData result = new ContactData {
 					antiStop = upData.antiStop || downData.antiStop,
