@@ -23,7 +23,7 @@ public class ContactData
 			if (!_contact)
 			{
 				// graceTime is expected to hold the moment contact ended.
-				return Time.time < _graceTime + 0.2f;
+				return Time.time < _graceTime + ContactAwareBody.graceDuration;
 			}
 			return true;
 		}
@@ -33,14 +33,13 @@ public class ContactData
 	{
 		get
 		{
-			ContactData contactData = this;
 			if (!_useCustomSpeed)
 			{
-				if (!contactData.rigidbody)
+				if (!rigidbody)
 				{
 					return Vector3.zero;
 				}
-				return contactData.rigidbody.velocity;
+				return rigidbody.velocity;
 			}
 			return _speed;
 		}
