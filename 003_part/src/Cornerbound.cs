@@ -50,8 +50,7 @@ public class Cornerbound : MonoBehaviour
 
     public void UpdateParentScale()
     {
-        var script = this;
-        parentScale = script.ParentScale();
+        parentScale = ParentScale();
     }
 	
 	/// <summary>
@@ -59,9 +58,9 @@ public class Cornerbound : MonoBehaviour
 	/// </summary>
 	public void UpdateTargetScale()
 	{
-        const float sign = 1.0F;
+        const float flatZScale = 1.0F;
         var scale = transform.localScale;
-        scale.z = sign;
+        scale.z = flatZScale;
         transform.localScale = scale;
         targetScale = transform.localScale;
 	}
