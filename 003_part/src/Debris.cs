@@ -34,15 +34,15 @@ public class Debris : MonoBehaviour {
 			foreach (var item in partsOfThisDebris) {
 				// Each part and the root lose half of full alpha per second, so fading from opaque
 				// takes about two seconds.
-				var c = (float)(item.renderer.material.color.a - (fadeSpeed * Time.deltaTime));
+				var partAlpha = item.renderer.material.color.a - fadeSpeed * Time.deltaTime;
 				var color = item.renderer.material.color;
-				color.a = c;
+				color.a = partAlpha;
 				item.renderer.material.color = color;
 			}
 
-			var i = (float)(renderer.material.color.a - (fadeSpeed * Time.deltaTime));
+			var alpha = renderer.material.color.a - fadeSpeed * Time.deltaTime;
 			var newColor = renderer.material.color;
-			newColor.a = i;
+			newColor.a = alpha;
 			renderer.material.color = newColor;
 			// Only the root's alpha decides destruction; parts go with it.
 			if (renderer.material.color.a <= 0.01) UnityEngine.Object.Destroy(gameObject);
