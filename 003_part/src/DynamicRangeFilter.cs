@@ -19,9 +19,8 @@ public class DynamicRangeFilter : MonoBehaviour
 		{
 			var linear = _data[sample];
 			var db = SoundTool.LinearToDecibel(Mathf.Abs(linear));
-			var threshFloat = (float) threshold;
-			if (db > threshFloat)
-				db = threshFloat + inv_ratio*(db - threshFloat);
+			if (db > threshold)
+				db = threshold + inv_ratio*(db - threshold);
 			// Sign is restored because the level was measured on the absolute value.
 			if (linear >= 0)
 				_data[sample] = SoundTool.DecibelToLinear(db);
