@@ -30,10 +30,9 @@ public class Fade : MonoBehaviour
 		{
 			if (mode == FadeMode.MainColor)
 			{
-				float alpha = 0;
 				// Using renderer.material creates a per-object material instance.
 				Color c = renderer.material.color;
-				c.a = alpha;
+				c.a = 0;
 				renderer.material.color = c;
 			}
 			else
@@ -70,9 +69,8 @@ public class Fade : MonoBehaviour
 			currentAlpha -= fadeSpeed * Time.deltaTime;
 			if (mode == FadeMode.MainColor)
 			{
-				float alpha = currentAlpha;
 				Color c = renderer.material.color;
-				c.a = alpha;
+				c.a = currentAlpha;
 				renderer.material.color = c;
 			}
 			else
@@ -94,10 +92,9 @@ public class Fade : MonoBehaviour
 			currentAlpha += fadeSpeed * Time.deltaTime;
 			if (mode == FadeMode.MainColor)
 			{
-				float alpha2 = currentAlpha;
-				Color c2 = renderer.material.color;
-				c2.a = alpha2;
-				renderer.material.color = c2;
+				Color c = renderer.material.color;
+				c.a = currentAlpha;
+				renderer.material.color = c;
 			}
 			else
 			{
