@@ -26,7 +26,7 @@ public class Field : SceneBehaviour
     // the cached rotation this field currently is rotated with 
     protected Quaternion appliedRotation;
     private Attractor player;
-    private List<Vector2> o_vertices = new List<Vector2>();
+    private List<Vector2> otherVertices = new List<Vector2>();
 
     public float strength
     {
@@ -183,10 +183,10 @@ public class Field : SceneBehaviour
                 else
                 {
                     Transform attractorTransform = attractor.transform;
-                    o_vertices.Clear();
+                    otherVertices.Clear();
                     for (IEnumerator<Vector2> o = OtherToLocal.Transformed(attractorTransform, localTransform, neighbour.verts); o.MoveNext(); )
-                        o_vertices.Add(o.Current);
-                    lf = MathOfMagnets.AttractionOfRectilinearIntersection(localAreaVertices, o_vertices);
+                        otherVertices.Add(o.Current);
+                    lf = MathOfMagnets.AttractionOfRectilinearIntersection(localAreaVertices, otherVertices);
                     // The intersection is computed in local units, so it is scaled by the field's
                     // world x and y scale to give world area.
                     float chargedForce = lf.force * localTransform.lossyScale.x * localTransform.lossyScale.y; // area
@@ -206,12 +206,12 @@ public class Field : SceneBehaviour
                 // Fixed gain applied to every force before the field and attractor strengths are
                 // multiplied in.
                 localForce *= 30;
-                float atgtotstrength = strength * attractor.strength;
+                float combinedStrength = strength * attractor.strength;
                 if (oldFashionedCollisions)
                 {
                     // The force is negated before it is applied, and both branches pass it to
                     // AttractByProximity the same way.
-                    attractor.AttractByProximity(-localForce * atgtotstrength);
+                    attractor.AttractByProximity(-localForce * combinedStrength);
                     attractor.GlowByProximity(visualAffectiveness * visualAmount);
                 }
                 else
@@ -219,7 +219,7 @@ public class Field : SceneBehaviour
                     // In overlap mode the force is applied at the located point, converted from
                     // field-local to world space.
                     Vector3 absoluteForceApplicationPosition = localTransform.TransformPoint(lf.location);
-                    attractor.AttractByProximity(-localForce * atgtotstrength, absoluteForceApplicationPosition);
+                    attractor.AttractByProximity(-localForce * combinedStrength, absoluteForceApplicationPosition);
                     attractor.GlowByProximity(visualAffectiveness * visualAmount);
                 }
             }

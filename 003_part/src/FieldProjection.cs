@@ -120,9 +120,9 @@ public class FieldProjection : SceneBehaviour
                 Transform attractorTransform = attractor.transform;
                 float visualAmount = Mathf.Abs(chargedForce / (attractorTransform.localScale.x * attractorTransform.localScale.y)); // formerly known as force;
                 Vector3 effect = 30 * localUp * Mathf.Abs(visualAmount) * chargeFactor;
-                float atgtotstrength = strength * attractor.strength;
+                float combinedStrength = strength * attractor.strength;
                 Vector3 absoluteForceApplicationPosition = localTransform.TransformPoint(lf.location);
-                attractor.AttractByProximity(-effect * atgtotstrength, absoluteForceApplicationPosition);
+                attractor.AttractByProximity(-effect * combinedStrength, absoluteForceApplicationPosition);
                 attractor.GlowByProximity(visualAffectiveness * visualAmount);
             }
         }
