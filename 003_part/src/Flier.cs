@@ -23,8 +23,8 @@ public class Flier : MonoBehaviour
 
     public bool playerInFlyArea {
         get {
-            Player p0 = Player.player;
-            return (bool) p0 && Player.player.inFlyZone;
+            Player player = Player.player;
+            return (bool) player && Player.player.inFlyZone;
         }
     }
 
@@ -53,10 +53,9 @@ public class Flier : MonoBehaviour
 
     public float effectiveSpeed {
         get {
-            Flier fl = this;
             // While chasing, speed rises from 40% at 12 units away to full speed at 3 units or
             // closer. Otherwise it stays at 40%.
-            return fl.playerCharged ? Mathf.Lerp(fl.reducedSpeed, fl.speed, Mathf.InverseLerp(12f, 3f, (transform.position - fl.target).magnitude)) : fl.reducedSpeed;
+            return this.playerCharged ? Mathf.Lerp(this.reducedSpeed, this.speed, Mathf.InverseLerp(12f, 3f, (transform.position - this.target).magnitude)) : this.reducedSpeed;
         }
     }
 
@@ -68,36 +67,33 @@ public class Flier : MonoBehaviour
 
     public void FixedUpdate ()
     {
-        Flier fl = this;
         // Steering runs on every seventh physics step (count 0..6), but forward movement runs
         // every step.
         if (skipCount == 6) {
             skipCount = 0;
-            Vector3 vector3 = fl.target - transform.position;
-            this.deltaBias = vector3.magnitude;
-            float num = Random.Range(-5f, 5f);
-            Quaternion quaternion;
+            Vector3 toTarget = this.target - transform.position;
+            this.deltaBias = toTarget.magnitude;
+            float wobble = Random.Range(-5f, 5f);
+            Quaternion towardTarget;
             Vector3 angles = transform.eulerAngles;
-            angles.z = transform.eulerAngles.z + num;
+            angles.z = transform.eulerAngles.z + wobble;
             transform.eulerAngles = angles;
-            quaternion = Quaternion.FromToRotation(Vector3.right, vector3);
+            towardTarget = Quaternion.FromToRotation(Vector3.right, toTarget);
             // The maximum turn is distance * 1600 * Deg2Rad degrees. For example, 2 units away
             // allows about 55.8 degrees. The random ±5 degree wobble is applied first.
-            transform.rotation = Quaternion.RotateTowards(transform.rotation, quaternion, this.deltaBias * 1600f * Mathf.Deg2Rad);
-            float f = 0;
+            transform.rotation = Quaternion.RotateTowards(transform.rotation, towardTarget, this.deltaBias * 1600f * Mathf.Deg2Rad);
             // Zeroing x and y keeps the rotation in the 2D plane, since FromToRotation can tilt
             // out of it.
             angles = transform.eulerAngles;
-            angles.x = f;
+            angles.x = 0;
             transform.eulerAngles = angles;
-            float f1 = 0;
             angles = transform.eulerAngles;
-            angles.y = f1;
+            angles.y = 0;
             transform.eulerAngles = angles;
         } else {
             skipCount++;
         }
         // Advances along the local right axis by effectiveSpeed * fixedDeltaTime.
-        transform.position = transform.TransformPoint(new Vector3(Time.fixedDeltaTime * fl.effectiveSpeed, 0));
+        transform.position = transform.TransformPoint(new Vector3(Time.fixedDeltaTime * this.effectiveSpeed, 0));
     }
 }
