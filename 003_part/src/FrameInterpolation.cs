@@ -147,35 +147,35 @@ public class FrameInterpolation
 			});
 		}
 		nodes.Push(new Node() { time = frameTimes[-1], value = frameValues[-1] , tangent = (raws[raws.Length - 1].value - raws[raws.Length - 2].value) / (raws[raws.Length - 1].time - raws[raws.Length - 2].time)});
-		Node before = nodes[0];
-		Node after = nodes[0];
-		List<Vector2> samples = new List<Vector2>();
-		List<Vector2> longSamples = new List<Vector2>();
-		// Two passes keep separate tangent components: samples keeps only x tangents and feeds
-		// result.x, longSamples keeps only y tangents and feeds result.y.
-		samples.Push(new Vector2(before.value.x, 0));
-		longSamples.Push(new Vector2(0, after.value.y));
+		Node previousX = nodes[0];
+		Node previousY = nodes[0];
+		List<Vector2> xSamples = new List<Vector2>();
+		List<Vector2> ySamples = new List<Vector2>();
+		// Two passes keep separate tangent components: xSamples keeps only x tangents and feeds
+		// result.x, ySamples keeps only y tangents and feeds result.y.
+		xSamples.Push(new Vector2(previousX.value.x, 0));
+		ySamples.Push(new Vector2(0, previousY.value.y));
 		float timeNext = sampleTime;
 		foreach(Node node in nodes) {
-			var projectBefore = new Node() { time = node.time, value = node.value, tangent = new Vector2(node.tangent.x, 0) };
-			var projectAfter = new Node() { time = node.time, value = node.value, tangent = new Vector2(0, node.tangent.y) };
+			var xNode = new Node() { time = node.time, value = node.value, tangent = new Vector2(node.tangent.x, 0) };
+			var yNode = new Node() { time = node.time, value = node.value, tangent = new Vector2(0, node.tangent.y) };
 			// Emits every sample time up to this node, with t as the fraction between the previous
 			// node and this one.
 			while(timeNext <= node.time) {
-				samples.Push(interpolate(before, projectBefore, (timeNext - before.time) / (node.time - before.time)));
-				longSamples.Push(interpolate(after, projectAfter, (timeNext - after.time) / (node.time - after.time)));
+				xSamples.Push(interpolate(previousX, xNode, (timeNext - previousX.time) / (node.time - previousX.time)));
+				ySamples.Push(interpolate(previousY, yNode, (timeNext - previousY.time) / (node.time - previousY.time)));
 				timeNext += sampleTime;
 			}
-			before = projectBefore;
-			after = projectAfter;
+			previousX = xNode;
+			previousY = yNode;
 		}
 		var result = new List<Vector2>();
 		// zip stops at the shorter list; both have the same length because they are filled in the
 		// same loop.
-		foreach(object[] point in Builtins.zip(samples, longSamples)) {
-			var p1 = (Vector2) point[0];
-			var p2 = (Vector2) point[1];
-			result.Push(new Vector2(p1.x, p2.y));
+		foreach(object[] point in Builtins.zip(xSamples, ySamples)) {
+			var xSample = (Vector2) point[0];
+			var ySample = (Vector2) point[1];
+			result.Push(new Vector2(xSample.x, ySample.y));
 		}
 		return result;
 	}
