@@ -62,24 +62,23 @@ public class Intro : MonoBehaviour
 
     public IEnumerator StartMovie()
     {
-        Intro intro = this;
         // Set before playback, so a skip still marks the film as seen.
         used = true;
-        while (!intro.movieTexture.isReadyToPlay || !intro.audioSource.clip.isReadyToPlay)
+        while (!this.movieTexture.isReadyToPlay || !this.audioSource.clip.isReadyToPlay)
             yield return null;
-        intro.movieTexture.Play();
-        intro.audioSource.Play();
-        if (!intro.movieTexture.isPlaying)
+        this.movieTexture.Play();
+        this.audioSource.Play();
+        if (!this.movieTexture.isPlaying)
         {
             // Playing may lag behind Play(); without this wait the next loop would exit at once
             // and end the film early.
-            while (!intro.movieTexture.isPlaying)
+            while (!this.movieTexture.isPlaying)
                 yield return new WaitForSeconds(0.1f);
         }
 
-        while (intro.movieTexture.isPlaying)
+        while (this.movieTexture.isPlaying)
             yield return new WaitForSeconds(0.1f);
-        intro.EndMovie();
+        this.EndMovie();
     }
 
     public void EndMovie()

@@ -19,10 +19,9 @@ public class JumpTrigger : MonoBehaviour
 
 	public Vector2[] localAreaVertices {
 		get {
-			JumpTrigger jt = this;
 			// Computed once and cached. Later changes to the box are not picked up.
 			if (_localAreaVertices == null)
-				_localAreaVertices = MathOfPlanes.GetVertsFromBox(jt);
+				_localAreaVertices = MathOfPlanes.GetVertsFromBox(this);
 			return _localAreaVertices;
 		}
 	}
@@ -53,8 +52,8 @@ public class JumpTrigger : MonoBehaviour
 				}
 			}
 			// Removal happens after the loop, because changing the list during foreach throws.
-			foreach (object predator2 in trash) {
-				predators.Remove((Predator)RuntimeServices.Coerce(predator2, typeof(Predator)));
+			foreach (object trashed in trash) {
+				predators.Remove((Predator)RuntimeServices.Coerce(trashed, typeof(Predator)));
 			}
 			if (runningPredatorsCheck)
 				yield return new WaitForSeconds(0.1f);
@@ -63,7 +62,6 @@ public class JumpTrigger : MonoBehaviour
 	
 	public void OnTriggerEnter (Collider collider)
 	{
-		JumpTrigger jt = this;
 		bool jump = false;
 		// Left means the collider's centre was left of the trigger's centre on entry.
 		if (jumpWhenComingFrom == JumpWhenComingFrom.Left)
@@ -80,7 +78,7 @@ public class JumpTrigger : MonoBehaviour
 			if (goPredator && RuntimeServices.op_NotMember(goPredator, predators)) {
 				predators.Add(goPredator);
 				if (!runningPredatorsCheck)
-					StartCoroutine(jt.CheckSoldiers());
+					StartCoroutine(CheckSoldiers());
 			}
 		}
 	}
