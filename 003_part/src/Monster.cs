@@ -36,9 +36,8 @@ public class Monster : SceneBehaviour, IContactAware
 	
 	public override void OnFrontContact ()
 	{
-		Monster m = this;
 		if (state == CharacterState.Walking)
-			m.Turn();
+			Turn();
 	}
 	
 	public override void OnCeilingContact ()
@@ -81,18 +80,16 @@ public class Monster : SceneBehaviour, IContactAware
 	
 	public void Unfold ()
 	{
-		Monster m = this;
 		if (state == CharacterState.Airborne) {
 			state = CharacterState.Unfolding;
 			OnUnfolding();
 			animationController.Play(MonsterAnimations.unfold);
 			// After 0.2 s, goes to Idle only if still unfolding. StartWalking then also needs Idle
 			// and ground contact.
-			m._delay(new CallableAction(delegate() {
-				Monster mm = this;
+			_delay(new CallableAction(delegate() {
 				if (state == CharacterState.Unfolding)
 					state = CharacterState.Idle;
-				mm.StartWalking();
+				StartWalking();
 			}));
 		}
 	}
@@ -126,14 +123,14 @@ public class Monster : SceneBehaviour, IContactAware
 			if (collider.size.y < originalHeight || willClamp && surround.ceiling.contact) {
 				if (state == CharacterState.Clamped) {
 					if (surround.ceiling.contact) {
-						var _ = collider.size;
-						{{_.y = clampedHeight;
-						collider.size = _;	}}
+						var size = collider.size;
+						size.y = clampedHeight;
+						collider.size = size;
 					}
 					else {
-						var _ = collider.size;
-						{{_.y = originalHeight;
-						collider.size = _;	}}
+						var size = collider.size;
+						size.y = originalHeight;
+						collider.size = size;
 					}
 				}
 				else {
@@ -143,9 +140,9 @@ public class Monster : SceneBehaviour, IContactAware
 				// Leaving the clamp restores full height and resumes walking.
 				if (state == CharacterState.Clamped) {
 					this.state = CharacterState.Idle;
-					var _ = collider.size;
-					{{_.y = originalHeight; 
-					collider.size = _;	}}
+					var size = collider.size;
+					size.y = originalHeight;
+					collider.size = size;
 					StartWalking();
 				} else if (state == CharacterState.Walking) {
 					if ((transform.position - previousPos).sqrMagnitude < 0.0001f) {
@@ -157,13 +154,13 @@ public class Monster : SceneBehaviour, IContactAware
 					// carry the monster. The force aims to reach maxMomentum in one step and is
 					// capped at maxForce. For example, mass 1 and a relative speed of 0.75 with a
 					// 0.02 s step need 50, which is capped to 20.
-					float c = rigidbody.mass * (rigidbody.velocity.x - surround.ground.speed.x);
+					float momentum = rigidbody.mass * (rigidbody.velocity.x - surround.ground.speed.x);
 					if (transform.localScale.x < 0) {
-						float num = (-maxMomentum - c) / Time.fixedDeltaTime;
-						rigidbody.AddForce(new Vector3(Mathf.Max(-maxForce, num), 0, 0));
+						float force = (-maxMomentum - momentum) / Time.fixedDeltaTime;
+						rigidbody.AddForce(new Vector3(Mathf.Max(-maxForce, force), 0, 0));
 					} else {
-						float num2 = (maxMomentum - c) / Time.fixedDeltaTime;
-						rigidbody.AddForce(new Vector3(Mathf.Min(num2, maxForce), 0, 0));
+						float force = (maxMomentum - momentum) / Time.fixedDeltaTime;
+						rigidbody.AddForce(new Vector3(Mathf.Min(force, maxForce), 0, 0));
 					}
 				} else if (state == CharacterState.Airborne) {
 					// Unfolds after more than 4 steps with spin below 1. restFrames holds its
@@ -192,15 +189,14 @@ public class Monster : SceneBehaviour, IContactAware
 
 	public void StartWalking ()
 	{
-		Monster m = this;
 		if (state == CharacterState.Idle && this.contactAwareBody.IsGrounded()) {
 			// A direction requested while not walking is applied here, at the next walk start.
 			if (forcedToTurn) {
 				forcedToTurn = false;
-				if (m.NeedTurn(forcedTurnDirection)) {
-					var _ = transform.localScale;
-					{{_.x = -transform.localScale.x; 
-					transform.localScale = _;}}
+				if (NeedTurn(forcedTurnDirection)) {
+					var scale = transform.localScale;
+					scale.x = -transform.localScale.x;
+					transform.localScale = scale;
 				}
 			}
 			state = CharacterState.Walking;
@@ -211,10 +207,9 @@ public class Monster : SceneBehaviour, IContactAware
 	
 	public void ForceDirection (MonsterDirection direction)
 	{
-		Monster m = this;
 		if (state == CharacterState.Walking) {
-			if (m.NeedTurn(direction))
-				m.Turn();
+			if (NeedTurn(direction))
+				Turn();
 		} else {
 			forcedToTurn = true;
 			forcedTurnDirection = direction;
@@ -245,23 +240,20 @@ public class Monster : SceneBehaviour, IContactAware
 
 	public void EndTurn ()
 	{
-		Monster m = this;
 		animationController.ForceWalk();
-		var _ = transform.localScale;
-		{_.x = -transform.localScale.x; 
-		transform.localScale = _;}
+		var scale = transform.localScale;
+		scale.x = -transform.localScale.x;
+		transform.localScale = scale;
 		state = CharacterState.Idle;
-		m.StartWalking();
+		StartWalking();
 	}
 	
 	public void OnEnable ()
 	{
-		Monster m = this;
 		// Enabling resets to Idle and tries to walk after 0.2 s.
 		state = CharacterState.Idle;
-		m._delay(new CallableAction(delegate() {
-			Monster mm = this;
-			mm.StartWalking();
+		_delay(new CallableAction(delegate() {
+			StartWalking();
 		}));
 	}
 
