@@ -19,8 +19,8 @@ public class MonsterAnimationController : UnityEngine.MonoBehaviour
 	/// </summary>
 	public virtual void Awake()
 	{
-		animations = ((exSpriteAnimation)this.GetComponent(typeof(exSpriteAnimation)));
-		sprite = ((exSprite)this.GetComponent(typeof(exSprite)));
+		animations = (exSpriteAnimation)this.GetComponent(typeof(exSpriteAnimation));
+		sprite = (exSprite)this.GetComponent(typeof(exSprite));
 	}
 	
 	public virtual void Play(MonsterAnimation animation)

@@ -16,8 +16,8 @@ public class MonsterForceDirectionTrigger : UnityEngine.MonoBehaviour
 	/// </summary>
 	public void OnTriggerEnter(UnityEngine.Collider collider)
 	{
-		Monster monster = ((Monster)collider.GetComponent(typeof(Monster)));
-		if ((UnityEngine.Object)monster)
+		Monster monster = (Monster)collider.GetComponent(typeof(Monster));
+		if (monster)
 		{
 			monster.ForceDirection(direction);
 		}

@@ -30,17 +30,17 @@ public class MonsterNavigationNeighbour
 	{
 		get
 		{
-			if (!(_node))
+			if (!_node)
 			{
 				MonsterNavigationNode.nodes.TryGetValue(name, out _node);
 			}
-			if (!(_node))
+			if (!_node)
 			{
 				// Clearing first drops entries for destroyed nodes before the rebuild; duplicate
 				// GameObject names keep whichever node is found last.
 				MonsterNavigationNode.nodes.Clear();
 				{
-					MonsterNavigationNode[] items = ((MonsterNavigationNode[])(UnityEngine.Object.FindObjectsOfType(typeof(MonsterNavigationNode))));
+					MonsterNavigationNode[] items = (MonsterNavigationNode[])UnityEngine.Object.FindObjectsOfType(typeof(MonsterNavigationNode));
 					for (int itemIndex = 0, itemsLen = items.Length; itemIndex < itemsLen; itemIndex++)
 					{
 						MonsterNavigationNode each = items[itemIndex];

@@ -123,7 +123,7 @@ public partial class MonsterNavigationNode : UnityEngine.MonoBehaviour
 				{
 					MonsterNavigationNeighbour current = enumerator.Current;
 					MonsterNavigationNode node = current.node;
-					if ((UnityEngine.Object)node)
+					if (node)
 					{
 						node.Disconnect(this);
 					}
@@ -156,7 +156,7 @@ public partial class MonsterNavigationNode : UnityEngine.MonoBehaviour
 		{
 			playerCurrentlyIn.Add(this.name);
 		}
-		if ((playerCurrentlyIn.Count == 1))
+		if (playerCurrentlyIn.Count == 1)
 		{
 			MonsterNavigationNode.playerFoundAt = this.name;
 			MonsterNavigator.GenerateNewHints();
@@ -172,7 +172,7 @@ public partial class MonsterNavigationNode : UnityEngine.MonoBehaviour
 		this.name = this.gameObject.name;
 		playerCurrentlyIn.Remove(this.name);
 		int count = playerCurrentlyIn.Count;
-		if ((count == 1))
+		if (count == 1)
 		{
 			MonsterNavigationNode.playerFoundAt = playerCurrentlyIn[0];
 			MonsterNavigator.GenerateNewHints();
@@ -183,7 +183,7 @@ public partial class MonsterNavigationNode : UnityEngine.MonoBehaviour
 	{
 		get
 		{
-			if ((_localAreaVertices == null))
+			if (_localAreaVertices == null)
 			{
 				_localAreaVertices = MathOfPlanes.GetVertsFromBox(this);
 			}
@@ -223,7 +223,7 @@ public partial class MonsterNavigationNode : UnityEngine.MonoBehaviour
 				{
 					bool escaped = false;
 					bool dead = false;
-					if (!(player))
+					if (!player)
 					{
 						dead = true;
 					}
@@ -231,12 +231,12 @@ public partial class MonsterNavigationNode : UnityEngine.MonoBehaviour
 					{
 						// Overlap is tested in this node's local space using the player's box
 						// corners.
-						if (!(MathOfIntersection.HasIntersection(localAreaVertices, OtherToLocal.Transformed(player.transform, this.transform, player.verts))))
+						if (!MathOfIntersection.HasIntersection(localAreaVertices, OtherToLocal.Transformed(player.transform, this.transform, player.verts)))
 						{
 							escaped = true;
 						}
 					}
-					if ((dead || escaped))
+					if (dead || escaped)
 					{
 						PlayerLeaveNode();
 						runningPlayerCheck = false;
@@ -291,18 +291,18 @@ public partial class MonsterNavigationNode : UnityEngine.MonoBehaviour
 						{
 							bool escaped = false;
 							bool dead = false;
-							if (!(monster))
+							if (!monster)
 							{
 								dead = true;
 							}
 							else
 							{
-								if (!(MathOfIntersection.HasIntersection(localAreaVertices, OtherToLocal.Transformed(monster.transform, this.transform, monster.verts))))
+								if (!MathOfIntersection.HasIntersection(localAreaVertices, OtherToLocal.Transformed(monster.transform, this.transform, monster.verts)))
 								{
 									escaped = true;
 								}
 							}
-							if ((dead || escaped))
+							if (dead || escaped)
 							{
 								// Removed before LeaveNode so the lists stay aligned even if the
 								// listener reacts.
@@ -334,35 +334,34 @@ public partial class MonsterNavigationNode : UnityEngine.MonoBehaviour
 	/// </summary>
 	public void OnTriggerEnter(UnityEngine.Collider collider)
 	{
-		MonsterNavigationNode self_ = this;
-		Player player = ((Player)collider.GetComponent(typeof(Player)));
-		if ((UnityEngine.Object)player)
+		Player player = (Player)collider.GetComponent(typeof(Player));
+		if (player)
 		{
 			this.player = player;
-			if ((this.requireGrounded && !(this.player.Grounded())))
+			if (this.requireGrounded && !this.player.Grounded())
 			{
 				playerEnteredButNotYetGrounded = true;
 			}
 			else
 			{
-				self_.PlayerEnterNode();
+				PlayerEnterNode();
 			}
 			// Only one polling coroutine per node; the flag is cleared when it ends.
-			if (!(runningPlayerCheck))
+			if (!runningPlayerCheck)
 			{
-				StartCoroutine(self_.CheckPlayer());
+				StartCoroutine(CheckPlayer());
 			}
 		}
 		MonsterNavigator monster = null;
 		// A collider with a Player component is never also treated as a monster.
-		if (!(player))
+		if (!player)
 		{
-			monster = ((MonsterNavigator)collider.GetComponent(typeof(MonsterNavigator)));
+			monster = (MonsterNavigator)collider.GetComponent(typeof(MonsterNavigator));
 		}
-		if (((UnityEngine.Object)monster && Boo.Lang.Runtime.RuntimeServices.op_NotMember(monster, monsters)))
+		if (monster && Boo.Lang.Runtime.RuntimeServices.op_NotMember(monster, monsters))
 		{
 			monsters.Push(monster);
-			if ((this.requireGrounded && !(monster.Grounded())))
+			if (this.requireGrounded && !monster.Grounded())
 			{
 				monsterEnteredButNotYetGrounded.Push(true);
 			}
@@ -371,9 +370,9 @@ public partial class MonsterNavigationNode : UnityEngine.MonoBehaviour
 				monster.EnterNode(this);
 				monsterEnteredButNotYetGrounded.Push(false);
 			}
-			if (!(this.runningMonsterCheck))
+			if (!this.runningMonsterCheck)
 			{
-				this.StartCoroutine(self_.CheckMonsters());
+				this.StartCoroutine(CheckMonsters());
 			}
 		}
 	}

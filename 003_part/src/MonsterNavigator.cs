@@ -30,16 +30,16 @@ public partial class MonsterNavigator : UnityEngine.MonoBehaviour
 	{
 		get
 		{
-			if ((_verts == null))
+			if (_verts == null)
 			{
-				UnityEngine.BoxCollider col = ((UnityEngine.BoxCollider)this.GetComponent(typeof(UnityEngine.BoxCollider)));
+				UnityEngine.BoxCollider col = (UnityEngine.BoxCollider)this.GetComponent(typeof(UnityEngine.BoxCollider));
 				if (col)
 				{
-					float size_x = (col.size.x * 0.5f);
-					float size_y = (col.size.y * 0.5f);
+					float halfSize_x = col.size.x * 0.5f;
+					float halfSize_y = col.size.y * 0.5f;
 					float center_x = col.center.x;
 					float center_y = col.center.y;
-					_verts = new UnityEngine.Vector2[]{new UnityEngine.Vector2((center_x - size_x), (center_y - size_y)), new UnityEngine.Vector2((center_x - size_x), (center_y + size_y)), new UnityEngine.Vector2((center_x + size_x), (center_y + size_y)), new UnityEngine.Vector2((center_x + size_x), (center_y - size_y))};
+					_verts = new UnityEngine.Vector2[]{new UnityEngine.Vector2(center_x - halfSize_x, center_y - halfSize_y), new UnityEngine.Vector2(center_x - halfSize_x, center_y + halfSize_y), new UnityEngine.Vector2(center_x + halfSize_x, center_y + halfSize_y), new UnityEngine.Vector2(center_x + halfSize_x, center_y - halfSize_y)};
 				}
 				else
 				{
@@ -76,12 +76,11 @@ public partial class MonsterNavigator : UnityEngine.MonoBehaviour
 	/// </summary>
 	public void EnterNode(MonsterNavigationNode node)
 	{
-		MonsterNavigator self_ = this;
 		nodes.Add(node);
-		if ((this.nodes.Count == 1))
+		if (this.nodes.Count == 1)
 		{
 			currentNode = node;
-			self_.GenerateHint();
+			GenerateHint();
 		}
 	}
 	
@@ -91,19 +90,18 @@ public partial class MonsterNavigator : UnityEngine.MonoBehaviour
 	/// </summary>
 	public void LeaveNode(MonsterNavigationNode node)
 	{
-		MonsterNavigator self_ = this;
 		nodes.Remove(node);
 		int count = nodes.Count;
-		if ((count == 0))
+		if (count == 0)
 		{
 			currentNode = null;
 		}
 		else
 		{
-			if ((count == 1 || node == currentNode))
+			if (count == 1 || node == currentNode)
 			{
 				currentNode = nodes[0];
-				self_.GenerateHint();
+				GenerateHint();
 			}
 		}
 	}
@@ -132,11 +130,11 @@ public partial class MonsterNavigator : UnityEngine.MonoBehaviour
 	/// The hint is decided by the first step; useJumpTriggers false gives the Run variant of that
 	/// direction.
 	/// </summary>
-	private static MonsterNavigationHint NavigationHint(MonsterNavigationNeighbour d)
+	private static MonsterNavigationHint NavigationHint(MonsterNavigationNeighbour neighbour)
 	{
-		if (d.direction == MonsterNavigationDirection.Left)
+		if (neighbour.direction == MonsterNavigationDirection.Left)
 		{
-			if (d.useJumpTriggers)
+			if (neighbour.useJumpTriggers)
 			{
 				return MonsterNavigationHint.Left;
 			}
@@ -147,7 +145,7 @@ public partial class MonsterNavigator : UnityEngine.MonoBehaviour
 		}
 		else
 		{
-			if (d.useJumpTriggers)
+			if (neighbour.useJumpTriggers)
 			{
 				return MonsterNavigationHint.Right;
 			}
@@ -164,12 +162,11 @@ public partial class MonsterNavigator : UnityEngine.MonoBehaviour
 	/// </summary>
 	private void GenerateHint()
 	{
-		MonsterNavigator self_ = this;
-		if (!(currentNode))
+		if (!currentNode)
 		{
 			return;
 		}
-		if ((this.currentNode.gameObject.name == MonsterNavigationNode.playerFoundAt))
+		if (this.currentNode.gameObject.name == MonsterNavigationNode.playerFoundAt)
 		{
 			this.SendHint(MonsterNavigationHint.InRange);
 		}
@@ -179,14 +176,14 @@ public partial class MonsterNavigator : UnityEngine.MonoBehaviour
 			Boo.Lang.List known = new Boo.Lang.List();
 			List<MonsterNavigationPathNode> queue = new List<MonsterNavigationPathNode>();
 			{
-				IEnumerator<MonsterNavigationNeighbour> enumerator = self_.currentNode.reachableNeighbours.GetEnumerator();
+				IEnumerator<MonsterNavigationNeighbour> enumerator = this.currentNode.reachableNeighbours.GetEnumerator();
 				try
 				{
 					while (enumerator.MoveNext())
 					{
 						MonsterNavigationNeighbour n = enumerator.Current;
 						MonsterNavigationNode node = n.node;
-						if ((UnityEngine.Object)node)
+						if (node)
 						{
 							queue.Add(new MonsterNavigationPathNode(n, NavigationHint(n)));
 						}
@@ -211,29 +208,29 @@ public partial class MonsterNavigator : UnityEngine.MonoBehaviour
 				List<MonsterNavigationPathNode> shifted = new List<MonsterNavigationPathNode>(queue);
 				queue.Clear();
 				{
-					List<MonsterNavigationPathNode>.Enumerator enumerator1 = shifted.GetEnumerator();
+					List<MonsterNavigationPathNode>.Enumerator levelEnumerator = shifted.GetEnumerator();
 					try
 					{
-						while (enumerator1.MoveNext())
+						while (levelEnumerator.MoveNext())
 						{
-							MonsterNavigationPathNode pNode = enumerator1.Current;
+							MonsterNavigationPathNode pNode = levelEnumerator.Current;
 							MonsterNavigationNode neighbor = pNode.neighbour.node;
-							if ((UnityEngine.Object)neighbor && neighbor.gameObject.name == MonsterNavigationNode.playerFoundAt)
+							if (neighbor && neighbor.gameObject.name == MonsterNavigationNode.playerFoundAt)
 							{
 								this.SendHint(pNode.hint);
 								return;
 							}
-							if ((bool)neighbor)
+							if (neighbor)
 							{
 								{
-									IEnumerator<MonsterNavigationNeighbour> enumerator2 = ((IEnumerator<MonsterNavigationNeighbour>)neighbor.reachableNeighbours.GetEnumerator());
+									IEnumerator<MonsterNavigationNeighbour> neighbourEnumerator = neighbor.reachableNeighbours.GetEnumerator();
 									try
 									{
-										while (enumerator2.MoveNext())
+										while (neighbourEnumerator.MoveNext())
 										{
-											MonsterNavigationNeighbour n = enumerator2.Current;
+											MonsterNavigationNeighbour n = neighbourEnumerator.Current;
 											MonsterNavigationNode node = n.node;
-											if ((UnityEngine.Object)node && !RuntimeServices.op_Member(node, known))
+											if (node && !RuntimeServices.op_Member(node, known))
 											{
 												known.Add(node);
 												// Children inherit the parent's hint, keeping the
@@ -244,7 +241,7 @@ public partial class MonsterNavigator : UnityEngine.MonoBehaviour
 									}
 									finally
 									{
-										((IDisposable)enumerator2).Dispose();
+										((IDisposable)neighbourEnumerator).Dispose();
 									}
 								}
 							}
@@ -252,7 +249,7 @@ public partial class MonsterNavigator : UnityEngine.MonoBehaviour
 					}
 					finally
 					{
-						((IDisposable)enumerator1).Dispose();
+						((IDisposable)levelEnumerator).Dispose();
 					}
 				}
 			}

@@ -20,7 +20,7 @@ public class OlegFootstepSoundShortcut : PBTrigger
 	public override void Awake()
 	{
 		base.Awake();
-		audioSources = ((AudioSourcePool)this.GetComponent(typeof(AudioSourcePool)));
+		audioSources = (AudioSourcePool)this.GetComponent(typeof(AudioSourcePool));
 		localSoundConfig = SoundConfig.config.oleg;
 		localTransform = this.transform;
 	}
