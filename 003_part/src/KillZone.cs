@@ -80,12 +80,12 @@ public class KillZone : Lethal {
 	public Vector3 NearbyPlayerPosition() {
 		Vector3 nearestPlayerPoint;
 		if(Player.player) {
-			Vector3 a = localTransform.InverseTransformPoint(Player.position);
-			float f = Mathf.Min(localAreaVertices[2].x, a.x);
-			float f2 = Mathf.Min(localAreaVertices[2].y, a.y);
-			float f3 = Mathf.Max(localAreaVertices[0].x, f);
-			float f4 = Mathf.Max(localAreaVertices[0].y, f2);
-			nearestPlayerPoint = new Vector3(f3, f4, 0f);
+			Vector3 localPlayerPosition = localTransform.InverseTransformPoint(Player.position);
+			float cappedX = Mathf.Min(localAreaVertices[2].x, localPlayerPosition.x);
+			float cappedY = Mathf.Min(localAreaVertices[2].y, localPlayerPosition.y);
+			float clampedX = Mathf.Max(localAreaVertices[0].x, cappedX);
+			float clampedY = Mathf.Max(localAreaVertices[0].y, cappedY);
+			nearestPlayerPoint = new Vector3(clampedX, clampedY, 0f);
 		} else nearestPlayerPoint = Vector3.zero;
 		return nearestPlayerPoint;
 	}
