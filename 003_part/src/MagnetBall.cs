@@ -23,11 +23,11 @@ public class MagnetBall : MonoBehaviour
 	public void OnTriggerEnter (Collider collider)
 	{
 		Attractor attractor = collider.GetComponent<Attractor>();
-		if ((bool) attractor) {
+		if (attractor) {
 			Player player = collider.GetComponent<Player>();
 			// The player with a non-zero duration gets a timed forced charge. Other attractors, or
 			// a zero duration, get a direct SetCharge.
-			if ((bool) player && playerChargeDuration != 0)
+			if (player && playerChargeDuration != 0)
 				player.SetForceCharge(deliverCharge, playerChargeDuration);
 			else
 				attractor.SetCharge(deliverCharge);

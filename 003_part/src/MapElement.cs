@@ -50,7 +50,7 @@ public class MapElement : MonoBehaviour
 	{
 		set
 		{
-			if ((bool)mapAgent)
+			if (mapAgent)
 			{
 				mapAgent.state = value;
 			}

@@ -136,7 +136,7 @@ public class MenuPrefabLoader : MonoBehaviour {
 			bugReportIsActive = true;
 			
 			if (TeslaGUIManager.manager) TeslaGUIManager.manager.LockInput();
-			System.Action<bool> bat = (bool success) => {
+			System.Action<bool> onReportDone = (bool success) => {
 				if (TeslaGUIManager.manager) TeslaGUIManager.manager.UnlockInput();
 				// Restores the stored time scale when the report finishes, whether or not it
 				// succeeded, unless the menu or the map holds the game paused.
@@ -150,13 +150,13 @@ public class MenuPrefabLoader : MonoBehaviour {
 				StartCoroutine(
 					LogReader.LogAsString(
 						(string s) => {
-							BugReporter.instance.ScreenShotAndSend(ReadSceneName(), bat ,
+							BugReporter.instance.ScreenShotAndSend(ReadSceneName(), onReportDone ,
 								new string[] { SavedGame.ReadYaml(), SettingsConfig.ReadYaml(), s }
 							);
 						}
 					)
 				);
-			else 	BugReporter.instance.ScreenShotAndSend(ReadSceneName(), bat , new string[] { SavedGame.ReadYaml(), SettingsConfig.ReadYaml() });
+			else 	BugReporter.instance.ScreenShotAndSend(ReadSceneName(), onReportDone , new string[] { SavedGame.ReadYaml(), SettingsConfig.ReadYaml() });
 		}
 	}
 	
@@ -164,9 +164,9 @@ public class MenuPrefabLoader : MonoBehaviour {
 		var p = Player.player;
 		// The checkpoint's topmost ancestor is taken as the scene root; a name is returned only if
 		// that root carries a "Scene" component.
-		if (p && (Component)p.checkpoint) {
+		if (p && p.checkpoint) {
 
-			var tr = ((Component)p.checkpoint).transform;
+			var tr = p.checkpoint.transform;
 			while(tr.parent) tr = tr.parent;
 			
 			var scene = tr.GetComponent("Scene");
