@@ -1,6 +1,5 @@
 using System;
 using Boo.Lang.Runtime;
-using System.Text;
 
 /// <summary>
 /// Shared animation descriptors; the name strings must match the clip names in exSpriteAnimation,
@@ -12,30 +11,30 @@ public class MonsterAnimations
 	[NonSerialized]
 	public static MonsterAnimation turn = new MonsterAnimation
 	{
-		name = new StringBuilder().Append("turn").ToString()
+		name = "turn"
 	};
 	
 	[NonSerialized]
 	public static MonsterAnimation walk = new MonsterAnimation
 	{
-		name = new StringBuilder().Append("walk").ToString()
+		name = "walk"
 	};
 	
 	[NonSerialized]
 	public static MonsterAnimation clamped = new MonsterAnimation
 	{
-		name = new StringBuilder().Append("clamped").ToString()
+		name = "clamped"
 	};
 	
 	[NonSerialized]
 	public static MonsterAnimation unfold = new MonsterAnimation
 	{
-		name = new StringBuilder().Append("unfold").ToString()
+		name = "unfold"
 	};
 	
 	[NonSerialized]
 	public static MonsterAnimation fold = new MonsterAnimation
 	{
-		name = new StringBuilder().Append("fold").ToString()
+		name = "fold"
 	};
 }

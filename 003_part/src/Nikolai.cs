@@ -1,6 +1,5 @@
 using System;
 using Boo.Lang.Runtime;
-using System.Text;
 
 /// <summary>
 /// Predator variant whose only extra animation is the lever pull, with the shared oleg sound set.
@@ -46,7 +45,7 @@ public class Nikolai : Predator
 			G = Predator.AnimationSpace.Grounded;
 			pull_lever = new Predator.Animation
 			{
-				name = new StringBuilder().Append("pull_lever").ToString(),
+				name = "pull_lever",
 				space = Nikolai.NikolaiAnimations.G
 			};
 		}
