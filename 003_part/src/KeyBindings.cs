@@ -39,7 +39,7 @@ public struct KeyBindings {
 		
 		
 		// Every slot from 14 up is an alternative binding, and all of them start as 0.
-		for (var i = 14; i < numBindings; i++)
+		for (var i = (int)InputType.MoveLeftAlt; i < numBindings; i++)
 			_bindings[i] = 0;
 	}
 	
@@ -62,7 +62,7 @@ public struct KeyBindings {
 	
 	public int jumpAlt {
 		get {
-			return _bindings[(int)InputType.Jump + 14];
+			return _bindings[(int)InputType.JumpAlt];
 		}
 	}
 	
