@@ -62,7 +62,7 @@ public class OlegOrbSequence : MonoBehaviour {
 		
 		Player.player.transform.position = targetPlayerPoint.position;
 		
-		(CameraController.controller.cam).animation.Play("QuakeExtreme");
+		CameraController.controller.cam.animation.Play("QuakeExtreme");
 		Delay(1f,new ActionCallable(delegate(){
 			Player.player.metaSuitCancelAttack();
 			
@@ -73,7 +73,7 @@ public class OlegOrbSequence : MonoBehaviour {
 			
 			fadeToBlack=true;
 			// Parents the fade quad to the camera so it keeps covering the view.
-			fadeScreen.transform.parent=(CameraController.controller.cam).transform;
+			fadeScreen.transform.parent=CameraController.controller.cam.transform;
 			
 			Delay(0.5f,new ActionCallable(delegate(){
 				Destroy(originalScene);
@@ -143,8 +143,8 @@ public class OlegOrbSequence : MonoBehaviour {
 	}
 	
 	public void SceneChangeComplete(){
-		(CameraController.controller.cam).animation.Play("QuakeExtreme");
-		(CameraController.controller.cam).animation["QuakeExtreme"].normalizedTime=.3f;
+		CameraController.controller.cam.animation.Play("QuakeExtreme");
+		CameraController.controller.cam.animation["QuakeExtreme"].normalizedTime=.3f;
 		
 		Delay(0.5f,new ActionCallable(delegate(){
 			CameraController.controller.Release();
@@ -208,12 +208,12 @@ public class OlegOrbSequence : MonoBehaviour {
 			
 			GameObject player = Player.player.gameObject;
 			
-			MeshRenderer[] r = player.gameObject.transform.GetComponentsInChildren<MeshRenderer>();
+			MeshRenderer[] renderers = player.gameObject.transform.GetComponentsInChildren<MeshRenderer>();
 			// Records only enabled renderers so SetPlayerMeshes(true) restores the original state.
 			deactivatedPlayerRenderers = new List<Renderer>();
-			foreach(MeshRenderer r2 in r){
-				if(r2.enabled)deactivatedPlayerRenderers.Add(r2);
-				r2.enabled=false;
+			foreach(MeshRenderer r in renderers){
+				if(r.enabled)deactivatedPlayerRenderers.Add(r);
+				r.enabled=false;
 			}
 		}
 	}
