@@ -20,7 +20,7 @@ public class OnlyOnConsole : MonoBehaviour
 			BuildSpecificObject buildSpecificObject = gameObject.AddComponent<BuildSpecificObject> ();
 			buildSpecificObject.contentModeFilter = BuildConfig.allContentModes;
 			buildSpecificObject.hardwareModeFilter = HardwareMode.WiiU;
-			Debug.Log ((object)new StringBuilder ().Append ("Destroying ").Append (gameObject.name).Append (" OnlyOnConsole, inserting equivalent BuildSpecificObject").ToString (), (UnityEngine.Object)buildSpecificObject);
+			Debug.Log (new StringBuilder ().Append ("Destroying ").Append (gameObject.name).Append (" OnlyOnConsole, inserting equivalent BuildSpecificObject").ToString (), buildSpecificObject);
 			// DestroyImmediate is used because Destroy is not allowed in edit mode.
 			UnityEngine.Object.DestroyImmediate (this);
 		}
