@@ -761,7 +761,7 @@ public partial class OrbBoss : SceneBehaviour {
 			Delay(eyeShield["eyeLidsCloseHurt"].length, delegate {
 				// The pause between beams shrinks with the pieces left. The int cast truncates: 3
 				// pieces give 1.5, so 1. 2 pieces give 1. 1 piece gives 0.5, so 0.
-				BeamAttack((int)(2 * ((float)shieldPiecesLeft / (float)4)));
+				BeamAttack((int)(2 * ((float)shieldPiecesLeft / 4f)));
 			});
 		}
 	}
