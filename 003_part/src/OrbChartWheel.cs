@@ -7,7 +7,7 @@ using UnityEngine;
 [Serializable]
 public class OrbChartWheel : MonoBehaviour, IPBListener {
     /// <summary>
-    /// Orbs are capped at this count, and 15 is also the success threshold in Run.
+    /// Orbs are capped at this count, which is also the success threshold in Run.
     /// </summary>
     public const int orbsInChart = 15;
 
@@ -87,8 +87,8 @@ public class OrbChartWheel : MonoBehaviour, IPBListener {
     public IEnumerator Run() {
         int orbsFound = 0;
         SavedGame.Load((SavedGameState s) => orbsFound = s.orbsFound.NumTrue());
-        bool success = orbsFound >= 15;
-        if ( orbsFound > 15 ) orbsFound = 15;
+        bool success = orbsFound >= orbsInChart;
+        if ( orbsFound > orbsInChart ) orbsFound = orbsInChart;
 
         SoundConfig.play(audioSources.GetIdle(), localSoundConfig.count_start, SoundPriority.Default);
         yield return StartCoroutine(CountUp(orbsFound));
