@@ -42,13 +42,13 @@ public class OrbRegister : ScriptableObject
 	public static Texture2D GetTexture (Orb orb)
 	{
 		OrbRegisterEntry[] orbEntries = instance.entries;
-		return orbEntries [RuntimeServices.NormalizeArrayIndex ((Array)orbEntries, (int)orb)].texture;
+		return orbEntries [RuntimeServices.NormalizeArrayIndex (orbEntries, (int)orb)].texture;
 	}
 
 	public static string GetAchievement (Orb orb)
 	{
 		OrbRegisterEntry[] orbEntries = instance.entries;
-		return orbEntries [RuntimeServices.NormalizeArrayIndex ((Array)orbEntries, (int)orb)].achievementName;
+		return orbEntries [RuntimeServices.NormalizeArrayIndex (orbEntries, (int)orb)].achievementName;
 	}
 
 	/// <summary>
