@@ -33,8 +33,8 @@ public class PBAnimationTrigger : PBTrigger
 		
 		// The VertexLit path is checked here. On that path the animation is skipped, but the
 		// button is still pushed.
-		var isUsingForwardRender = camera && camera.actualRenderingPath == RenderingPath.VertexLit;
-		animationDisabled = dontFireIfVertexLit && isUsingForwardRender;
+		var isUsingVertexLit = camera && camera.actualRenderingPath == RenderingPath.VertexLit;
+		animationDisabled = dontFireIfVertexLit && isUsingVertexLit;
 		
 		// The lightningOn flag stops Start and OnEnable from both starting a coroutine on the
 		// first enable.
