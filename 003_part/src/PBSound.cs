@@ -21,7 +21,7 @@ public class PBSound : MonoBehaviour, IPBListener
 	/// </summary>
 	public void Awake() 
 	{
-		audioSources = GetComponent<AudioSourcePool>() as AudioSourcePool;
+		audioSources = GetComponent<AudioSourcePool>();
 		if (!string.IsNullOrEmpty(register)) {
 			BindingFlags flags = BindingFlags.Instance | BindingFlags.Public;
 			FieldInfo registerField = typeof(SoundConfig).GetField(register, flags);

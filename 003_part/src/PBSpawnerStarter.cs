@@ -8,7 +8,7 @@ public class PBSpawnerStarter : MonoBehaviour, IPBListener, ISceneBehaviour
 	private bool spent = false;
 	
 	public void Awake() {
-		spawner = GetComponent<Spawner>() as Spawner;
+		spawner = GetComponent<Spawner>();
 		spawner.manualStart = true;
 	}
 
