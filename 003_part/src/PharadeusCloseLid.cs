@@ -16,7 +16,6 @@ public class PharadeusCloseLid : SceneBehaviour
 	public override void  OnSceneInit()
 	{
 		SavedGame.Load( delegate (SavedGameState s) {
-			var bosses = (int)s.defeatedBosses;
 			if( (s.defeatedBosses & Boss.Faradeus) != 0 ) this.gameObject.SetActive(false);
 		});
 	}
@@ -24,7 +23,6 @@ public class PharadeusCloseLid : SceneBehaviour
 	public override void  OnSceneEnter()
 	{
 		SavedGame.Load( delegate (SavedGameState s) {
-			var bosses = (int)s.defeatedBosses;
 			if( (s.defeatedBosses & Boss.Faradeus) != 0 ) this.gameObject.SetActive(false);
 		});
 	}
