@@ -12,13 +12,13 @@ public class Pickup : MonoBehaviour {
 	/// trigger.
 	/// </summary>
 	public void OnTriggerEnter ( Collider other ) {
-		Player p1 = other.GetComponent<Player>();
+		Player player = other.GetComponent<Player>();
 		bool newPickup = false;
 		
 		// Colliders without a Player component are ignored.
-		if (p1) {
+		if (player) {
 			if (pickup == PickupThings.Glove) {
-				newPickup = !p1.haveGlove;
+				newPickup = !player.haveGlove;
 				if (newPickup) {
 					// The hint is chosen inside the settings callback. The Standard controller
 					// setup shows the item's key hints, and any other setup shows the Time
@@ -31,11 +31,11 @@ public class Pickup : MonoBehaviour {
 							Popup.FlashGlove(PopupTest.Time);
 						}
 					});
-					p1.PickUpGlove(objectToDestroy);
+					player.PickUpGlove(objectToDestroy);
 				}
 			}
 			else if (pickup == PickupThings.Blink) {
-				newPickup = !p1.haveBlink;
+				newPickup = !player.haveBlink;
 				if (newPickup) {
 					SettingsConfig.Load (delegate (SettingsConfigState s) {
 						if (s.controllerChoice == ControllerSet.Standard) {
@@ -45,11 +45,11 @@ public class Pickup : MonoBehaviour {
 							Popup.FlashBlink(PopupTest.Time);
 						}
 					});
-					p1.PickUpBlink(objectToDestroy);
+					player.PickUpBlink(objectToDestroy);
 				}
 			}
 			else if (pickup == PickupThings.Suit) {
-				newPickup = !p1.haveSuit;
+				newPickup = !player.haveSuit;
 				if (newPickup) {
 					SettingsConfig.Load (delegate (SettingsConfigState s) {
 						if (s.controllerChoice == ControllerSet.Standard) {
@@ -59,11 +59,11 @@ public class Pickup : MonoBehaviour {
 							Popup.FlashSuit(PopupTest.Time);
 						}
 					});
-					p1.PickUpSuit(objectToDestroy);
+					player.PickUpSuit(objectToDestroy);
 				}
 			}
 			else if (pickup == PickupThings.Staff) {
-				newPickup = !p1.haveStaff;
+				newPickup = !player.haveStaff;
 				if (newPickup) {
 					SettingsConfig.Load (delegate (SettingsConfigState s) {
 						if (s.controllerChoice == ControllerSet.Standard) {
@@ -73,12 +73,12 @@ public class Pickup : MonoBehaviour {
 							Popup.FlashStaff(PopupTest.Time);
 						}
 					});
-					p1.PickUpStaff(objectToDestroy);
+					player.PickUpStaff(objectToDestroy);
 				}
 			}
 			// Gear is saved only when this touch granted a new item, so touching an item the
 			// player already owns writes nothing.
-			if (newPickup) SavedGame.SaveGear(p1);
+			if (newPickup) SavedGame.SaveGear(player);
 		}
 	}
 }
