@@ -17,7 +17,7 @@ public sealed class Popup_typeMacro : Boo.Lang.Compiler.LexicalInfoPreservingGen
     public Popup_typeMacro(Boo.Lang.Compiler.CompilerContext context) : 
             base(context)
     {
-        if ((null == context))
+        if (null == context)
         {
             throw new System.ArgumentNullException("context");
         }
@@ -29,7 +29,7 @@ public sealed class Popup_typeMacro : Boo.Lang.Compiler.LexicalInfoPreservingGen
     /// </summary>
     protected override System.Collections.Generic.IEnumerable<Boo.Lang.Compiler.Ast.Node> ExpandGeneratorImpl(Boo.Lang.Compiler.Ast.MacroStatement popup_type)
     {
-        if ((null == popup_type))
+        if (null == popup_type)
         {
             throw new System.ArgumentNullException("popup_type");
         }
@@ -43,17 +43,17 @@ public sealed class Popup_typeMacro : Boo.Lang.Compiler.LexicalInfoPreservingGen
             throw new System.Exception("`popup_type` macro invocation argument(s) did not match definition: `popup_type" +
                     "((name as Boo.Lang.Compiler.Ast.ReferenceExpression))`");
         }
-        Boo.Lang.Compiler.Ast.ReferenceExpression name = ((Boo.Lang.Compiler.Ast.ReferenceExpression)(popup_type.Arguments[0]));
+        Boo.Lang.Compiler.Ast.ReferenceExpression name = (Boo.Lang.Compiler.Ast.ReferenceExpression)popup_type.Arguments[0];
         // For the argument Glove this gives the field name GlovePopup.
-        string originalName = (name.Name + "Popup");
+        string fieldName = name.Name + "Popup";
         // Only the first character is upper-cased, so Glove and glove both give FlashGlove; an
         // empty name would make Substring throw.
-        string lowerName = (("Flash" 
-                        + name.Name.Substring(0, 1).ToUpper()) 
-                    + name.Name.Substring(1));
+        string flashName = "Flash" 
+                        + name.Name.Substring(0, 1).ToUpper() 
+                    + name.Name.Substring(1);
         // The private method is the public name with a leading underscore, so Glove gives
         // _FlashGlove.
-        string internalPopupName = ("_" + lowerName);
+        string internalPopupName = "_" + flashName;
         yield return new Boo.Lang.Compiler.Ast.Field(Boo.Lang.Compiler.Ast.LexicalInfo.Empty) {
             Modifiers = Boo.Lang.Compiler.Ast.TypeMemberModifiers.Public, 
             Type = new Boo.Lang.Compiler.Ast.SimpleTypeReference(Boo.Lang.Compiler.Ast.LexicalInfo.Empty) {
@@ -61,7 +61,7 @@ public sealed class Popup_typeMacro : Boo.Lang.Compiler.LexicalInfoPreservingGen
                 Name = "PopupElement"
             }, 
             IsVolatile = false, 
-            Name = Boo.Lang.Compiler.Ast.CodeSerializer.LiftName(originalName)
+            Name = Boo.Lang.Compiler.Ast.CodeSerializer.LiftName(fieldName)
         };
         // The static entry point is callable without an instance; it forwards to
         // Popup.popup._FlashGlove(test), so a Popup.popup instance must exist when it is called.
@@ -92,7 +92,7 @@ public sealed class Popup_typeMacro : Boo.Lang.Compiler.LexicalInfoPreservingGen
                                                         }})
                                         })})
             }, 
-            Name = Boo.Lang.Compiler.Ast.CodeSerializer.LiftName(lowerName)
+            Name = Boo.Lang.Compiler.Ast.CodeSerializer.LiftName(flashName)
         };
         // The private instance method passes this class's own GlovePopup field to Show, so each
         // generated pair drives only its own popup.
@@ -120,7 +120,7 @@ public sealed class Popup_typeMacro : Boo.Lang.Compiler.LexicalInfoPreservingGen
                                                                 Name = "Show"
                                                             }, 
                                                             Arguments = Boo.Lang.Compiler.Ast.ExpressionCollection.FromArray(new Boo.Lang.Compiler.Ast.Expression[] {
-                                                                        new Boo.Lang.Compiler.Ast.MemberReferenceExpression(((Boo.Lang.Compiler.Ast.Expression)(new Boo.Lang.Compiler.Ast.SelfLiteralExpression(Boo.Lang.Compiler.Ast.LexicalInfo.Empty))), Boo.Lang.Compiler.Ast.CodeSerializer.LiftName(originalName)), 
+                                                                        new Boo.Lang.Compiler.Ast.MemberReferenceExpression(((Boo.Lang.Compiler.Ast.Expression)(new Boo.Lang.Compiler.Ast.SelfLiteralExpression(Boo.Lang.Compiler.Ast.LexicalInfo.Empty))), Boo.Lang.Compiler.Ast.CodeSerializer.LiftName(fieldName)), 
                                                                         new Boo.Lang.Compiler.Ast.ReferenceExpression(Boo.Lang.Compiler.Ast.LexicalInfo.Empty) {
                                                                             Name = "test"
                                                                         }})
