@@ -54,7 +54,7 @@ public class PopupElement : MonoBehaviour
 		this.texture.texture = this.platTexture.GetPlatformTexture();
 		
         // Without a texture the aspect stays zero and the popup collapses to zero width.
-        if ((bool)((UnityEngine.Object)this.texture.texture))
+        if (this.texture.texture)
         {
             this.textureAspect = (float)this.texture.texture.width / (float)this.texture.texture.height;
         }
