@@ -16,8 +16,7 @@ public class RealtimeMonoBehaviour : MonoBehaviour
 	/// </summary>
 	public Coroutine WaitForRealtime (float s)
 	{
-		RealtimeMonoBehaviour realtimeMonoBehaviour = this;
-		return StartCoroutine (realtimeMonoBehaviour.__WaitForRealtime (s));
+		return StartCoroutine (__WaitForRealtime (s));
 	}
 
 	public IEnumerator __WaitForRealtime (float s)

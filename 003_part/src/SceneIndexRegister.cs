@@ -49,8 +49,7 @@ public class SceneIndexRegister : ScriptableObject {
 		return index;
 	}
 	public static string GetName(int index) {
-		var inst = instance;
-		var scenes = inst.scenes;
+		var scenes = instance.scenes;
 		// Only the upper bound is checked, so a negative index throws.
 		if (index < scenes.Length) {
 			return scenes[index].displayName;
@@ -61,8 +60,7 @@ public class SceneIndexRegister : ScriptableObject {
 		
 	}
 	public static string GetInternalName(int index) {
-		var inst = instance;
-		var scenes = inst.scenes;
+		var scenes = instance.scenes;
 		// Only the upper bound is checked, so a negative index throws.
 		if (index < scenes.Length) {
 			return scenes[index].internalName;

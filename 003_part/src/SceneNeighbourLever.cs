@@ -60,9 +60,8 @@ public class SceneNeighbourLever : MonoBehaviour {
 		var managedSource = audioSources.GetManagedIdle();
 		var source = managedSource.audioSource;
 
-		AudioSource __m_localAudio = source;
-		__m_localAudio.loop = true;
-		SoundConfig.play(__m_localAudio, localSoundConfig.engineRun, SoundPriority.NearbyObject(localTransform.position));
+		source.loop = true;
+		SoundConfig.play(source, localSoundConfig.engineRun, SoundPriority.NearbyObject(localTransform.position));
 		
 		float update_delay = Time.fixedDeltaTime * 3f;
 		float target_volume = SoundTool.DecibelToLinear(localSoundConfig.engineRun.config.volume);

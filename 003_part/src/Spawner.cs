@@ -170,8 +170,7 @@ public class Spawner : SceneBehaviour
 	
 	public void Awake()
 	{
-		string tok = token;
-		allSpawners[tok] = this;
+		allSpawners[token] = this;
 		
 		targets = new Boo.Lang.List<GameObject>();
 		scene = transform.root.GetComponent<Scene>();
