@@ -185,7 +185,7 @@ public class SceneAmbience : SceneBehaviour
 				while (playing.MoveNext()) {
 					AudioSource src = playing.Current;
 					// Fallback for playing clips not found in the ambiance list.
-					var max_volume = 96f;
+					var max_volume = SoundTool.FullScale;
 					foreach (SceneSoundClip sample in ambiance) {
 						if (src.clip == sample.clip) {
 							max_volume = sample.volume;

@@ -152,7 +152,7 @@ public class StaffBeam : MonoBehaviour {
 		
 		// Each hit shortens the range for the next ray, so the beam stops at the nearest surface
 		// any offset ray finds within 50 units.
-		var cumulativeDistance = 50f;
+		var cumulativeDistance = range;
 		var didHit = false;
 		foreach (var offset in forwardOffsets) {
 			if (cumulativeDistance != 0f) {
