@@ -9,8 +9,8 @@ public class SceneArea : BasicPlayerArea
 	public override void Awake () {
 		base.Awake();
 		// Looks for the scene on the parent, then on the grandparent.
-		scene = (transform.parent).GetComponent<Scene>();
-		if (!scene) scene = (transform.parent.parent).GetComponent<Scene>();
+		scene = transform.parent.GetComponent<Scene>();
+		if (!scene) scene = transform.parent.parent.GetComponent<Scene>();
 	}
 	
 	public override void OnFirstPlayerEnter () {

@@ -15,7 +15,7 @@ public class SceneExtensionCompound : PlayerAreaCompound
 		var transform = this.transform;
 		// Walks to the root transform, where the Scene component is expected.
 		while (transform.parent)
-			transform = (transform.parent);
+			transform = transform.parent;
 		Scene scene = transform.GetComponent<Scene>();
 		// Without a root Scene, index stays 0 and sceneName stays null.
 		if (scene) {

@@ -58,7 +58,7 @@ public class SimpleSpriteBatcher : MonoBehaviour
         int i=0;
         foreach (SimpleSpriteBatcherChild child in children)
         {
-            yield return i/(float)(children.Count);
+            yield return i/(float)children.Count;
             child.Apply();
 
             var mf = child.obj.GetComponent<MaterialDecoupler>();
