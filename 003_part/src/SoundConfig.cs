@@ -615,7 +615,7 @@ public class SoundConfig : ScriptableObject
 	}
 
 	/// <summary>
-	/// Keyed by AudioSource and never pruned in the shown code, so entries remain for sources that
+	/// Keyed by AudioSource and never pruned, so entries remain for sources that
 	/// are destroyed.
 	/// </summary>
 	[NonSerialized]
