@@ -1374,8 +1374,8 @@ public class TeslaGUIManager : MonoBehaviour
 	public bool CheckMouse()
 	{
 		bool result = false;
-		bool key = Input.GetKey(KeyCode.Mouse0);
-		if (!key && mouseButtonDown)
+		bool mousePressed = Input.GetKey(KeyCode.Mouse0);
+		if (!mousePressed && mouseButtonDown)
 		{
 			mouseButtonDown = false;
 		}
@@ -1383,56 +1383,54 @@ public class TeslaGUIManager : MonoBehaviour
 		// Mouse hover moves selection only when the cursor is over an element and moved by more
 		// than 1 unit. MouseDelta scales the distance to screen width, so 1 is about 0.1% of the
 		// width. This stops a resting cursor from stealing keyboard focus.
-		if ((MouseOverAnyButton() && MouseDelta() > 1f) || (key && !mouseButtonDown))
+		if ((MouseOverAnyButton() && MouseDelta() > 1f) || (mousePressed && !mouseButtonDown))
 		{
 			TeslaGUIElement[] array = activeSelectionElements.ToArray();
-			bool flag = false;
-			int num = 0;
-			TeslaGUIElement[] array2 = array;
-			for (int i = array2.Length; num < i; num = checked(num + 1))
+			bool onElement = false;
+			for (int i = 0; i < array.Length; i = checked(i + 1))
 			{
-				bool flag2 = PointOnButton(mouseWorldPos, array2[num].objectWithMainMesh);
-				if (!flag2 || array2[num].isBlocked)
+				bool onButton = PointOnButton(mouseWorldPos, array[i].objectWithMainMesh);
+				if (!onButton || array[i].isBlocked)
 				{
 					continue;
 				}
-				flag = true;
-				if (array2[num] != previousMouseOverButton)
+				onElement = true;
+				if (array[i] != previousMouseOverButton)
 				{
-					MouseOver(array2[num], previousMouseOverButton);
+					MouseOver(array[i], previousMouseOverButton);
 				}
-				currentlySelectedButton = array2[num];
+				currentlySelectedButton = array[i];
 				// A click is acted on only on the frame the button goes down, because
 				// mouseButtonDown stays true while it is held. Input is locked until the pressed
 				// button's function unlocks it.
-				if (key && !mouseButtonDown)
+				if (mousePressed && !mouseButtonDown)
 				{
 					allInputLocked = true;
-					float num2 = array2[num].OnMouseOverEnd(clicked: true);
+					float hoverOffTime = array[i].OnMouseOverEnd(clicked: true);
 					// If the element animates out, the hover reference is dropped so that
 					// hover-off is not played again on it.
-					if (num2 > 0f)
+					if (hoverOffTime > 0f)
 					{
 						previousMouseOverButton = null;
 					}
 					SoundConfig.play(audioSources.GetIdle(), localSoundConfig.clicked, SoundPriority.Menu);
-					array2[num].Function();
+					array[i].Function();
 					break;
 				}
-				previousMouseOverButton = array2[num];
+				previousMouseOverButton = array[i];
 			}
 			// The return value is true only for a fresh click that landed on no element.
-			if (!flag && key && !mouseButtonDown)
+			if (!onElement && mousePressed && !mouseButtonDown)
 			{
 				result = true;
 			}
-			if (!flag)
+			if (!onElement)
 			{
-				if ((bool)previousMouseOverButton && !flag)
+				if (previousMouseOverButton && !onElement)
 				{
 					previousMouseOverButton.OnMouseOverEnd(clicked: false);
 				}
-				else if ((bool)currentlySelectedButton && !flag)
+				else if (currentlySelectedButton && !onElement)
 				{
 					currentlySelectedButton.OnMouseOverEnd(clicked: false);
 				}
@@ -1440,7 +1438,7 @@ public class TeslaGUIManager : MonoBehaviour
 				previousMouseOverButton = null;
 			}
 		}
-		if (key)
+		if (mousePressed)
 		{
 			mouseButtonDown = true;
 		}
@@ -1458,91 +1456,91 @@ public class TeslaGUIManager : MonoBehaviour
 				Back(null);
 			}
 		}
-		TeslaGUIElement teslaGUIElement = null;
-		bool flag = default(bool);
+		TeslaGUIElement nextElement = null;
+		bool upHeld = false;
 		if (Input.GetKeyDown(KeyCode.UpArrow) || TeslagradInput.GetKey(InputType.MoveUp))
 		{
-			flag = true;
+			upHeld = true;
 		}
 		// A direction acts once per press; holding it does not repeat until it is released.
-		if (flag && !upButtonDown)
+		if (upHeld && !upButtonDown)
 		{
 			upButtonDown = true;
 			// If nothing was selected, the first press only selects a default element instead of
 			// moving.
 			if (!GetCurrentSelected())
 			{
-				teslaGUIElement = GetNextElementInDirection(SelectDirection.Up, currentlySelectedButton);
+				nextElement = GetNextElementInDirection(SelectDirection.Up, currentlySelectedButton);
 			}
 		}
-		else if (upButtonDown && !flag)
+		else if (upButtonDown && !upHeld)
 		{
 			upButtonDown = false;
 		}
-		bool flag2 = default(bool);
+		bool downHeld = false;
 		if (Input.GetKeyDown(KeyCode.DownArrow) || TeslagradInput.GetKey(InputType.MoveDown))
 		{
-			flag2 = true;
+			downHeld = true;
 		}
-		if (flag2 && !downButtonDown)
+		if (downHeld && !downButtonDown)
 		{
 			downButtonDown = true;
 			if (!GetCurrentSelected())
 			{
-				teslaGUIElement = GetNextElementInDirection(SelectDirection.Down, currentlySelectedButton);
+				nextElement = GetNextElementInDirection(SelectDirection.Down, currentlySelectedButton);
 			}
 		}
-		else if (downButtonDown && !flag2)
+		else if (downButtonDown && !downHeld)
 		{
 			downButtonDown = false;
 		}
-		bool flag3 = default(bool);
+		bool leftHeld = false;
 		if (Input.GetKeyDown(KeyCode.LeftArrow) || TeslagradInput.GetKey(InputType.MoveLeft))
 		{
-			flag3 = true;
+			leftHeld = true;
 		}
-		if (flag3 && !leftButtonDown)
+		if (leftHeld && !leftButtonDown)
 		{
 			leftButtonDown = true;
 			if (!GetCurrentSelected())
 			{
-				teslaGUIElement = GetNextElementInDirection(SelectDirection.Left, currentlySelectedButton);
+				nextElement = GetNextElementInDirection(SelectDirection.Left, currentlySelectedButton);
 			}
 		}
-		else if (leftButtonDown && !flag3)
+		else if (leftButtonDown && !leftHeld)
 		{
 			leftButtonDown = false;
 		}
-		bool flag4 = default(bool);
+		bool rightHeld = false;
 		if (Input.GetKeyDown(KeyCode.RightArrow) || TeslagradInput.GetKey(InputType.MoveRight))
 		{
-			flag4 = true;
+			rightHeld = true;
 		}
-		if (flag4 && !rightButtonDown)
+		if (rightHeld && !rightButtonDown)
 		{
 			rightButtonDown = true;
 			if (!GetCurrentSelected())
 			{
-				teslaGUIElement = GetNextElementInDirection(SelectDirection.Right, currentlySelectedButton);
+				nextElement = GetNextElementInDirection(SelectDirection.Right, currentlySelectedButton);
 			}
 		}
-		else if (rightButtonDown && !flag4)
+		else if (rightButtonDown && !rightHeld)
 		{
 			rightButtonDown = false;
 		}
 		// When several directions are pressed in one frame, the last checked (right) wins.
-		if ((bool)teslaGUIElement)
+		if (nextElement)
 		{
-			MouseOver(teslaGUIElement, currentlySelectedButton);
-			currentlySelectedButton = teslaGUIElement;
-			previousMouseOverButton = teslaGUIElement;
+			MouseOver(nextElement, currentlySelectedButton);
+			currentlySelectedButton = nextElement;
+			previousMouseOverButton = nextElement;
 		}
-		bool flag5 = default(bool);
+		bool selectHeld = false;
 		if (Input.GetKey(KeyCode.Return) || Input.GetKey(KeyCode.KeypadEnter) || TeslagradInput.GetKey(InputType.Jump))
 		{
-			flag5 = true;
+			selectHeld = true;
 		}
-		if (flag5 && !selectButtonDown)
+		if (selectHeld && !selectButtonDown)
 		{
 			selectButtonDown = true;
 			if (!GetCurrentSelected())
@@ -1555,7 +1553,7 @@ public class TeslaGUIManager : MonoBehaviour
 				currentlySelectedButton.Function();
 			}
 		}
-		if (selectButtonDown && !flag5)
+		if (selectButtonDown && !selectHeld)
 		{
 			selectButtonDown = false;
 		}
@@ -1564,45 +1562,45 @@ public class TeslaGUIManager : MonoBehaviour
 	public void CheckKeyboardSelectionBox()
 	{
 		// A click that hits no element closes the selection box.
-		bool flag = CheckMouse();
-		if (Input.GetKeyDown(KeyCode.Escape) || flag)
+		bool clickedOutside = CheckMouse();
+		if (Input.GetKeyDown(KeyCode.Escape) || clickedOutside)
 		{
-			if (flag)
+			if (clickedOutside)
 			{
 				activeSelectionBox.noMouseOver = false;
 				activeSelectionBox.OnMouseOverEnd(clicked: false);
 			}
 			EndSelectionMode();
 		}
-		bool peccableButtonPress = false;
-		bool peccableButtonPress2 = false;
-		bool flag2 = default(bool);
+		bool leftPress = false;
+		bool rightPress = false;
+		bool leftHeld = false;
 		if (Input.GetKeyDown(KeyCode.LeftArrow) || TeslagradInput.GetKey(InputType.MoveLeft))
 		{
-			flag2 = true;
+			leftHeld = true;
 		}
-		if (flag2 && !leftSelectionBoxButtonDown)
+		if (leftHeld && !leftSelectionBoxButtonDown)
 		{
 			leftSelectionBoxButtonDown = true;
-			peccableButtonPress = true;
+			leftPress = true;
 			activeSelectionBox.leftButton.OnChange();
 		}
-		else if (leftSelectionBoxButtonDown && !flag2)
+		else if (leftSelectionBoxButtonDown && !leftHeld)
 		{
 			leftSelectionBoxButtonDown = false;
 		}
-		bool flag3 = default(bool);
+		bool rightHeld = false;
 		if (Input.GetKeyDown(KeyCode.RightArrow) || TeslagradInput.GetKey(InputType.MoveRight))
 		{
-			flag3 = true;
+			rightHeld = true;
 		}
-		if (flag3 && !rightSelectionBoxButtonDown)
+		if (rightHeld && !rightSelectionBoxButtonDown)
 		{
 			rightSelectionBoxButtonDown = true;
-			peccableButtonPress2 = true;
+			rightPress = true;
 			activeSelectionBox.rightButton.OnChange();
 		}
-		else if (rightSelectionBoxButtonDown && !flag3)
+		else if (rightSelectionBoxButtonDown && !rightHeld)
 		{
 			rightSelectionBoxButtonDown = false;
 		}
@@ -1611,12 +1609,12 @@ public class TeslaGUIManager : MonoBehaviour
 		if (arrowButtonRightPressed)
 		{
 			arrowButtonRightPressed = false;
-			peccableButtonPress2 = true;
+			rightPress = true;
 		}
 		else if (arrowButtonLeftPressed)
 		{
 			arrowButtonLeftPressed = false;
-			peccableButtonPress = true;
+			leftPress = true;
 		}
 		Action<int, Action<int>> Change = delegate(int v, Action<int> apply)
 		{
@@ -1632,48 +1630,48 @@ public class TeslaGUIManager : MonoBehaviour
 			SettingsConfig.Load(delegate(SettingsConfigState s)
 			{
 				Action<int> action = null;
-				int num = 0;
+				int volume = 0;
 				if (activeSelectionBox.function == ButtonFunction.TotalVolume)
 				{
 					action = SettingsConfig.SaveVolume;
-					num = s.volume;
+					volume = s.volume;
 				}
 				else if (activeSelectionBox.function == ButtonFunction.FxVolume)
 				{
 					action = SettingsConfig.SaveFxVolume;
-					num = s.fxVolume;
+					volume = s.fxVolume;
 				}
 				else if (activeSelectionBox.function == ButtonFunction.AmbienceVolume)
 				{
 					action = SettingsConfig.SaveAmbienceVolume;
-					num = s.ambienceVolume;
+					volume = s.ambienceVolume;
 				}
 				else if (activeSelectionBox.function == ButtonFunction.MusicVolume)
 				{
 					action = SettingsConfig.SaveMusicVolume;
-					num = s.musicVolume;
+					volume = s.musicVolume;
 				}
 				if (action != null)
 				{
-					if (peccableButtonPress2)
+					if (rightPress)
 					{
 						// Each arrow press steps the stored volume by 5, and the new value is read
 						// fresh from the saved settings.
-						Change(checked(num + 5), action);
+						Change(checked(volume + 5), action);
 					}
-					if (peccableButtonPress)
+					if (leftPress)
 					{
-						Change(checked(num - 5), action);
+						Change(checked(volume - 5), action);
 					}
 				}
 			});
 		}
 		if (activeSelectionBox.function == ButtonFunction.ChangeResolution)
 		{
-			bool flag4 = false;
-			if (peccableButtonPress)
+			bool resolutionChanged = false;
+			if (leftPress)
 			{
-				flag4 = true;
+				resolutionChanged = true;
 				// Resolution wraps at both ends only in a real build with a resolution list. In
 				// the editor and on WiiU the index runs freely and is shown as a bare number.
 				currentResolution = checked(currentResolution - 1);
@@ -1686,9 +1684,9 @@ public class TeslaGUIManager : MonoBehaviour
 					}
 				}
 			}
-			else if (peccableButtonPress2)
+			else if (rightPress)
 			{
-				flag4 = true;
+				resolutionChanged = true;
 				currentResolution = checked(currentResolution + 1);
 				if (!Application.isEditor && BuildConfig.hardwareMode != HardwareMode.WiiU)
 				{
@@ -1698,7 +1696,7 @@ public class TeslaGUIManager : MonoBehaviour
 					}
 				}
 			}
-			if (flag4)
+			if (resolutionChanged)
 			{
 				if (Application.isEditor || BuildConfig.hardwareMode == HardwareMode.WiiU)
 				{
@@ -1718,7 +1716,7 @@ public class TeslaGUIManager : MonoBehaviour
 		{
 			SettingsConfig.Load(delegate
 			{
-				if (peccableButtonPress2)
+				if (rightPress)
 				{
 					if (T.UseNext())
 					{
@@ -1726,26 +1724,26 @@ public class TeslaGUIManager : MonoBehaviour
 						RedoLanguage();
 					}
 				}
-				else if (peccableButtonPress && T.UsePrevious())
+				else if (leftPress && T.UsePrevious())
 				{
 					SettingsConfig.SaveCustomLanguage(T.customLanguage);
 					RedoLanguage();
 				}
 			});
 		}
-		bool flag5 = default(bool);
+		bool selectHeld = false;
 		if (Input.GetKey(KeyCode.Return) || Input.GetKey(KeyCode.KeypadEnter) || TeslagradInput.GetKey(InputType.Jump))
 		{
-			flag5 = true;
+			selectHeld = true;
 		}
-		if (flag5 && !selectButtonDown)
+		if (selectHeld && !selectButtonDown)
 		{
 			activeSelectionBox.OnChange();
 			selectButtonDown = true;
 			currentlySelectedButton = activeSelectionBox;
 			EndSelectionMode();
 		}
-		if (selectButtonDown && !flag5)
+		if (selectButtonDown && !selectHeld)
 		{
 			selectButtonDown = false;
 		}
@@ -1798,8 +1796,8 @@ public class TeslaGUIManager : MonoBehaviour
 			{
 				// The mouse ray is intersected with the z plane of depthAnchorObject. Rays not
 				// pointing forward in z leave the last position unchanged.
-				float num = (0f - (ray.origin.z - depthAnchorObject.position.z)) / ray.direction.z;
-				mouseWorldPos = ray.origin + num * ray.direction;
+				float distance = (0f - (ray.origin.z - depthAnchorObject.position.z)) / ray.direction.z;
+				mouseWorldPos = ray.origin + distance * ray.direction;
 			}
 		}
 	}
@@ -1823,10 +1821,10 @@ public class TeslaGUIManager : MonoBehaviour
 	{
 		// The distance moved is normalised to a screen width of 1000, so the threshold means the
 		// same at every resolution.
-		float num = Vector3.Distance(Input.mousePosition, mouseOldPos);
+		float distance = Vector3.Distance(Input.mousePosition, mouseOldPos);
 		mouseOldPos = Input.mousePosition;
-		num = num / (float)Screen.width * 1000f;
-		return num;
+		distance = distance / Screen.width * 1000f;
+		return distance;
 	}
 
 	public bool GetCurrentSelected()
