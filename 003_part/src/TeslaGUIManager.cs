@@ -780,21 +780,21 @@ public class TeslaGUIManager : MonoBehaviour
 	{
 		// Outside the custom set every binding button is blocked. Inside it, suit-toggle-specific
 		// buttons follow the current toggle mode.
-		bool flag = TeslagradInput.currentControllerSet == ControllerSet.Custom;
+		bool customSet = TeslagradInput.currentControllerSet == ControllerSet.Custom;
 		using IEnumerator<TeslaGUIElement> enumerator = blockableButtons.GetEnumerator();
 		while (enumerator.MoveNext())
 		{
 			TeslaGUIElement current = enumerator.Current;
-			if (flag)
+			if (customSet)
 			{
-				bool flag2 = TeslagradInput.IsUsingSuitToggle();
+				bool suitToggling = TeslagradInput.IsUsingSuitToggle();
 				if (current.suitToggleMode == TeslaGUIElement.SuitToggleMode.OnlyWhenSuitToggling)
 				{
-					current.isBlocked = !flag2;
+					current.isBlocked = !suitToggling;
 				}
 				else if (current.suitToggleMode == TeslaGUIElement.SuitToggleMode.OnlyWhenNotSuitToggling)
 				{
-					current.isBlocked = flag2;
+					current.isBlocked = suitToggling;
 				}
 				else
 				{
@@ -831,10 +831,11 @@ public class TeslaGUIManager : MonoBehaviour
 	public void ChangeToggleCloakMode(TeslaGUIButton button)
 	{
 		allInputLocked = false;
-		// flag holds the mode from before the toggle, so blocking follows the new mode. For
-		// example, turning toggling on (flag false) unblocks the OnlyWhenSuitToggling buttons.
-		bool flag = TeslagradInput.IsUsingSuitToggle();
-		TeslagradInput.UseSuitToggle(!flag);
+		// wasSuitToggling holds the mode from before the toggle, so blocking follows the new mode.
+		// For example, turning toggling on (wasSuitToggling false) unblocks the OnlyWhenSuitToggling
+		// buttons.
+		bool wasSuitToggling = TeslagradInput.IsUsingSuitToggle();
+		TeslagradInput.UseSuitToggle(!wasSuitToggling);
 		int num = 0;
 		TeslaGUIElement[] array = allMenuElements;
 		for (int i = array.Length; num < i; num = checked(num + 1))
@@ -844,11 +845,11 @@ public class TeslaGUIManager : MonoBehaviour
 				button = array[num] as TeslaGUIButton;
 				if (button.suitToggleMode == TeslaGUIElement.SuitToggleMode.OnlyWhenSuitToggling)
 				{
-					button.isBlocked = flag;
+					button.isBlocked = wasSuitToggling;
 				}
 				else if (button.suitToggleMode == TeslaGUIElement.SuitToggleMode.OnlyWhenNotSuitToggling)
 				{
-					button.isBlocked = !flag;
+					button.isBlocked = !wasSuitToggling;
 				}
 			}
 		}
@@ -869,13 +870,12 @@ public class TeslaGUIManager : MonoBehaviour
 			}
 			allInputLocked = true;
 			KeyCode keyPressed = KeyCode.None;
-			int num = 0;
+			int axisCode = 0;
 			string axisPressed = string.Empty;
 			IEnumerator enumerator = Enum.GetValues(typeof(KeyCode)).GetEnumerator();
 			while (enumerator.MoveNext())
 			{
-				object current = enumerator.Current;
-				KeyCode keyCode = (KeyCode)current;
+				KeyCode keyCode = (KeyCode)enumerator.Current;
 				// Mouse0, Return and KeypadEnter are never taken as a binding because they are
 				// what activates the button. Later keys in the enum win when several are held.
 				switch (keyCode)
@@ -883,7 +883,7 @@ public class TeslaGUIManager : MonoBehaviour
 				default:
 					if (Input.GetKey(keyCode))
 					{
-						keyPressed = (KeyCode)current;
+						keyPressed = keyCode;
 					}
 					break;
 				case KeyCode.Mouse0:
@@ -892,35 +892,34 @@ public class TeslaGUIManager : MonoBehaviour
 					break;
 				}
 			}
-			bool flag = false;
-			int num2 = 0;
-			string[] array = TeslagradInput.joysticks;
-			for (int i = array.Length; num2 < i; num2 = checked(num2 + 1))
+			bool axisMoved = false;
+			string[] joysticks = TeslagradInput.joysticks;
+			for (int i = 0; i < joysticks.Length; i = checked(i + 1))
 			{
-				float axis = Input.GetAxis(array[num2]);
+				float axis = Input.GetAxis(joysticks[i]);
 				// A binding needs the axis pushed past half travel in either direction. Small
 				// drift between -0.5 and 0.5 is ignored, so a resting stick is never bound.
-				if ((double)axis != 0.0 && ((!((double)axis > 0.5)) ? ((!((double)axis >= -0.5)) ? true : false) : true))
+				if (axis != 0f && (axis > 0.5f || axis < -0.5f))
 				{
-					flag = true;
-					axisPressed = AxisName(array[num2], (double)axis > 0.5);
+					axisMoved = true;
+					axisPressed = AxisName(joysticks[i], axis > 0.5f);
 					// Axis bindings are stored as 7000 + 2 * axis number, plus 1 for the negative
 					// direction. This assumes joystick axis names carry the axis number from the
 					// fourth character on. For example, axis 3 pushed negative gives 7000 + 6 + 1
 					// = 7007.
-					num = checked(int.Parse(array[num2].Remove(0, 3)) * 2);
-					if ((double)axis < -0.5)
+					axisCode = checked(int.Parse(joysticks[i].Remove(0, 3)) * 2);
+					if (axis < -0.5f)
 					{
-						num = checked(num + 1);
+						axisCode = checked(axisCode + 1);
 					}
-					num = checked(num + 7000);
+					axisCode = checked(axisCode + 7000);
 					break;
 				}
 			}
 			// If nothing is held, or only the select key still held from pressing this button is
 			// held, the method polls again in 0.05 s. Without the selectButtonDown check, the key
 			// that opened rebinding would bind itself at once.
-			if (keyPressed == KeyCode.None && !flag || ((keyPressed == (KeyCode)TeslagradInput.activeKeyBindings.jump || keyPressed == (KeyCode)TeslagradInput.activeKeyBindings.jumpAlt) && selectButtonDown) || (keyPressed == KeyCode.Return && selectButtonDown))
+			if (keyPressed == KeyCode.None && !axisMoved || ((keyPressed == (KeyCode)TeslagradInput.activeKeyBindings.jump || keyPressed == (KeyCode)TeslagradInput.activeKeyBindings.jumpAlt) && selectButtonDown) || (keyPressed == KeyCode.Return && selectButtonDown))
 			{
 				TimeDelayFramework.AddWithId(0.05f, timeDelayIdentifier, new CallableAction(delegate
 				{
@@ -937,10 +936,10 @@ public class TeslaGUIManager : MonoBehaviour
 			leftButtonDown = true;
 			rightButtonDown = true;
 			selectButtonDown = true;
-			if (flag)
+			if (axisMoved)
 			{
 				button.textContainer.text = axisPressed;
-				TeslagradInput.config.SetThisKey(button.inputFunc, num);
+				TeslagradInput.config.SetThisKey(button.inputFunc, axisCode);
 			}
 			else
 			{
@@ -2011,17 +2010,17 @@ public class TeslaGUIManager : MonoBehaviour
 			{
 				continue;
 			}
-			int num = TeslagradInput.activeKeyBindings[(int)current.inputFunc];
+			int binding = TeslagradInput.activeKeyBindings[(int)current.inputFunc];
 			// Values from 7000 up to 7049 are axis bindings written by ChangeKeyBinding;
 			// everything else is cast back to a KeyCode. An even value means the positive
 			// direction, so 7006 shows as positive and 7007 as negative.
-			if (num >= 7000 && num < 7050)
+			if (binding >= 7000 && binding < 7050)
 			{
-				current.textContainer.text = AxisName(TeslagradInput.GetAxisName(num), num % 2 == 0);
+				current.textContainer.text = AxisName(TeslagradInput.GetAxisName(binding), binding % 2 == 0);
 			}
 			else
 			{
-				current.textContainer.text = KeyCodeName((KeyCode)num);
+				current.textContainer.text = KeyCodeName((KeyCode)binding);
 			}
 		}
 		using (IEnumerator<TeslaGUIElement> enumerator2 = controlElements.GetEnumerator())
@@ -2037,8 +2036,8 @@ public class TeslaGUIManager : MonoBehaviour
 				if (teslaGUIButton.function == ButtonFunction.ChangeToggleCloakMode)
 				{
 					// The label shows Yes when suit toggling is off.
-					bool flag = TeslagradInput.IsUsingSuitToggle();
-					teslaGUIButton.textContainer.text = ((!flag) ? T.Yes : T.No);
+					bool suitToggling = TeslagradInput.IsUsingSuitToggle();
+					teslaGUIButton.textContainer.text = ((!suitToggling) ? T.Yes : T.No);
 				}
 			}
 		}
