@@ -172,10 +172,9 @@ public class TeslaGUIManager : MonoBehaviour
 	{
 		get
 		{
-			int num = index;
-			if (num != 0)
+			if (index != 0)
 			{
-				if (num != 1)
+				if (index != 1)
 				{
 					return T.LightsGood;
 				}
@@ -262,12 +261,12 @@ public class TeslaGUIManager : MonoBehaviour
 		TeslaGUIElement[] array = allMenuElements;
 		foreach (TeslaGUIElement teslaGUIElement in array)
 		{
-			BuildSpecificObject component = teslaGUIElement.GetComponent<BuildSpecificObject>();
+			BuildSpecificObject buildFilter = teslaGUIElement.GetComponent<BuildSpecificObject>();
 			// Elements marked terminal by BuildSpecificObject are left off every page. All meshes
 			// start off and are turned on by the flip-in.
-			bool flag = !component || !component.terminal;
+			bool included = !buildFilter || !buildFilter.terminal;
 			teslaGUIElement.SetMeshTo(state: false);
-			if (flag)
+			if (included)
 			{
 				// The same main page list holds the in-game set while paused and the main set
 				// otherwise. PopulateLists must run after pausedGame is set.
@@ -330,21 +329,21 @@ public class TeslaGUIManager : MonoBehaviour
 		TeslaGUIElement[] array = allMenuElements;
 		foreach (TeslaGUIElement teslaGUIElement in array)
 		{
-			TeslaGUIButton component = teslaGUIElement.GetComponent<TeslaGUIButton>();
-			if ((bool)component && component.function == ButtonFunction.Resume)
+			TeslaGUIButton button = teslaGUIElement.GetComponent<TeslaGUIButton>();
+			if (button && button.function == ButtonFunction.Resume)
 			{
-				resumeGameButton = component;
+				resumeGameButton = button;
 			}
-			TeslaGUIOther component2 = teslaGUIElement.GetComponent<TeslaGUIOther>();
-			if ((bool)component2)
+			TeslaGUIOther other = teslaGUIElement.GetComponent<TeslaGUIOther>();
+			if (other)
 			{
-				if (component2.specialType == SpecialElement.KeyBindContainer)
+				if (other.specialType == SpecialElement.KeyBindContainer)
 				{
-					contCustomPlate = component2;
+					contCustomPlate = other;
 				}
-				if (component2.specialType == SpecialElement.StandardContainer)
+				if (other.specialType == SpecialElement.StandardContainer)
 				{
-					contStandardPlate = component2;
+					contStandardPlate = other;
 				}
 			}
 		}
@@ -512,11 +511,11 @@ public class TeslaGUIManager : MonoBehaviour
 		{
 			array2[num].RedoLanguage();
 		}
-		using IEnumerator<TeslaGUIElement> enumerator2 = slotElements.GetEnumerator();
-		while (enumerator2.MoveNext())
+		using IEnumerator<TeslaGUIElement> enumerator = slotElements.GetEnumerator();
+		while (enumerator.MoveNext())
 		{
-			TeslaGUIElement current2 = enumerator2.Current;
-			TeslaGUIButton button = current2.GetComponent<TeslaGUIButton>();
+			TeslaGUIElement current = enumerator.Current;
+			TeslaGUIButton button = current.GetComponent<TeslaGUIButton>();
 			if ((bool)button && button.function == ButtonFunction.SlotButton)
 			{
 				if (SavedGame.IsEmptySavedGame(button.slotNumber))
@@ -671,21 +670,21 @@ public class TeslaGUIManager : MonoBehaviour
 	{
 		HideButtonSet(activeButtonSet, hideAll: false);
 		chosenButtonNumber = button.slotNumber;
-		bool flag = false;
+		bool emptySlot = false;
 		// If loading, an empty slot starts a new game. If starting new, a used slot asks before
 		// overwriting.
 		if (SavedGame.IsEmptySavedGame(chosenButtonNumber))
 		{
-			flag = true;
+			emptySlot = true;
 		}
-		if (loadGame && !flag)
+		if (loadGame && !emptySlot)
 		{
 			allInputLocked = true;
 			SetTimeFromSave(chosenButtonNumber);
 			Screen.showCursor = false;
 			FadeIn();
 		}
-		else if (flag)
+		else if (emptySlot)
 		{
 			if (BuildConfig.demo)
 			{
@@ -1035,29 +1034,29 @@ public class TeslaGUIManager : MonoBehaviour
 				}
 			}
 			Boo.Lang.List<TeslaGUIElement> list = new Boo.Lang.List<TeslaGUIElement>();
-			using (IEnumerator<TeslaGUIElement> enumerator2 = controlElements.GetEnumerator())
+			using (IEnumerator<TeslaGUIElement> enumerator = controlElements.GetEnumerator())
 			{
-				while (enumerator2.MoveNext())
+				while (enumerator.MoveNext())
 				{
-					TeslaGUIElement current2 = enumerator2.Current;
-					bool flag2 = true;
-					TeslaGUIOther component = current2.GetComponent<TeslaGUIOther>();
+					TeslaGUIElement current = enumerator.Current;
+					bool flipIn = true;
+					TeslaGUIOther other = current.GetComponent<TeslaGUIOther>();
 					// Both container plates are left out of the flip-in; only the custom plate is
 					// shown, by the delayed step below.
-					if ((bool)component && (component.specialType == SpecialElement.KeyBindContainer || component.specialType == SpecialElement.StandardContainer))
+					if (other && (other.specialType == SpecialElement.KeyBindContainer || other.specialType == SpecialElement.StandardContainer))
 					{
-						flag2 = false;
+						flipIn = false;
 					}
-					if (flag2)
+					if (flipIn)
 					{
-						list.Add(current2);
+						list.Add(current);
 					}
 				}
 			}
 			FlipTheseIn(list, addAllToSelection: false);
 			// The custom-binding plate flips in after the rest of the page, at a random 0..0.19 s,
 			// and only then is the key grey-out applied.
-			TimeDelayFramework.AddWithId((float)rand.Next(0, 20) / 100f, timeDelayIdentifier, new CallableAction(delegate
+			TimeDelayFramework.AddWithId(rand.Next(0, 20) / 100f, timeDelayIdentifier, new CallableAction(delegate
 			{
 				contCustomPlate.OnFlipIn();
 				SetMeshTo(contCustomPlate, turnOn: true);
@@ -1114,26 +1113,26 @@ public class TeslaGUIManager : MonoBehaviour
 				}
 			}
 		}
-		float num = 0f;
+		float unlockDelay = 0f;
 		using IEnumerator<TeslaGUIElement> enumerator2 = elements.GetEnumerator();
 		while (enumerator2.MoveNext())
 		{
-			TeslaGUIElement current2 = enumerator2.Current;
+			TeslaGUIElement element = enumerator2.Current;
 			// Each element starts flipping in at a random 0..0.19 s. Input unlocks after the
 			// slowest one finishes, for example 0.15 + a 0.5 s animation unlocks at 0.65 s.
-			float num2 = (float)rand.Next(0, 20) / 100f;
-			float flipInAnimLength = current2.GetFlipInAnimLength();
-			float num3 = flipInAnimLength + num2;
-			if (!(num3 <= num))
+			float delay = rand.Next(0, 20) / 100f;
+			float flipInAnimLength = element.GetFlipInAnimLength();
+			float finishTime = flipInAnimLength + delay;
+			if (!(finishTime <= unlockDelay))
 			{
-				num = num3;
+				unlockDelay = finishTime;
 			}
-			TimeDelayFramework.AddWithId(num2, timeDelayIdentifier, new CallableAction(delegate
+			TimeDelayFramework.AddWithId(delay, timeDelayIdentifier, new CallableAction(delegate
 			{
-				current2.OnFlipIn();
+				element.OnFlipIn();
 			}));
 		}
-		TimeDelayFramework.AddWithId(num, timeDelayIdentifier, new CallableAction(delegate
+		TimeDelayFramework.AddWithId(unlockDelay, timeDelayIdentifier, new CallableAction(delegate
 		{
 			allInputLocked = false;
 		}));
@@ -1141,7 +1140,7 @@ public class TeslaGUIManager : MonoBehaviour
 
 	public void ShowDelayedMainSet()
 	{
-		TimeDelayFramework.AddWithId((float)(rand.Next(10) / 100f), timeDelayIdentifier, new CallableAction(delegate
+		TimeDelayFramework.AddWithId(rand.Next(10) / 100f, timeDelayIdentifier, new CallableAction(delegate
 		{
 			ShowButtonSet(activeButtonSet);
 		}));
@@ -2161,39 +2160,38 @@ public class TeslaGUIManager : MonoBehaviour
 
 	public TeslaGUIElement GetNextElementInDirection(SelectDirection dir, TeslaGUIElement oldButton)
 	{
-		int num;
-		int num2;
+		int x;
+		int y;
 		if ((bool)oldButton)
 		{
-			num = oldButton.xIndex;
-			num2 = oldButton.yIndex;
+			x = oldButton.xIndex;
+			y = oldButton.yIndex;
 		}
 		else
 		{
-			num = 0;
-			num2 = 0;
+			x = 0;
+			y = 0;
 		}
 		// The search skips up to 15 grid steps over gaps or blocked elements in one direction. It
 		// never wraps, and returns null past that.
 		for (int i = 1; i < 16; i = checked(i + 1))
 		{
-			int num3 = i;
 			TeslaGUIElement teslaGUIElement = null;
 			if (dir == SelectDirection.Up)
 			{
-				teslaGUIElement = GetElementWithIndex(num, checked(num2 - num3));
+				teslaGUIElement = GetElementWithIndex(x, checked(y - i));
 			}
 			else if (dir == SelectDirection.Down)
 			{
-				teslaGUIElement = GetElementWithIndex(num, checked(num2 + num3));
+				teslaGUIElement = GetElementWithIndex(x, checked(y + i));
 			}
 			else if (dir == SelectDirection.Left)
 			{
-				teslaGUIElement = GetElementWithIndex(checked(num - num3), num2);
+				teslaGUIElement = GetElementWithIndex(checked(x - i), y);
 			}
 			else if (dir == SelectDirection.Right)
 			{
-				teslaGUIElement = GetElementWithIndex(checked(num + num3), num2);
+				teslaGUIElement = GetElementWithIndex(checked(x + i), y);
 			}
 			if ((bool)teslaGUIElement && !teslaGUIElement.isBlocked)
 			{
