@@ -1285,7 +1285,7 @@ public class TeslaGUIManager : MonoBehaviour
 	{
 		AmbienceTriggerCommand ambienceTriggerCommand = new AmbienceTriggerCommand();
 		// This command fades ambience to zero over 1.5 s while the menu fades out.
-		ambienceTriggerCommand.controllerIndex = (AmbienceControllerIndex)5;
+		ambienceTriggerCommand.controllerIndex = AmbienceControllerIndex.M1;
 		ambienceTriggerCommand.name = string.Empty;
 		ambienceTriggerCommand.volume = 0f;
 		ambienceTriggerCommand.priority = default(AmbiencePriority);
@@ -1858,27 +1858,27 @@ public class TeslaGUIManager : MonoBehaviour
 			// A checkpoint index past the end of the scene's list falls back to checkpoint 0
 			// instead of throwing.
 			Checkpoint checkpoint = scene.checkpoints[s.checkpointIndex < scene.checkpoints.Length ? s.checkpointIndex : 0];
-			BoxCollider component = checkpoint.GetComponent<BoxCollider>();
+			BoxCollider checkpointBox = checkpoint.GetComponent<BoxCollider>();
 			Player player;
-			if ((bool)component)
+			if (checkpointBox)
 			{
-				BoxCollider component2 = checkpoint.target.GetComponent<BoxCollider>();
+				BoxCollider playerBox = checkpoint.target.GetComponent<BoxCollider>();
 				// The player is placed so its collider bottom rests on the checkpoint box bottom.
 				// The position drops by half the checkpoint box height (scaled) and rises by half
 				// the player box height.
-				Vector3 position = checkpoint.transform.position - Vector3.Scale(checkpoint.transform.lossyScale, new Vector3(0f, component.size.y * 0.5f, 0f)) + new Vector3(0f, component2.size.y * 0.5f, 0f);
+				Vector3 position = checkpoint.transform.position - Vector3.Scale(checkpoint.transform.lossyScale, new Vector3(0f, checkpointBox.size.y * 0.5f, 0f)) + new Vector3(0f, playerBox.size.y * 0.5f, 0f);
 				player = UnityEngine.Object.Instantiate(checkpoint.target, position, Quaternion.identity) as Player;
 			}
 			else
 			{
 				player = UnityEngine.Object.Instantiate(checkpoint.target, checkpoint.transform.position, Quaternion.identity) as Player;
 			}
-			Player component3 = player.GetComponent<Player>();
-			component3.haveGlove = s.glove;
-			component3.haveBlink = s.blink;
-			component3.haveSuit = s.suit;
-			component3.haveStaff = s.staff;
-			component3.RestartIdleAnimation();
+			Player spawnedPlayer = player.GetComponent<Player>();
+			spawnedPlayer.haveGlove = s.glove;
+			spawnedPlayer.haveBlink = s.blink;
+			spawnedPlayer.haveSuit = s.suit;
+			spawnedPlayer.haveStaff = s.staff;
+			spawnedPlayer.RestartIdleAnimation();
 			willDestroySelf = true;
 		});
 	}
@@ -1894,8 +1894,8 @@ public class TeslaGUIManager : MonoBehaviour
 			}
 			// The menu background object is removed before the saved scene loads on top of the
 			// current one.
-			GameObject gameObject = GameObject.Find("110Background");
-			UnityEngine.Object.Destroy(gameObject);
+			GameObject background = GameObject.Find("110Background");
+			UnityEngine.Object.Destroy(background);
 			if (BuildConfig.demo)
 			{
 				SpeedrunCounter.CancelSpeedrun();
@@ -1921,78 +1921,78 @@ public class TeslaGUIManager : MonoBehaviour
 				SavedGame.LoadPassively(button.slotNumber, delegate(SavedGameState saveState)
 				{
 					Transform[] componentsInChildren = button.GetComponentsInChildren<Transform>();
-					Transform transform = null;
-					Transform transform2 = null;
-					Transform transform3 = null;
-					Transform transform4 = null;
-					Transform transform5 = null;
+					Transform gloveAnchor = null;
+					Transform blinkAnchor = null;
+					Transform suitAnchor = null;
+					Transform staffAnchor = null;
+					Transform crownAnchor = null;
 					int num = 0;
 					Transform[] array2 = componentsInChildren;
 					for (int i = array2.Length; num < i; num = checked(num + 1))
 					{
 						if (componentsInChildren[num].gameObject.name == "GloveIconAnchor")
 						{
-							transform = componentsInChildren[num];
+							gloveAnchor = componentsInChildren[num];
 						}
 						if (componentsInChildren[num].gameObject.name == "BlinkIconAnchor")
 						{
-							transform2 = componentsInChildren[num];
+							blinkAnchor = componentsInChildren[num];
 						}
 						if (componentsInChildren[num].gameObject.name == "SuitIconAnchor")
 						{
-							transform3 = componentsInChildren[num];
+							suitAnchor = componentsInChildren[num];
 						}
 						if (componentsInChildren[num].gameObject.name == "StaffIconAnchor")
 						{
-							transform4 = componentsInChildren[num];
+							staffAnchor = componentsInChildren[num];
 						}
 						if (componentsInChildren[num].gameObject.name == "CrownIconAnchor")
 						{
-							transform5 = componentsInChildren[num];
+							crownAnchor = componentsInChildren[num];
 						}
 					}
 					button.textContainer.text = T.get_SceneName(saveState.sceneIndex);
-					if ((bool)transform && (bool)gloveIconPrefab && saveState.glove)
+					if (gloveAnchor && gloveIconPrefab && saveState.glove)
 					{
-						GameObject gameObject = UnityEngine.Object.Instantiate(gloveIconPrefab, transform.position, transform.rotation) as GameObject;
+						GameObject icon = UnityEngine.Object.Instantiate(gloveIconPrefab, gloveAnchor.position, gloveAnchor.rotation) as GameObject;
 						// Slot icons go on layer 14, the GUI layer (GUIMASK is 1 << 14 = 16384).
 						// They start hidden and show when the slot flips in.
-						gameObject.layer = 14;
-						gameObject.transform.parent = transform;
-						MeshRenderer component = gameObject.GetComponent<MeshRenderer>();
-						component.enabled = false;
+						icon.layer = 14;
+						icon.transform.parent = gloveAnchor;
+						MeshRenderer iconRenderer = icon.GetComponent<MeshRenderer>();
+						iconRenderer.enabled = false;
 					}
-					if ((bool)transform2 && (bool)blinkIconPrefab && saveState.blink)
+					if (blinkAnchor && blinkIconPrefab && saveState.blink)
 					{
-						GameObject gameObject2 = UnityEngine.Object.Instantiate(blinkIconPrefab, transform2.position, transform2.rotation) as GameObject;
-						gameObject2.layer = 14;
-						gameObject2.transform.parent = transform2;
-						MeshRenderer component2 = gameObject2.GetComponent<MeshRenderer>();
-						component2.enabled = false;
+						GameObject icon = UnityEngine.Object.Instantiate(blinkIconPrefab, blinkAnchor.position, blinkAnchor.rotation) as GameObject;
+						icon.layer = 14;
+						icon.transform.parent = blinkAnchor;
+						MeshRenderer iconRenderer = icon.GetComponent<MeshRenderer>();
+						iconRenderer.enabled = false;
 					}
-					if ((bool)transform3 && (bool)suitIconPrefab && saveState.suit)
+					if (suitAnchor && suitIconPrefab && saveState.suit)
 					{
-						GameObject gameObject3 = UnityEngine.Object.Instantiate(suitIconPrefab, transform3.position, transform3.rotation) as GameObject;
-						gameObject3.layer = 14;
-						gameObject3.transform.parent = transform3;
-						MeshRenderer component3 = gameObject3.GetComponent<MeshRenderer>();
-						component3.enabled = false;
+						GameObject icon = UnityEngine.Object.Instantiate(suitIconPrefab, suitAnchor.position, suitAnchor.rotation) as GameObject;
+						icon.layer = 14;
+						icon.transform.parent = suitAnchor;
+						MeshRenderer iconRenderer = icon.GetComponent<MeshRenderer>();
+						iconRenderer.enabled = false;
 					}
-					if ((bool)transform4 && (bool)staffIconPrefab && saveState.staff)
+					if (staffAnchor && staffIconPrefab && saveState.staff)
 					{
-						GameObject gameObject4 = UnityEngine.Object.Instantiate(staffIconPrefab, transform4.position, transform4.rotation) as GameObject;
-						gameObject4.layer = 14;
-						gameObject4.transform.parent = transform4;
-						MeshRenderer component4 = gameObject4.GetComponent<MeshRenderer>();
-						component4.enabled = false;
+						GameObject icon = UnityEngine.Object.Instantiate(staffIconPrefab, staffAnchor.position, staffAnchor.rotation) as GameObject;
+						icon.layer = 14;
+						icon.transform.parent = staffAnchor;
+						MeshRenderer iconRenderer = icon.GetComponent<MeshRenderer>();
+						iconRenderer.enabled = false;
 					}
-					if ((bool)transform5 && (bool)crownIconPrefab && saveState.gameComplete)
+					if (crownAnchor && crownIconPrefab && saveState.gameComplete)
 					{
-						GameObject gameObject5 = UnityEngine.Object.Instantiate(crownIconPrefab, transform5.position, transform5.rotation) as GameObject;
-						gameObject5.layer = 14;
-						gameObject5.transform.parent = transform5;
-						MeshRenderer component5 = gameObject5.GetComponent<MeshRenderer>();
-						component5.enabled = false;
+						GameObject icon = UnityEngine.Object.Instantiate(crownIconPrefab, crownAnchor.position, crownAnchor.rotation) as GameObject;
+						icon.layer = 14;
+						icon.transform.parent = crownAnchor;
+						MeshRenderer iconRenderer = icon.GetComponent<MeshRenderer>();
+						iconRenderer.enabled = false;
 					}
 				});
 			}
