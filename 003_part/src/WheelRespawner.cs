@@ -43,8 +43,7 @@ public class WheelRespawner : SceneBehaviour{
 		IEnumerator halt = HaltWheel();
 		// Runs HaltWheel inline so Spawn finishes only when the wheel is frozen.
 		while(halt.MoveNext()){
-			object current = halt.Current;
-			yield return current;
+			yield return halt.Current;
 		}
 	}
 	
