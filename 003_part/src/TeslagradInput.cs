@@ -204,7 +204,7 @@ public class TeslagradInput {
 	private static bool DigitalInput(int axisNumber) {
 		// Even codes mean the positive direction and odd codes the negative. For example, 7003
 		// means "Joy1" below -0.4.
-		bool ascending = axisNumber%2 == 0 ? true : false;
+		bool ascending = axisNumber%2 == 0;
 		
 		string axis = GetAxisName(axisNumber);
 		
