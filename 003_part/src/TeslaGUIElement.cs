@@ -303,7 +303,7 @@ public class TeslaGUIElement : MonoBehaviour
         // The check exists because this runs later from a delayed callback, when the element or
         // its object may already be destroyed; Unity's bool conversion is false for destroyed
         // objects.
-        if ((bool)this && (bool)gameObject)
+        if (this && gameObject)
         {
             var componentsInChildren = gameObject.transform.GetComponentsInChildren<MeshRenderer>();
             if (state)
@@ -321,8 +321,8 @@ public class TeslaGUIElement : MonoBehaviour
             var enumerator2 = componentsInChildren.GetEnumerator();
             while (enumerator2.MoveNext())
             {
-                MeshRenderer renderer2 = (MeshRenderer)enumerator2.Current;
-                renderer2.enabled = false;
+                MeshRenderer renderer = (MeshRenderer)enumerator2.Current;
+                renderer.enabled = false;
             }
         }
     }
