@@ -172,10 +172,9 @@ public class TeslaGUIManager : MonoBehaviour
 	{
 		get
 		{
-			int num = index;
-			if (num != 0)
+			if (index != 0)
 			{
-				if (num != 1)
+				if (index != 1)
 				{
 					return T.LightsGood;
 				}
@@ -262,12 +261,12 @@ public class TeslaGUIManager : MonoBehaviour
 		TeslaGUIElement[] array = allMenuElements;
 		foreach (TeslaGUIElement teslaGUIElement in array)
 		{
-			BuildSpecificObject component = teslaGUIElement.GetComponent<BuildSpecificObject>();
+			BuildSpecificObject buildFilter = teslaGUIElement.GetComponent<BuildSpecificObject>();
 			// Elements marked terminal by BuildSpecificObject are left off every page. All meshes
 			// start off and are turned on by the flip-in.
-			bool flag = !component || !component.terminal;
+			bool included = !buildFilter || !buildFilter.terminal;
 			teslaGUIElement.SetMeshTo(state: false);
-			if (flag)
+			if (included)
 			{
 				// The same main page list holds the in-game set while paused and the main set
 				// otherwise. PopulateLists must run after pausedGame is set.
@@ -330,21 +329,21 @@ public class TeslaGUIManager : MonoBehaviour
 		TeslaGUIElement[] array = allMenuElements;
 		foreach (TeslaGUIElement teslaGUIElement in array)
 		{
-			TeslaGUIButton component = teslaGUIElement.GetComponent<TeslaGUIButton>();
-			if ((bool)component && component.function == ButtonFunction.Resume)
+			TeslaGUIButton button = teslaGUIElement.GetComponent<TeslaGUIButton>();
+			if (button && button.function == ButtonFunction.Resume)
 			{
-				resumeGameButton = component;
+				resumeGameButton = button;
 			}
-			TeslaGUIOther component2 = teslaGUIElement.GetComponent<TeslaGUIOther>();
-			if ((bool)component2)
+			TeslaGUIOther other = teslaGUIElement.GetComponent<TeslaGUIOther>();
+			if (other)
 			{
-				if (component2.specialType == SpecialElement.KeyBindContainer)
+				if (other.specialType == SpecialElement.KeyBindContainer)
 				{
-					contCustomPlate = component2;
+					contCustomPlate = other;
 				}
-				if (component2.specialType == SpecialElement.StandardContainer)
+				if (other.specialType == SpecialElement.StandardContainer)
 				{
-					contStandardPlate = component2;
+					contStandardPlate = other;
 				}
 			}
 		}
@@ -512,11 +511,11 @@ public class TeslaGUIManager : MonoBehaviour
 		{
 			array2[num].RedoLanguage();
 		}
-		using IEnumerator<TeslaGUIElement> enumerator2 = slotElements.GetEnumerator();
-		while (enumerator2.MoveNext())
+		using IEnumerator<TeslaGUIElement> enumerator = slotElements.GetEnumerator();
+		while (enumerator.MoveNext())
 		{
-			TeslaGUIElement current2 = enumerator2.Current;
-			TeslaGUIButton button = current2.GetComponent<TeslaGUIButton>();
+			TeslaGUIElement current = enumerator.Current;
+			TeslaGUIButton button = current.GetComponent<TeslaGUIButton>();
 			if ((bool)button && button.function == ButtonFunction.SlotButton)
 			{
 				if (SavedGame.IsEmptySavedGame(button.slotNumber))
@@ -671,21 +670,21 @@ public class TeslaGUIManager : MonoBehaviour
 	{
 		HideButtonSet(activeButtonSet, hideAll: false);
 		chosenButtonNumber = button.slotNumber;
-		bool flag = false;
+		bool emptySlot = false;
 		// If loading, an empty slot starts a new game. If starting new, a used slot asks before
 		// overwriting.
 		if (SavedGame.IsEmptySavedGame(chosenButtonNumber))
 		{
-			flag = true;
+			emptySlot = true;
 		}
-		if (loadGame && !flag)
+		if (loadGame && !emptySlot)
 		{
 			allInputLocked = true;
 			SetTimeFromSave(chosenButtonNumber);
 			Screen.showCursor = false;
 			FadeIn();
 		}
-		else if (flag)
+		else if (emptySlot)
 		{
 			if (BuildConfig.demo)
 			{
@@ -780,21 +779,21 @@ public class TeslaGUIManager : MonoBehaviour
 	{
 		// Outside the custom set every binding button is blocked. Inside it, suit-toggle-specific
 		// buttons follow the current toggle mode.
-		bool flag = TeslagradInput.currentControllerSet == ControllerSet.Custom;
+		bool customSet = TeslagradInput.currentControllerSet == ControllerSet.Custom;
 		using IEnumerator<TeslaGUIElement> enumerator = blockableButtons.GetEnumerator();
 		while (enumerator.MoveNext())
 		{
 			TeslaGUIElement current = enumerator.Current;
-			if (flag)
+			if (customSet)
 			{
-				bool flag2 = TeslagradInput.IsUsingSuitToggle();
+				bool suitToggling = TeslagradInput.IsUsingSuitToggle();
 				if (current.suitToggleMode == TeslaGUIElement.SuitToggleMode.OnlyWhenSuitToggling)
 				{
-					current.isBlocked = !flag2;
+					current.isBlocked = !suitToggling;
 				}
 				else if (current.suitToggleMode == TeslaGUIElement.SuitToggleMode.OnlyWhenNotSuitToggling)
 				{
-					current.isBlocked = flag2;
+					current.isBlocked = suitToggling;
 				}
 				else
 				{
@@ -831,10 +830,11 @@ public class TeslaGUIManager : MonoBehaviour
 	public void ChangeToggleCloakMode(TeslaGUIButton button)
 	{
 		allInputLocked = false;
-		// flag holds the mode from before the toggle, so blocking follows the new mode. For
-		// example, turning toggling on (flag false) unblocks the OnlyWhenSuitToggling buttons.
-		bool flag = TeslagradInput.IsUsingSuitToggle();
-		TeslagradInput.UseSuitToggle(!flag);
+		// wasSuitToggling holds the mode from before the toggle, so blocking follows the new mode.
+		// For example, turning toggling on (wasSuitToggling false) unblocks the OnlyWhenSuitToggling
+		// buttons.
+		bool wasSuitToggling = TeslagradInput.IsUsingSuitToggle();
+		TeslagradInput.UseSuitToggle(!wasSuitToggling);
 		int num = 0;
 		TeslaGUIElement[] array = allMenuElements;
 		for (int i = array.Length; num < i; num = checked(num + 1))
@@ -844,11 +844,11 @@ public class TeslaGUIManager : MonoBehaviour
 				button = array[num] as TeslaGUIButton;
 				if (button.suitToggleMode == TeslaGUIElement.SuitToggleMode.OnlyWhenSuitToggling)
 				{
-					button.isBlocked = flag;
+					button.isBlocked = wasSuitToggling;
 				}
 				else if (button.suitToggleMode == TeslaGUIElement.SuitToggleMode.OnlyWhenNotSuitToggling)
 				{
-					button.isBlocked = !flag;
+					button.isBlocked = !wasSuitToggling;
 				}
 			}
 		}
@@ -869,13 +869,12 @@ public class TeslaGUIManager : MonoBehaviour
 			}
 			allInputLocked = true;
 			KeyCode keyPressed = KeyCode.None;
-			int num = 0;
+			int axisCode = 0;
 			string axisPressed = string.Empty;
 			IEnumerator enumerator = Enum.GetValues(typeof(KeyCode)).GetEnumerator();
 			while (enumerator.MoveNext())
 			{
-				object current = enumerator.Current;
-				KeyCode keyCode = (KeyCode)current;
+				KeyCode keyCode = (KeyCode)enumerator.Current;
 				// Mouse0, Return and KeypadEnter are never taken as a binding because they are
 				// what activates the button. Later keys in the enum win when several are held.
 				switch (keyCode)
@@ -883,7 +882,7 @@ public class TeslaGUIManager : MonoBehaviour
 				default:
 					if (Input.GetKey(keyCode))
 					{
-						keyPressed = (KeyCode)current;
+						keyPressed = keyCode;
 					}
 					break;
 				case KeyCode.Mouse0:
@@ -892,35 +891,34 @@ public class TeslaGUIManager : MonoBehaviour
 					break;
 				}
 			}
-			bool flag = false;
-			int num2 = 0;
-			string[] array = TeslagradInput.joysticks;
-			for (int i = array.Length; num2 < i; num2 = checked(num2 + 1))
+			bool axisMoved = false;
+			string[] joysticks = TeslagradInput.joysticks;
+			for (int i = 0; i < joysticks.Length; i = checked(i + 1))
 			{
-				float axis = Input.GetAxis(array[num2]);
+				float axis = Input.GetAxis(joysticks[i]);
 				// A binding needs the axis pushed past half travel in either direction. Small
 				// drift between -0.5 and 0.5 is ignored, so a resting stick is never bound.
-				if ((double)axis != 0.0 && ((!((double)axis > 0.5)) ? ((!((double)axis >= -0.5)) ? true : false) : true))
+				if (axis != 0f && (axis > 0.5f || axis < -0.5f))
 				{
-					flag = true;
-					axisPressed = AxisName(array[num2], (double)axis > 0.5);
+					axisMoved = true;
+					axisPressed = AxisName(joysticks[i], axis > 0.5f);
 					// Axis bindings are stored as 7000 + 2 * axis number, plus 1 for the negative
 					// direction. This assumes joystick axis names carry the axis number from the
 					// fourth character on. For example, axis 3 pushed negative gives 7000 + 6 + 1
 					// = 7007.
-					num = checked(int.Parse(array[num2].Remove(0, 3)) * 2);
-					if ((double)axis < -0.5)
+					axisCode = checked(int.Parse(joysticks[i].Remove(0, 3)) * 2);
+					if (axis < -0.5f)
 					{
-						num = checked(num + 1);
+						axisCode = checked(axisCode + 1);
 					}
-					num = checked(num + 7000);
+					axisCode = checked(axisCode + 7000);
 					break;
 				}
 			}
 			// If nothing is held, or only the select key still held from pressing this button is
 			// held, the method polls again in 0.05 s. Without the selectButtonDown check, the key
 			// that opened rebinding would bind itself at once.
-			if (keyPressed == KeyCode.None && !flag || ((keyPressed == (KeyCode)TeslagradInput.activeKeyBindings.jump || keyPressed == (KeyCode)TeslagradInput.activeKeyBindings.jumpAlt) && selectButtonDown) || (keyPressed == KeyCode.Return && selectButtonDown))
+			if (keyPressed == KeyCode.None && !axisMoved || ((keyPressed == (KeyCode)TeslagradInput.activeKeyBindings.jump || keyPressed == (KeyCode)TeslagradInput.activeKeyBindings.jumpAlt) && selectButtonDown) || (keyPressed == KeyCode.Return && selectButtonDown))
 			{
 				TimeDelayFramework.AddWithId(0.05f, timeDelayIdentifier, new CallableAction(delegate
 				{
@@ -937,10 +935,10 @@ public class TeslaGUIManager : MonoBehaviour
 			leftButtonDown = true;
 			rightButtonDown = true;
 			selectButtonDown = true;
-			if (flag)
+			if (axisMoved)
 			{
 				button.textContainer.text = axisPressed;
-				TeslagradInput.config.SetThisKey(button.inputFunc, num);
+				TeslagradInput.config.SetThisKey(button.inputFunc, axisCode);
 			}
 			else
 			{
@@ -1036,29 +1034,29 @@ public class TeslaGUIManager : MonoBehaviour
 				}
 			}
 			Boo.Lang.List<TeslaGUIElement> list = new Boo.Lang.List<TeslaGUIElement>();
-			using (IEnumerator<TeslaGUIElement> enumerator2 = controlElements.GetEnumerator())
+			using (IEnumerator<TeslaGUIElement> enumerator = controlElements.GetEnumerator())
 			{
-				while (enumerator2.MoveNext())
+				while (enumerator.MoveNext())
 				{
-					TeslaGUIElement current2 = enumerator2.Current;
-					bool flag2 = true;
-					TeslaGUIOther component = current2.GetComponent<TeslaGUIOther>();
+					TeslaGUIElement current = enumerator.Current;
+					bool flipIn = true;
+					TeslaGUIOther other = current.GetComponent<TeslaGUIOther>();
 					// Both container plates are left out of the flip-in; only the custom plate is
 					// shown, by the delayed step below.
-					if ((bool)component && (component.specialType == SpecialElement.KeyBindContainer || component.specialType == SpecialElement.StandardContainer))
+					if (other && (other.specialType == SpecialElement.KeyBindContainer || other.specialType == SpecialElement.StandardContainer))
 					{
-						flag2 = false;
+						flipIn = false;
 					}
-					if (flag2)
+					if (flipIn)
 					{
-						list.Add(current2);
+						list.Add(current);
 					}
 				}
 			}
 			FlipTheseIn(list, addAllToSelection: false);
 			// The custom-binding plate flips in after the rest of the page, at a random 0..0.19 s,
 			// and only then is the key grey-out applied.
-			TimeDelayFramework.AddWithId((float)rand.Next(0, 20) / 100f, timeDelayIdentifier, new CallableAction(delegate
+			TimeDelayFramework.AddWithId(rand.Next(0, 20) / 100f, timeDelayIdentifier, new CallableAction(delegate
 			{
 				contCustomPlate.OnFlipIn();
 				SetMeshTo(contCustomPlate, turnOn: true);
@@ -1115,26 +1113,26 @@ public class TeslaGUIManager : MonoBehaviour
 				}
 			}
 		}
-		float num = 0f;
+		float unlockDelay = 0f;
 		using IEnumerator<TeslaGUIElement> enumerator2 = elements.GetEnumerator();
 		while (enumerator2.MoveNext())
 		{
-			TeslaGUIElement current2 = enumerator2.Current;
+			TeslaGUIElement element = enumerator2.Current;
 			// Each element starts flipping in at a random 0..0.19 s. Input unlocks after the
 			// slowest one finishes, for example 0.15 + a 0.5 s animation unlocks at 0.65 s.
-			float num2 = (float)rand.Next(0, 20) / 100f;
-			float flipInAnimLength = current2.GetFlipInAnimLength();
-			float num3 = flipInAnimLength + num2;
-			if (!(num3 <= num))
+			float delay = rand.Next(0, 20) / 100f;
+			float flipInAnimLength = element.GetFlipInAnimLength();
+			float finishTime = flipInAnimLength + delay;
+			if (!(finishTime <= unlockDelay))
 			{
-				num = num3;
+				unlockDelay = finishTime;
 			}
-			TimeDelayFramework.AddWithId(num2, timeDelayIdentifier, new CallableAction(delegate
+			TimeDelayFramework.AddWithId(delay, timeDelayIdentifier, new CallableAction(delegate
 			{
-				current2.OnFlipIn();
+				element.OnFlipIn();
 			}));
 		}
-		TimeDelayFramework.AddWithId(num, timeDelayIdentifier, new CallableAction(delegate
+		TimeDelayFramework.AddWithId(unlockDelay, timeDelayIdentifier, new CallableAction(delegate
 		{
 			allInputLocked = false;
 		}));
@@ -1142,7 +1140,7 @@ public class TeslaGUIManager : MonoBehaviour
 
 	public void ShowDelayedMainSet()
 	{
-		TimeDelayFramework.AddWithId((float)(rand.Next(10) / 100f), timeDelayIdentifier, new CallableAction(delegate
+		TimeDelayFramework.AddWithId(rand.Next(10) / 100f, timeDelayIdentifier, new CallableAction(delegate
 		{
 			ShowButtonSet(activeButtonSet);
 		}));
@@ -1287,7 +1285,7 @@ public class TeslaGUIManager : MonoBehaviour
 	{
 		AmbienceTriggerCommand ambienceTriggerCommand = new AmbienceTriggerCommand();
 		// This command fades ambience to zero over 1.5 s while the menu fades out.
-		ambienceTriggerCommand.controllerIndex = (AmbienceControllerIndex)5;
+		ambienceTriggerCommand.controllerIndex = AmbienceControllerIndex.M1;
 		ambienceTriggerCommand.name = string.Empty;
 		ambienceTriggerCommand.volume = 0f;
 		ambienceTriggerCommand.priority = default(AmbiencePriority);
@@ -1374,8 +1372,8 @@ public class TeslaGUIManager : MonoBehaviour
 	public bool CheckMouse()
 	{
 		bool result = false;
-		bool key = Input.GetKey(KeyCode.Mouse0);
-		if (!key && mouseButtonDown)
+		bool mousePressed = Input.GetKey(KeyCode.Mouse0);
+		if (!mousePressed && mouseButtonDown)
 		{
 			mouseButtonDown = false;
 		}
@@ -1383,56 +1381,54 @@ public class TeslaGUIManager : MonoBehaviour
 		// Mouse hover moves selection only when the cursor is over an element and moved by more
 		// than 1 unit. MouseDelta scales the distance to screen width, so 1 is about 0.1% of the
 		// width. This stops a resting cursor from stealing keyboard focus.
-		if ((MouseOverAnyButton() && MouseDelta() > 1f) || (key && !mouseButtonDown))
+		if ((MouseOverAnyButton() && MouseDelta() > 1f) || (mousePressed && !mouseButtonDown))
 		{
 			TeslaGUIElement[] array = activeSelectionElements.ToArray();
-			bool flag = false;
-			int num = 0;
-			TeslaGUIElement[] array2 = array;
-			for (int i = array2.Length; num < i; num = checked(num + 1))
+			bool onElement = false;
+			for (int i = 0; i < array.Length; i = checked(i + 1))
 			{
-				bool flag2 = PointOnButton(mouseWorldPos, array2[num].objectWithMainMesh);
-				if (!flag2 || array2[num].isBlocked)
+				bool onButton = PointOnButton(mouseWorldPos, array[i].objectWithMainMesh);
+				if (!onButton || array[i].isBlocked)
 				{
 					continue;
 				}
-				flag = true;
-				if (array2[num] != previousMouseOverButton)
+				onElement = true;
+				if (array[i] != previousMouseOverButton)
 				{
-					MouseOver(array2[num], previousMouseOverButton);
+					MouseOver(array[i], previousMouseOverButton);
 				}
-				currentlySelectedButton = array2[num];
+				currentlySelectedButton = array[i];
 				// A click is acted on only on the frame the button goes down, because
 				// mouseButtonDown stays true while it is held. Input is locked until the pressed
 				// button's function unlocks it.
-				if (key && !mouseButtonDown)
+				if (mousePressed && !mouseButtonDown)
 				{
 					allInputLocked = true;
-					float num2 = array2[num].OnMouseOverEnd(clicked: true);
+					float hoverOffTime = array[i].OnMouseOverEnd(clicked: true);
 					// If the element animates out, the hover reference is dropped so that
 					// hover-off is not played again on it.
-					if (num2 > 0f)
+					if (hoverOffTime > 0f)
 					{
 						previousMouseOverButton = null;
 					}
 					SoundConfig.play(audioSources.GetIdle(), localSoundConfig.clicked, SoundPriority.Menu);
-					array2[num].Function();
+					array[i].Function();
 					break;
 				}
-				previousMouseOverButton = array2[num];
+				previousMouseOverButton = array[i];
 			}
 			// The return value is true only for a fresh click that landed on no element.
-			if (!flag && key && !mouseButtonDown)
+			if (!onElement && mousePressed && !mouseButtonDown)
 			{
 				result = true;
 			}
-			if (!flag)
+			if (!onElement)
 			{
-				if ((bool)previousMouseOverButton && !flag)
+				if (previousMouseOverButton && !onElement)
 				{
 					previousMouseOverButton.OnMouseOverEnd(clicked: false);
 				}
-				else if ((bool)currentlySelectedButton && !flag)
+				else if (currentlySelectedButton && !onElement)
 				{
 					currentlySelectedButton.OnMouseOverEnd(clicked: false);
 				}
@@ -1440,7 +1436,7 @@ public class TeslaGUIManager : MonoBehaviour
 				previousMouseOverButton = null;
 			}
 		}
-		if (key)
+		if (mousePressed)
 		{
 			mouseButtonDown = true;
 		}
@@ -1458,91 +1454,91 @@ public class TeslaGUIManager : MonoBehaviour
 				Back(null);
 			}
 		}
-		TeslaGUIElement teslaGUIElement = null;
-		bool flag = default(bool);
+		TeslaGUIElement nextElement = null;
+		bool upHeld = false;
 		if (Input.GetKeyDown(KeyCode.UpArrow) || TeslagradInput.GetKey(InputType.MoveUp))
 		{
-			flag = true;
+			upHeld = true;
 		}
 		// A direction acts once per press; holding it does not repeat until it is released.
-		if (flag && !upButtonDown)
+		if (upHeld && !upButtonDown)
 		{
 			upButtonDown = true;
 			// If nothing was selected, the first press only selects a default element instead of
 			// moving.
 			if (!GetCurrentSelected())
 			{
-				teslaGUIElement = GetNextElementInDirection(SelectDirection.Up, currentlySelectedButton);
+				nextElement = GetNextElementInDirection(SelectDirection.Up, currentlySelectedButton);
 			}
 		}
-		else if (upButtonDown && !flag)
+		else if (upButtonDown && !upHeld)
 		{
 			upButtonDown = false;
 		}
-		bool flag2 = default(bool);
+		bool downHeld = false;
 		if (Input.GetKeyDown(KeyCode.DownArrow) || TeslagradInput.GetKey(InputType.MoveDown))
 		{
-			flag2 = true;
+			downHeld = true;
 		}
-		if (flag2 && !downButtonDown)
+		if (downHeld && !downButtonDown)
 		{
 			downButtonDown = true;
 			if (!GetCurrentSelected())
 			{
-				teslaGUIElement = GetNextElementInDirection(SelectDirection.Down, currentlySelectedButton);
+				nextElement = GetNextElementInDirection(SelectDirection.Down, currentlySelectedButton);
 			}
 		}
-		else if (downButtonDown && !flag2)
+		else if (downButtonDown && !downHeld)
 		{
 			downButtonDown = false;
 		}
-		bool flag3 = default(bool);
+		bool leftHeld = false;
 		if (Input.GetKeyDown(KeyCode.LeftArrow) || TeslagradInput.GetKey(InputType.MoveLeft))
 		{
-			flag3 = true;
+			leftHeld = true;
 		}
-		if (flag3 && !leftButtonDown)
+		if (leftHeld && !leftButtonDown)
 		{
 			leftButtonDown = true;
 			if (!GetCurrentSelected())
 			{
-				teslaGUIElement = GetNextElementInDirection(SelectDirection.Left, currentlySelectedButton);
+				nextElement = GetNextElementInDirection(SelectDirection.Left, currentlySelectedButton);
 			}
 		}
-		else if (leftButtonDown && !flag3)
+		else if (leftButtonDown && !leftHeld)
 		{
 			leftButtonDown = false;
 		}
-		bool flag4 = default(bool);
+		bool rightHeld = false;
 		if (Input.GetKeyDown(KeyCode.RightArrow) || TeslagradInput.GetKey(InputType.MoveRight))
 		{
-			flag4 = true;
+			rightHeld = true;
 		}
-		if (flag4 && !rightButtonDown)
+		if (rightHeld && !rightButtonDown)
 		{
 			rightButtonDown = true;
 			if (!GetCurrentSelected())
 			{
-				teslaGUIElement = GetNextElementInDirection(SelectDirection.Right, currentlySelectedButton);
+				nextElement = GetNextElementInDirection(SelectDirection.Right, currentlySelectedButton);
 			}
 		}
-		else if (rightButtonDown && !flag4)
+		else if (rightButtonDown && !rightHeld)
 		{
 			rightButtonDown = false;
 		}
 		// When several directions are pressed in one frame, the last checked (right) wins.
-		if ((bool)teslaGUIElement)
+		if (nextElement)
 		{
-			MouseOver(teslaGUIElement, currentlySelectedButton);
-			currentlySelectedButton = teslaGUIElement;
-			previousMouseOverButton = teslaGUIElement;
+			MouseOver(nextElement, currentlySelectedButton);
+			currentlySelectedButton = nextElement;
+			previousMouseOverButton = nextElement;
 		}
-		bool flag5 = default(bool);
+		bool selectHeld = false;
 		if (Input.GetKey(KeyCode.Return) || Input.GetKey(KeyCode.KeypadEnter) || TeslagradInput.GetKey(InputType.Jump))
 		{
-			flag5 = true;
+			selectHeld = true;
 		}
-		if (flag5 && !selectButtonDown)
+		if (selectHeld && !selectButtonDown)
 		{
 			selectButtonDown = true;
 			if (!GetCurrentSelected())
@@ -1555,7 +1551,7 @@ public class TeslaGUIManager : MonoBehaviour
 				currentlySelectedButton.Function();
 			}
 		}
-		if (selectButtonDown && !flag5)
+		if (selectButtonDown && !selectHeld)
 		{
 			selectButtonDown = false;
 		}
@@ -1564,45 +1560,45 @@ public class TeslaGUIManager : MonoBehaviour
 	public void CheckKeyboardSelectionBox()
 	{
 		// A click that hits no element closes the selection box.
-		bool flag = CheckMouse();
-		if (Input.GetKeyDown(KeyCode.Escape) || flag)
+		bool clickedOutside = CheckMouse();
+		if (Input.GetKeyDown(KeyCode.Escape) || clickedOutside)
 		{
-			if (flag)
+			if (clickedOutside)
 			{
 				activeSelectionBox.noMouseOver = false;
 				activeSelectionBox.OnMouseOverEnd(clicked: false);
 			}
 			EndSelectionMode();
 		}
-		bool peccableButtonPress = false;
-		bool peccableButtonPress2 = false;
-		bool flag2 = default(bool);
+		bool leftPress = false;
+		bool rightPress = false;
+		bool leftHeld = false;
 		if (Input.GetKeyDown(KeyCode.LeftArrow) || TeslagradInput.GetKey(InputType.MoveLeft))
 		{
-			flag2 = true;
+			leftHeld = true;
 		}
-		if (flag2 && !leftSelectionBoxButtonDown)
+		if (leftHeld && !leftSelectionBoxButtonDown)
 		{
 			leftSelectionBoxButtonDown = true;
-			peccableButtonPress = true;
+			leftPress = true;
 			activeSelectionBox.leftButton.OnChange();
 		}
-		else if (leftSelectionBoxButtonDown && !flag2)
+		else if (leftSelectionBoxButtonDown && !leftHeld)
 		{
 			leftSelectionBoxButtonDown = false;
 		}
-		bool flag3 = default(bool);
+		bool rightHeld = false;
 		if (Input.GetKeyDown(KeyCode.RightArrow) || TeslagradInput.GetKey(InputType.MoveRight))
 		{
-			flag3 = true;
+			rightHeld = true;
 		}
-		if (flag3 && !rightSelectionBoxButtonDown)
+		if (rightHeld && !rightSelectionBoxButtonDown)
 		{
 			rightSelectionBoxButtonDown = true;
-			peccableButtonPress2 = true;
+			rightPress = true;
 			activeSelectionBox.rightButton.OnChange();
 		}
-		else if (rightSelectionBoxButtonDown && !flag3)
+		else if (rightSelectionBoxButtonDown && !rightHeld)
 		{
 			rightSelectionBoxButtonDown = false;
 		}
@@ -1611,12 +1607,12 @@ public class TeslaGUIManager : MonoBehaviour
 		if (arrowButtonRightPressed)
 		{
 			arrowButtonRightPressed = false;
-			peccableButtonPress2 = true;
+			rightPress = true;
 		}
 		else if (arrowButtonLeftPressed)
 		{
 			arrowButtonLeftPressed = false;
-			peccableButtonPress = true;
+			leftPress = true;
 		}
 		Action<int, Action<int>> Change = delegate(int v, Action<int> apply)
 		{
@@ -1632,48 +1628,48 @@ public class TeslaGUIManager : MonoBehaviour
 			SettingsConfig.Load(delegate(SettingsConfigState s)
 			{
 				Action<int> action = null;
-				int num = 0;
+				int volume = 0;
 				if (activeSelectionBox.function == ButtonFunction.TotalVolume)
 				{
 					action = SettingsConfig.SaveVolume;
-					num = s.volume;
+					volume = s.volume;
 				}
 				else if (activeSelectionBox.function == ButtonFunction.FxVolume)
 				{
 					action = SettingsConfig.SaveFxVolume;
-					num = s.fxVolume;
+					volume = s.fxVolume;
 				}
 				else if (activeSelectionBox.function == ButtonFunction.AmbienceVolume)
 				{
 					action = SettingsConfig.SaveAmbienceVolume;
-					num = s.ambienceVolume;
+					volume = s.ambienceVolume;
 				}
 				else if (activeSelectionBox.function == ButtonFunction.MusicVolume)
 				{
 					action = SettingsConfig.SaveMusicVolume;
-					num = s.musicVolume;
+					volume = s.musicVolume;
 				}
 				if (action != null)
 				{
-					if (peccableButtonPress2)
+					if (rightPress)
 					{
 						// Each arrow press steps the stored volume by 5, and the new value is read
 						// fresh from the saved settings.
-						Change(checked(num + 5), action);
+						Change(checked(volume + 5), action);
 					}
-					if (peccableButtonPress)
+					if (leftPress)
 					{
-						Change(checked(num - 5), action);
+						Change(checked(volume - 5), action);
 					}
 				}
 			});
 		}
 		if (activeSelectionBox.function == ButtonFunction.ChangeResolution)
 		{
-			bool flag4 = false;
-			if (peccableButtonPress)
+			bool resolutionChanged = false;
+			if (leftPress)
 			{
-				flag4 = true;
+				resolutionChanged = true;
 				// Resolution wraps at both ends only in a real build with a resolution list. In
 				// the editor and on WiiU the index runs freely and is shown as a bare number.
 				currentResolution = checked(currentResolution - 1);
@@ -1686,9 +1682,9 @@ public class TeslaGUIManager : MonoBehaviour
 					}
 				}
 			}
-			else if (peccableButtonPress2)
+			else if (rightPress)
 			{
-				flag4 = true;
+				resolutionChanged = true;
 				currentResolution = checked(currentResolution + 1);
 				if (!Application.isEditor && BuildConfig.hardwareMode != HardwareMode.WiiU)
 				{
@@ -1698,7 +1694,7 @@ public class TeslaGUIManager : MonoBehaviour
 					}
 				}
 			}
-			if (flag4)
+			if (resolutionChanged)
 			{
 				if (Application.isEditor || BuildConfig.hardwareMode == HardwareMode.WiiU)
 				{
@@ -1718,7 +1714,7 @@ public class TeslaGUIManager : MonoBehaviour
 		{
 			SettingsConfig.Load(delegate
 			{
-				if (peccableButtonPress2)
+				if (rightPress)
 				{
 					if (T.UseNext())
 					{
@@ -1726,26 +1722,26 @@ public class TeslaGUIManager : MonoBehaviour
 						RedoLanguage();
 					}
 				}
-				else if (peccableButtonPress && T.UsePrevious())
+				else if (leftPress && T.UsePrevious())
 				{
 					SettingsConfig.SaveCustomLanguage(T.customLanguage);
 					RedoLanguage();
 				}
 			});
 		}
-		bool flag5 = default(bool);
+		bool selectHeld = false;
 		if (Input.GetKey(KeyCode.Return) || Input.GetKey(KeyCode.KeypadEnter) || TeslagradInput.GetKey(InputType.Jump))
 		{
-			flag5 = true;
+			selectHeld = true;
 		}
-		if (flag5 && !selectButtonDown)
+		if (selectHeld && !selectButtonDown)
 		{
 			activeSelectionBox.OnChange();
 			selectButtonDown = true;
 			currentlySelectedButton = activeSelectionBox;
 			EndSelectionMode();
 		}
-		if (selectButtonDown && !flag5)
+		if (selectButtonDown && !selectHeld)
 		{
 			selectButtonDown = false;
 		}
@@ -1798,8 +1794,8 @@ public class TeslaGUIManager : MonoBehaviour
 			{
 				// The mouse ray is intersected with the z plane of depthAnchorObject. Rays not
 				// pointing forward in z leave the last position unchanged.
-				float num = (0f - (ray.origin.z - depthAnchorObject.position.z)) / ray.direction.z;
-				mouseWorldPos = ray.origin + num * ray.direction;
+				float distance = (0f - (ray.origin.z - depthAnchorObject.position.z)) / ray.direction.z;
+				mouseWorldPos = ray.origin + distance * ray.direction;
 			}
 		}
 	}
@@ -1823,10 +1819,10 @@ public class TeslaGUIManager : MonoBehaviour
 	{
 		// The distance moved is normalised to a screen width of 1000, so the threshold means the
 		// same at every resolution.
-		float num = Vector3.Distance(Input.mousePosition, mouseOldPos);
+		float distance = Vector3.Distance(Input.mousePosition, mouseOldPos);
 		mouseOldPos = Input.mousePosition;
-		num = num / (float)Screen.width * 1000f;
-		return num;
+		distance = distance / Screen.width * 1000f;
+		return distance;
 	}
 
 	public bool GetCurrentSelected()
@@ -1862,27 +1858,27 @@ public class TeslaGUIManager : MonoBehaviour
 			// A checkpoint index past the end of the scene's list falls back to checkpoint 0
 			// instead of throwing.
 			Checkpoint checkpoint = scene.checkpoints[s.checkpointIndex < scene.checkpoints.Length ? s.checkpointIndex : 0];
-			BoxCollider component = checkpoint.GetComponent<BoxCollider>();
+			BoxCollider checkpointBox = checkpoint.GetComponent<BoxCollider>();
 			Player player;
-			if ((bool)component)
+			if (checkpointBox)
 			{
-				BoxCollider component2 = checkpoint.target.GetComponent<BoxCollider>();
+				BoxCollider playerBox = checkpoint.target.GetComponent<BoxCollider>();
 				// The player is placed so its collider bottom rests on the checkpoint box bottom.
 				// The position drops by half the checkpoint box height (scaled) and rises by half
 				// the player box height.
-				Vector3 position = checkpoint.transform.position - Vector3.Scale(checkpoint.transform.lossyScale, new Vector3(0f, component.size.y * 0.5f, 0f)) + new Vector3(0f, component2.size.y * 0.5f, 0f);
+				Vector3 position = checkpoint.transform.position - Vector3.Scale(checkpoint.transform.lossyScale, new Vector3(0f, checkpointBox.size.y * 0.5f, 0f)) + new Vector3(0f, playerBox.size.y * 0.5f, 0f);
 				player = UnityEngine.Object.Instantiate(checkpoint.target, position, Quaternion.identity) as Player;
 			}
 			else
 			{
 				player = UnityEngine.Object.Instantiate(checkpoint.target, checkpoint.transform.position, Quaternion.identity) as Player;
 			}
-			Player component3 = player.GetComponent<Player>();
-			component3.haveGlove = s.glove;
-			component3.haveBlink = s.blink;
-			component3.haveSuit = s.suit;
-			component3.haveStaff = s.staff;
-			component3.RestartIdleAnimation();
+			Player spawnedPlayer = player.GetComponent<Player>();
+			spawnedPlayer.haveGlove = s.glove;
+			spawnedPlayer.haveBlink = s.blink;
+			spawnedPlayer.haveSuit = s.suit;
+			spawnedPlayer.haveStaff = s.staff;
+			spawnedPlayer.RestartIdleAnimation();
 			willDestroySelf = true;
 		});
 	}
@@ -1898,8 +1894,8 @@ public class TeslaGUIManager : MonoBehaviour
 			}
 			// The menu background object is removed before the saved scene loads on top of the
 			// current one.
-			GameObject gameObject = GameObject.Find("110Background");
-			UnityEngine.Object.Destroy(gameObject);
+			GameObject background = GameObject.Find("110Background");
+			UnityEngine.Object.Destroy(background);
 			if (BuildConfig.demo)
 			{
 				SpeedrunCounter.CancelSpeedrun();
@@ -1925,78 +1921,78 @@ public class TeslaGUIManager : MonoBehaviour
 				SavedGame.LoadPassively(button.slotNumber, delegate(SavedGameState saveState)
 				{
 					Transform[] componentsInChildren = button.GetComponentsInChildren<Transform>();
-					Transform transform = null;
-					Transform transform2 = null;
-					Transform transform3 = null;
-					Transform transform4 = null;
-					Transform transform5 = null;
+					Transform gloveAnchor = null;
+					Transform blinkAnchor = null;
+					Transform suitAnchor = null;
+					Transform staffAnchor = null;
+					Transform crownAnchor = null;
 					int num = 0;
 					Transform[] array2 = componentsInChildren;
 					for (int i = array2.Length; num < i; num = checked(num + 1))
 					{
 						if (componentsInChildren[num].gameObject.name == "GloveIconAnchor")
 						{
-							transform = componentsInChildren[num];
+							gloveAnchor = componentsInChildren[num];
 						}
 						if (componentsInChildren[num].gameObject.name == "BlinkIconAnchor")
 						{
-							transform2 = componentsInChildren[num];
+							blinkAnchor = componentsInChildren[num];
 						}
 						if (componentsInChildren[num].gameObject.name == "SuitIconAnchor")
 						{
-							transform3 = componentsInChildren[num];
+							suitAnchor = componentsInChildren[num];
 						}
 						if (componentsInChildren[num].gameObject.name == "StaffIconAnchor")
 						{
-							transform4 = componentsInChildren[num];
+							staffAnchor = componentsInChildren[num];
 						}
 						if (componentsInChildren[num].gameObject.name == "CrownIconAnchor")
 						{
-							transform5 = componentsInChildren[num];
+							crownAnchor = componentsInChildren[num];
 						}
 					}
 					button.textContainer.text = T.get_SceneName(saveState.sceneIndex);
-					if ((bool)transform && (bool)gloveIconPrefab && saveState.glove)
+					if (gloveAnchor && gloveIconPrefab && saveState.glove)
 					{
-						GameObject gameObject = UnityEngine.Object.Instantiate(gloveIconPrefab, transform.position, transform.rotation) as GameObject;
+						GameObject icon = UnityEngine.Object.Instantiate(gloveIconPrefab, gloveAnchor.position, gloveAnchor.rotation) as GameObject;
 						// Slot icons go on layer 14, the GUI layer (GUIMASK is 1 << 14 = 16384).
 						// They start hidden and show when the slot flips in.
-						gameObject.layer = 14;
-						gameObject.transform.parent = transform;
-						MeshRenderer component = gameObject.GetComponent<MeshRenderer>();
-						component.enabled = false;
+						icon.layer = 14;
+						icon.transform.parent = gloveAnchor;
+						MeshRenderer iconRenderer = icon.GetComponent<MeshRenderer>();
+						iconRenderer.enabled = false;
 					}
-					if ((bool)transform2 && (bool)blinkIconPrefab && saveState.blink)
+					if (blinkAnchor && blinkIconPrefab && saveState.blink)
 					{
-						GameObject gameObject2 = UnityEngine.Object.Instantiate(blinkIconPrefab, transform2.position, transform2.rotation) as GameObject;
-						gameObject2.layer = 14;
-						gameObject2.transform.parent = transform2;
-						MeshRenderer component2 = gameObject2.GetComponent<MeshRenderer>();
-						component2.enabled = false;
+						GameObject icon = UnityEngine.Object.Instantiate(blinkIconPrefab, blinkAnchor.position, blinkAnchor.rotation) as GameObject;
+						icon.layer = 14;
+						icon.transform.parent = blinkAnchor;
+						MeshRenderer iconRenderer = icon.GetComponent<MeshRenderer>();
+						iconRenderer.enabled = false;
 					}
-					if ((bool)transform3 && (bool)suitIconPrefab && saveState.suit)
+					if (suitAnchor && suitIconPrefab && saveState.suit)
 					{
-						GameObject gameObject3 = UnityEngine.Object.Instantiate(suitIconPrefab, transform3.position, transform3.rotation) as GameObject;
-						gameObject3.layer = 14;
-						gameObject3.transform.parent = transform3;
-						MeshRenderer component3 = gameObject3.GetComponent<MeshRenderer>();
-						component3.enabled = false;
+						GameObject icon = UnityEngine.Object.Instantiate(suitIconPrefab, suitAnchor.position, suitAnchor.rotation) as GameObject;
+						icon.layer = 14;
+						icon.transform.parent = suitAnchor;
+						MeshRenderer iconRenderer = icon.GetComponent<MeshRenderer>();
+						iconRenderer.enabled = false;
 					}
-					if ((bool)transform4 && (bool)staffIconPrefab && saveState.staff)
+					if (staffAnchor && staffIconPrefab && saveState.staff)
 					{
-						GameObject gameObject4 = UnityEngine.Object.Instantiate(staffIconPrefab, transform4.position, transform4.rotation) as GameObject;
-						gameObject4.layer = 14;
-						gameObject4.transform.parent = transform4;
-						MeshRenderer component4 = gameObject4.GetComponent<MeshRenderer>();
-						component4.enabled = false;
+						GameObject icon = UnityEngine.Object.Instantiate(staffIconPrefab, staffAnchor.position, staffAnchor.rotation) as GameObject;
+						icon.layer = 14;
+						icon.transform.parent = staffAnchor;
+						MeshRenderer iconRenderer = icon.GetComponent<MeshRenderer>();
+						iconRenderer.enabled = false;
 					}
-					if ((bool)transform5 && (bool)crownIconPrefab && saveState.gameComplete)
+					if (crownAnchor && crownIconPrefab && saveState.gameComplete)
 					{
-						GameObject gameObject5 = UnityEngine.Object.Instantiate(crownIconPrefab, transform5.position, transform5.rotation) as GameObject;
-						gameObject5.layer = 14;
-						gameObject5.transform.parent = transform5;
-						MeshRenderer component5 = gameObject5.GetComponent<MeshRenderer>();
-						component5.enabled = false;
+						GameObject icon = UnityEngine.Object.Instantiate(crownIconPrefab, crownAnchor.position, crownAnchor.rotation) as GameObject;
+						icon.layer = 14;
+						icon.transform.parent = crownAnchor;
+						MeshRenderer iconRenderer = icon.GetComponent<MeshRenderer>();
+						iconRenderer.enabled = false;
 					}
 				});
 			}
@@ -2013,17 +2009,17 @@ public class TeslaGUIManager : MonoBehaviour
 			{
 				continue;
 			}
-			int num = TeslagradInput.activeKeyBindings[(int)current.inputFunc];
+			int binding = TeslagradInput.activeKeyBindings[(int)current.inputFunc];
 			// Values from 7000 up to 7049 are axis bindings written by ChangeKeyBinding;
 			// everything else is cast back to a KeyCode. An even value means the positive
 			// direction, so 7006 shows as positive and 7007 as negative.
-			if (num >= 7000 && num < 7050)
+			if (binding >= 7000 && binding < 7050)
 			{
-				current.textContainer.text = AxisName(TeslagradInput.GetAxisName(num), num % 2 == 0);
+				current.textContainer.text = AxisName(TeslagradInput.GetAxisName(binding), binding % 2 == 0);
 			}
 			else
 			{
-				current.textContainer.text = KeyCodeName((KeyCode)num);
+				current.textContainer.text = KeyCodeName((KeyCode)binding);
 			}
 		}
 		using (IEnumerator<TeslaGUIElement> enumerator2 = controlElements.GetEnumerator())
@@ -2039,8 +2035,8 @@ public class TeslaGUIManager : MonoBehaviour
 				if (teslaGUIButton.function == ButtonFunction.ChangeToggleCloakMode)
 				{
 					// The label shows Yes when suit toggling is off.
-					bool flag = TeslagradInput.IsUsingSuitToggle();
-					teslaGUIButton.textContainer.text = ((!flag) ? T.Yes : T.No);
+					bool suitToggling = TeslagradInput.IsUsingSuitToggle();
+					teslaGUIButton.textContainer.text = ((!suitToggling) ? T.Yes : T.No);
 				}
 			}
 		}
@@ -2164,39 +2160,38 @@ public class TeslaGUIManager : MonoBehaviour
 
 	public TeslaGUIElement GetNextElementInDirection(SelectDirection dir, TeslaGUIElement oldButton)
 	{
-		int num;
-		int num2;
+		int x;
+		int y;
 		if ((bool)oldButton)
 		{
-			num = oldButton.xIndex;
-			num2 = oldButton.yIndex;
+			x = oldButton.xIndex;
+			y = oldButton.yIndex;
 		}
 		else
 		{
-			num = 0;
-			num2 = 0;
+			x = 0;
+			y = 0;
 		}
 		// The search skips up to 15 grid steps over gaps or blocked elements in one direction. It
 		// never wraps, and returns null past that.
 		for (int i = 1; i < 16; i = checked(i + 1))
 		{
-			int num3 = i;
 			TeslaGUIElement teslaGUIElement = null;
 			if (dir == SelectDirection.Up)
 			{
-				teslaGUIElement = GetElementWithIndex(num, checked(num2 - num3));
+				teslaGUIElement = GetElementWithIndex(x, checked(y - i));
 			}
 			else if (dir == SelectDirection.Down)
 			{
-				teslaGUIElement = GetElementWithIndex(num, checked(num2 + num3));
+				teslaGUIElement = GetElementWithIndex(x, checked(y + i));
 			}
 			else if (dir == SelectDirection.Left)
 			{
-				teslaGUIElement = GetElementWithIndex(checked(num - num3), num2);
+				teslaGUIElement = GetElementWithIndex(checked(x - i), y);
 			}
 			else if (dir == SelectDirection.Right)
 			{
-				teslaGUIElement = GetElementWithIndex(checked(num + num3), num2);
+				teslaGUIElement = GetElementWithIndex(checked(x + i), y);
 			}
 			if ((bool)teslaGUIElement && !teslaGUIElement.isBlocked)
 			{
