@@ -6,7 +6,7 @@ using UnityEngine;
 public class ColorConfig : ScriptableObject
 {
 	[NonSerialized]
-	static ColorConfig colorConfig;
+	static ColorConfig cc;
 
 	public Color positiveColor;
 
@@ -21,9 +21,9 @@ public class ColorConfig : ScriptableObject
 	/// </summary>
 	public static ColorConfig config {
 		get {
-			if (!colorConfig)
-				colorConfig = (ColorConfig)Resources.Load ("Standard/ColorConfig", typeof (ColorConfig));
-			return colorConfig;
+			if (!cc)
+				cc = (ColorConfig)Resources.Load ("Standard/ColorConfig", typeof (ColorConfig));
+			return cc;
 		}
 	}
 }
