@@ -9,17 +9,17 @@ public static class CompilerGenerated
 	/// <summary>
 	/// A callable taking a string and returning nothing (LogReader hands it the log's text).
 	/// </summary>
-	public delegate void aau(string s);
+	public delegate void StringCallback(string s);
 
 	/// <summary>
 	/// A callable around a method with no arguments and no result, for code that keeps an ICallable
 	/// (TimeDelayFramework). Call runs the method and gives null.
 	/// </summary>
-	public sealed class abj : ICallable
+	public sealed class ActionCallable : ICallable
 	{
 		readonly Action method;
 
-		public abj(Action method)
+		public ActionCallable(Action method)
 		{
 			this.method = method;
 		}

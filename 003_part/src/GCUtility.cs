@@ -13,7 +13,7 @@ public static class GCUtility
 		// trigger a single unload after the last.
 		TimeDelayFramework.StopAllWithIdent (currentIdent);
 		currentIdent = TimeDelayFramework.GetNextUniqueInt ();
-		TimeDelayFramework.AddWithId (2f, currentIdent, (ICallable)new CompilerGenerated.abj (UnloadUnused));
+		TimeDelayFramework.AddWithId (2f, currentIdent, new CompilerGenerated.ActionCallable (UnloadUnused));
 	}
 
 	internal static void UnloadUnused ()

@@ -8,7 +8,7 @@ using UnityEngine;
 
 public static class LogReader
 {
-	public static IEnumerator LogAsString (CompilerGenerated.aau f)
+	public static IEnumerator LogAsString (CompilerGenerated.StringCallback f)
 	{
 		// Reads the log through a file URL so it can be fetched asynchronously; the callback
 		// receives the text once the request finishes.

@@ -35,7 +35,7 @@ public class WiiUSwipeEIMLink:MonoBehaviour
 
     public void TouchCooldown()
     {
-        TimeDelayFramework.Add(0.1f, new CompilerGenerated.abj(() =>
+        TimeDelayFramework.Add(0.1f, new CompilerGenerated.ActionCallable(() =>
         {
             canTouch = true;
         }));
