@@ -505,11 +505,10 @@ public class TeslaGUIManager : MonoBehaviour
 				component.RedoLanguage();
 			}
 		}
-		int num = 0;
-		Translator[] array2 = allTranslators;
-		for (int i = array2.Length; num < i; num = checked(num + 1))
+		Translator[] translators = allTranslators;
+		for (int i = 0; i < translators.Length; i++)
 		{
-			array2[num].RedoLanguage();
+			translators[i].RedoLanguage();
 		}
 		using IEnumerator<TeslaGUIElement> enumerator = slotElements.GetEnumerator();
 		while (enumerator.MoveNext())
@@ -815,7 +814,7 @@ public class TeslaGUIManager : MonoBehaviour
 		if (!stopBlinkingKey)
 		{
 			GameObject[] array = button.objectsToActivateFromScript;
-			for (int i = 0; i < array.Length; i = checked(i + 1))
+			for (int i = 0; i < array.Length; i++)
 			{
 				GameObject gameObject = array[i];
 				gameObject.SetActive(!gameObject.activeSelf);
@@ -835,13 +834,12 @@ public class TeslaGUIManager : MonoBehaviour
 		// buttons.
 		bool wasSuitToggling = TeslagradInput.IsUsingSuitToggle();
 		TeslagradInput.UseSuitToggle(!wasSuitToggling);
-		int num = 0;
 		TeslaGUIElement[] array = allMenuElements;
-		for (int i = array.Length; num < i; num = checked(num + 1))
+		for (int i = 0; i < array.Length; i++)
 		{
-			if (array[num].belongsToSet == MenuSet.ControlSet && array[num] is TeslaGUIButton)
+			if (array[i].belongsToSet == MenuSet.ControlSet && array[i] is TeslaGUIButton)
 			{
-				button = array[num] as TeslaGUIButton;
+				button = array[i] as TeslaGUIButton;
 				if (button.suitToggleMode == TeslaGUIElement.SuitToggleMode.OnlyWhenSuitToggling)
 				{
 					button.isBlocked = wasSuitToggling;
@@ -893,7 +891,7 @@ public class TeslaGUIManager : MonoBehaviour
 			}
 			bool axisMoved = false;
 			string[] joysticks = TeslagradInput.joysticks;
-			for (int i = 0; i < joysticks.Length; i = checked(i + 1))
+			for (int i = 0; i < joysticks.Length; i++)
 			{
 				float axis = Input.GetAxis(joysticks[i]);
 				// A binding needs the axis pushed past half travel in either direction. Small
@@ -1024,13 +1022,12 @@ public class TeslaGUIManager : MonoBehaviour
 		{
 			activeElements = controlElements.ToArray();
 			activeSelectionElements.Clear();
-			int num = 0;
 			TeslaGUIElement[] array = activeElements;
-			for (int i = array.Length; num < i; num = checked(num + 1))
+			for (int i = 0; i < array.Length; i++)
 			{
-				if (array[num].isSelectable)
+				if (array[i].isSelectable)
 				{
-					activeSelectionElements.Add(array[num]);
+					activeSelectionElements.Add(array[i]);
 				}
 			}
 			Boo.Lang.List<TeslaGUIElement> list = new Boo.Lang.List<TeslaGUIElement>();
@@ -1152,15 +1149,14 @@ public class TeslaGUIManager : MonoBehaviour
 		// leave the menu.
 		if (hideAll)
 		{
-			int num = 0;
 			TeslaGUIElement[] array = allMenuElements;
-			for (int i = array.Length; num < i; num = checked(num + 1))
+			for (int i = 0; i < array.Length; i++)
 			{
 				// Main and in-game elements are never destroyed here; they go away with
 				// menuSceneParent in DestroyMenu.
-				if (array[num].belongsToSet != MenuSet.MainSet && array[num].belongsToSet != MenuSet.InGameSet)
+				if (array[i].belongsToSet != MenuSet.MainSet && array[i].belongsToSet != MenuSet.InGameSet)
 				{
-					array[num].OnFlipOut(silent: true);
+					array[i].OnFlipOut(silent: true);
 				}
 			}
 		}
@@ -1175,56 +1171,56 @@ public class TeslaGUIManager : MonoBehaviour
 		}
 		else if (bSet == MenuSet.SlotSet)
 		{
-			using IEnumerator<TeslaGUIElement> enumerator2 = slotElements.GetEnumerator();
-			while (enumerator2.MoveNext())
+			using IEnumerator<TeslaGUIElement> enumerator = slotElements.GetEnumerator();
+			while (enumerator.MoveNext())
 			{
-				TeslaGUIElement current2 = enumerator2.Current;
-				current2.OnFlipOut(silent: false);
+				TeslaGUIElement current = enumerator.Current;
+				current.OnFlipOut(silent: false);
 			}
 		}
 		else if (bSet == MenuSet.OptionSet)
 		{
-			using IEnumerator<TeslaGUIElement> enumerator3 = optionElements.GetEnumerator();
-			while (enumerator3.MoveNext())
+			using IEnumerator<TeslaGUIElement> enumerator = optionElements.GetEnumerator();
+			while (enumerator.MoveNext())
 			{
-				TeslaGUIElement current3 = enumerator3.Current;
-				current3.OnFlipOut(silent: false);
+				TeslaGUIElement current = enumerator.Current;
+				current.OnFlipOut(silent: false);
 			}
 		}
 		else if (bSet == MenuSet.ControlSet)
 		{
-			using IEnumerator<TeslaGUIElement> enumerator4 = controlElements.GetEnumerator();
-			while (enumerator4.MoveNext())
+			using IEnumerator<TeslaGUIElement> enumerator = controlElements.GetEnumerator();
+			while (enumerator.MoveNext())
 			{
-				TeslaGUIElement current4 = enumerator4.Current;
-				current4.OnFlipOut(silent: false);
+				TeslaGUIElement current = enumerator.Current;
+				current.OnFlipOut(silent: false);
 			}
 		}
 		else if (bSet == MenuSet.AudioSet)
 		{
-			using IEnumerator<TeslaGUIElement> enumerator5 = audioElements.GetEnumerator();
-			while (enumerator5.MoveNext())
+			using IEnumerator<TeslaGUIElement> enumerator = audioElements.GetEnumerator();
+			while (enumerator.MoveNext())
 			{
-				TeslaGUIElement current5 = enumerator5.Current;
-				current5.OnFlipOut(silent: false);
+				TeslaGUIElement current = enumerator.Current;
+				current.OnFlipOut(silent: false);
 			}
 		}
 		else if (bSet == MenuSet.GraphicSet)
 		{
-			using IEnumerator<TeslaGUIElement> enumerator6 = graphicsElements.GetEnumerator();
-			while (enumerator6.MoveNext())
+			using IEnumerator<TeslaGUIElement> enumerator = graphicsElements.GetEnumerator();
+			while (enumerator.MoveNext())
 			{
-				TeslaGUIElement current6 = enumerator6.Current;
-				current6.OnFlipOut(silent: false);
+				TeslaGUIElement current = enumerator.Current;
+				current.OnFlipOut(silent: false);
 			}
 		}
 		else if (bSet == MenuSet.OverWrite)
 		{
-			using IEnumerator<TeslaGUIElement> enumerator7 = overWriteElements.GetEnumerator();
-			while (enumerator7.MoveNext())
+			using IEnumerator<TeslaGUIElement> enumerator = overWriteElements.GetEnumerator();
+			while (enumerator.MoveNext())
 			{
-				TeslaGUIElement current7 = enumerator7.Current;
-				current7.OnFlipOut(silent: false);
+				TeslaGUIElement current = enumerator.Current;
+				current.OnFlipOut(silent: false);
 			}
 		}
 	}
@@ -1251,20 +1247,16 @@ public class TeslaGUIManager : MonoBehaviour
 		MeshRenderer[] componentsInChildren = button.gameObject.transform.GetComponentsInChildren<MeshRenderer>();
 		if (turnOn)
 		{
-			int num = 0;
-			MeshRenderer[] array = componentsInChildren;
-			for (int i = array.Length; num < i; num = checked(num + 1))
+			for (int i = 0; i < componentsInChildren.Length; i++)
 			{
-				array[num].enabled = true;
+				componentsInChildren[i].enabled = true;
 			}
 		}
 		else
 		{
-			int num2 = 0;
-			MeshRenderer[] array2 = componentsInChildren;
-			for (int j = array2.Length; num2 < j; num2 = checked(num2 + 1))
+			for (int i = 0; i < componentsInChildren.Length; i++)
 			{
-				array2[num2].enabled = false;
+				componentsInChildren[i].enabled = false;
 			}
 		}
 	}
@@ -1360,11 +1352,10 @@ public class TeslaGUIManager : MonoBehaviour
 		}
 		CameraController.FadeOut();
 		cover.FadeOut();
-		int num = 0;
 		TeslaGUIElement[] array = activeElements;
-		for (int i = array.Length; num < i; num = checked(num + 1))
+		for (int i = 0; i < array.Length; i++)
 		{
-			SetMeshTo(array[num], turnOn: false);
+			SetMeshTo(array[i], turnOn: false);
 		}
 		DestroyMenu(0.5f);
 	}
@@ -1385,7 +1376,7 @@ public class TeslaGUIManager : MonoBehaviour
 		{
 			TeslaGUIElement[] array = activeSelectionElements.ToArray();
 			bool onElement = false;
-			for (int i = 0; i < array.Length; i = checked(i + 1))
+			for (int i = 0; i < array.Length; i++)
 			{
 				bool onButton = PointOnButton(mouseWorldPos, array[i].objectWithMainMesh);
 				if (!onButton || array[i].isBlocked)
@@ -1926,29 +1917,27 @@ public class TeslaGUIManager : MonoBehaviour
 					Transform suitAnchor = null;
 					Transform staffAnchor = null;
 					Transform crownAnchor = null;
-					int num = 0;
-					Transform[] array2 = componentsInChildren;
-					for (int i = array2.Length; num < i; num = checked(num + 1))
+					for (int i = 0; i < componentsInChildren.Length; i++)
 					{
-						if (componentsInChildren[num].gameObject.name == "GloveIconAnchor")
+						if (componentsInChildren[i].gameObject.name == "GloveIconAnchor")
 						{
-							gloveAnchor = componentsInChildren[num];
+							gloveAnchor = componentsInChildren[i];
 						}
-						if (componentsInChildren[num].gameObject.name == "BlinkIconAnchor")
+						if (componentsInChildren[i].gameObject.name == "BlinkIconAnchor")
 						{
-							blinkAnchor = componentsInChildren[num];
+							blinkAnchor = componentsInChildren[i];
 						}
-						if (componentsInChildren[num].gameObject.name == "SuitIconAnchor")
+						if (componentsInChildren[i].gameObject.name == "SuitIconAnchor")
 						{
-							suitAnchor = componentsInChildren[num];
+							suitAnchor = componentsInChildren[i];
 						}
-						if (componentsInChildren[num].gameObject.name == "StaffIconAnchor")
+						if (componentsInChildren[i].gameObject.name == "StaffIconAnchor")
 						{
-							staffAnchor = componentsInChildren[num];
+							staffAnchor = componentsInChildren[i];
 						}
-						if (componentsInChildren[num].gameObject.name == "CrownIconAnchor")
+						if (componentsInChildren[i].gameObject.name == "CrownIconAnchor")
 						{
-							crownAnchor = componentsInChildren[num];
+							crownAnchor = componentsInChildren[i];
 						}
 					}
 					button.textContainer.text = T.get_SceneName(saveState.sceneIndex);
@@ -2174,7 +2163,7 @@ public class TeslaGUIManager : MonoBehaviour
 		}
 		// The search skips up to 15 grid steps over gaps or blocked elements in one direction. It
 		// never wraps, and returns null past that.
-		for (int i = 1; i < 16; i = checked(i + 1))
+		for (int i = 1; i < 16; i++)
 		{
 			TeslaGUIElement teslaGUIElement = null;
 			if (dir == SelectDirection.Up)
