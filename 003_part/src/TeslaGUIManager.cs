@@ -2011,16 +2011,16 @@ public class TeslaGUIManager : MonoBehaviour
 				current.textContainer.text = KeyCodeName((KeyCode)binding);
 			}
 		}
-		using (IEnumerator<TeslaGUIElement> enumerator2 = controlElements.GetEnumerator())
+		using (IEnumerator<TeslaGUIElement> enumerator = controlElements.GetEnumerator())
 		{
-			while (enumerator2.MoveNext())
+			while (enumerator.MoveNext())
 			{
-				TeslaGUIElement current2 = enumerator2.Current;
-				if (!(current2 is TeslaGUIButton))
+				TeslaGUIElement element = enumerator.Current;
+				if (!(element is TeslaGUIButton))
 				{
 					continue;
 				}
-				TeslaGUIButton teslaGUIButton = current2 as TeslaGUIButton;
+				TeslaGUIButton teslaGUIButton = element as TeslaGUIButton;
 				if (teslaGUIButton.function == ButtonFunction.ChangeToggleCloakMode)
 				{
 					// The label shows Yes when suit toggling is off.
